@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class BreakBombRewardPop : BaseRewardPop
+{
+    public override void Play(string id, Vector3 offset, int value)
+    {
+        Color = Color.red;
+        base.Play(id, offset, value);
+    }
+    protected override string GetPrefix()
+    {
+        return RewardPopType.BreakBomb.ToString();
+    }
+
+    protected override string GetValue()
+    {
+        return null;
+    }
+}

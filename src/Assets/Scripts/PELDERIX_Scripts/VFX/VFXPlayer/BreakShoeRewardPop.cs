@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class BreakShoeRewardPop : BaseRewardPop
+{
+    public override void Play(string id, Vector3 offset, int value)
+    {
+        Color = Color.red;
+        base.Play(id, offset, value);
+    }
+
+    protected override string GetPrefix()
+    {
+        return RewardPopType.BreakShoe.ToString();
+    }
+
+    protected override string GetValue()
+    {
+        return null;
+    }
+}

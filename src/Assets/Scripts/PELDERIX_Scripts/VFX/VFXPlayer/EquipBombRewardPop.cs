@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class EquipBombRewardPop : BaseRewardPop
+{
+    protected override string GetPrefix()
+    {
+        return RewardPopType.EquipBomb.ToString();
+    }
+
+    protected override string GetValue()
+    {
+        return null;
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class EquipCoatRewardPop : BaseRewardPop
+{
+    protected override string GetPrefix()
+    {
+        return RewardPopType.EquipCoat.ToString();
+    }
+
+    protected override string GetValue()
+    {
+        return null;
+    }
+}

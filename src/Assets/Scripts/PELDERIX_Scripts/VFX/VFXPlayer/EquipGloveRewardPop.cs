@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class EquipGloveRewardPop : BaseRewardPop
+{
+    protected override string GetPrefix()
+    {
+        return RewardPopType.EquipGlove.ToString();
+    }
+
+    protected override string GetValue()
+    {
+        return null;
+    }
+}

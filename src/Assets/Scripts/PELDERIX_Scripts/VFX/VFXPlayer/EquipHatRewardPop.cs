@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class EquipHatRewardPop : BaseRewardPop
+{
+    protected override string GetPrefix()
+    {
+        return RewardPopType.EquipHat.ToString();
+    }
+
+    protected override string GetValue()
+    {
+        return null;
+    }
+}

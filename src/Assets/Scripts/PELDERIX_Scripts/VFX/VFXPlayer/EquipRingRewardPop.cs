@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class EquipRingRewardPop : BaseRewardPop
+{
+    protected override string GetPrefix()
+    {
+        return RewardPopType.EquipRing.ToString();
+    }
+
+    protected override string GetValue()
+    {
+        return null;
+    }
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// 游客车完成任务
+/// </summary>
+public class VisitorBusCompleteBehaviourParser : BaseActorBehaviourParser
+{
+    public override bool IsValid()
+    {
+        return true;
+    }
+
+    public override void Execute()
+    {
+        if (m_IsExecuting)
+        {
+            return;
+        }
+
+        base.Execute();
+        VisitorBusActor actor = m_Actor as VisitorBusActor;
+        if (actor != null)
+        {
+            Model<VisitorModel, VisitorModelEventType>.Instance.RemoveVisitorGroup(actor.BusVo.Hotel, true);
+        }
+        Complete();
+    }
+}

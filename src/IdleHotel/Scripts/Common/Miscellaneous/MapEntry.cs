@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class MapEntry : MonoBehaviour
+{
+    void Start()
+    {
+        Singleton<GameManager>.Instance.InitModels();
+        Singleton<GameManager>.Instance.InitGameMap(transform);
+    }
+}

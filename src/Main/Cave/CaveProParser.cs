@@ -1,0 +1,20 @@
+using System;
+
+public class CaveSpawnInBornPositionProParser : IActorProParser
+{
+    public int GetValue(IActor actor)
+    {
+        if (actor.EntryBuildId > 0)
+        {
+            var build = Model<BuildModel, BuildModelEventType>.Instance.GetBuild(actor.EntryBuildId);
+            if(build != null)
+            {
+                if(build.IsoPosition.Equals(actor.IsoPosition))
+                {
+                    return 1;
+                }
+            }
+        }
+        return 0;
+    }
+}

@@ -1,0 +1,6 @@
+using DG.Tweening;
+using Map;
+using UnityEngine;
+public class EntryDebug : MonoBehaviour
+{
+}

@@ -1,0 +1,5 @@
+public interface ICameraLockHandler
+{
+    bool IsLockCamera { get; }
+    bool IsLockClick { get; }
+}

@@ -1,0 +1,4 @@
+public interface IDrawGizmos : IMonoHandler
+{
+    void OnDrawGizmos();
+}

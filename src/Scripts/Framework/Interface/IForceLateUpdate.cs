@@ -1,0 +1,4 @@
+public interface IForceLateUpdate : IMonoHandler
+{
+    void OnLateUpdate(float deltaTime);
+}

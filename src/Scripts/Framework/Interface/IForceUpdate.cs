@@ -1,0 +1,4 @@
+public interface IForceUpdate : IMonoHandler
+{
+    void OnUpdate(float deltaTime);
+}

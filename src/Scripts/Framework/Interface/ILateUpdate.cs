@@ -1,0 +1,4 @@
+public interface ILateUpdate : IMonoHandler
+{
+    void OnLateUpdate(float deltaTime);
+}

@@ -1,0 +1,4 @@
+public interface IMap
+{
+    MapTile GetTile(int x, int y);
+}

@@ -1,0 +1,4 @@
+public interface IProgressHandler
+{
+    float Progress { set; get; }
+}

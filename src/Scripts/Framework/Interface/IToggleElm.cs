@@ -1,0 +1,4 @@
+public interface IToggleElm
+{
+    bool IsSelect { get; set; }
+}

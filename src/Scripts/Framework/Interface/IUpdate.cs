@@ -1,0 +1,4 @@
+public interface IUpdate : IMonoHandler
+{
+    void OnUpdate(float deltaTime);
+}

@@ -1,0 +1,98 @@
+using Common;
+using System;
+
+public class BossProFactor
+{
+    private float m_BaseHpMin;
+    private float m_BaseHpMax;
+    private float m_BaseAtkMin;
+    private float m_BaseAtkMax;
+    private float m_BaseDefMin;
+    private float m_BaseDefMax;
+
+    private float m_HpGrowMin;
+    private float m_HpGrowMax;
+    private float m_AtkGrowMin;
+    private float m_AtkGrowMax;
+    private float m_DefGrowMin;
+    private float m_DefGrowMax;
+
+    /// <summary>
+    /// 移动速度
+    /// </summary>
+    private float m_MoveSpeed;
+    /// <summary>
+    /// 攻击速度（平均发动一次的时间）
+    /// </summary>
+    private float m_AtkSpeed;
+    /// <summary>
+    /// 攻击范围
+    /// </summary>
+    private float m_AtkRange;
+    /// <summary>
+    /// 视野范围
+    /// </summary>
+    private float m_ViewRange;
+
+    public void Init()
+    {
+        m_BaseHpMin = GetValue("Boss_BaseHpMin");
+        m_BaseHpMax = GetValue("Boss_BaseHpMax");
+        m_BaseAtkMin = GetValue("Boss_BaseAtkMin");
+        m_BaseAtkMax = GetValue("Boss_BaseAtkMax");
+        m_BaseDefMin = GetValue("Boss_BaseDefMin");
+        m_BaseDefMax = GetValue("Boss_BaseDefMax");
+
+        m_HpGrowMin = GetValue("Boss_HpGrowMin");
+        m_HpGrowMax = GetValue("Boss_HpGrowMax");
+        m_AtkGrowMin = GetValue("Boss_AtkGrowMin");
+        m_AtkGrowMax = GetValue("Boss_AtkGrowMax");
+        m_DefGrowMin = GetValue("Boss_DefGrowMin");
+        m_DefGrowMax = GetValue("Boss_DefGrowMax");
+
+        m_MoveSpeed = GetValue("Boss_MoveSpeed");
+        m_AtkSpeed = GetValue("Boss_AtkSpeed");
+        m_AtkRange = GetValue("Boss_AttackRange");
+        m_ViewRange = GetValue("Boss_ViewRange");
+    }
+
+    private float GetValue(string key)
+    {
+        return Single.Parse(GameSettingLO.Get(key).Content);
+    }
+
+    public float GetBaseHp()
+    {
+        return RandomUtils.GetRandom(m_BaseHpMin, m_BaseHpMax);
+    }
+
+    public float GetBaseAtk()
+    {
+        return RandomUtils.GetRandom(m_BaseAtkMin, m_BaseAtkMax);
+    }
+
+    public float GetBaseDef()
+    {
+        return RandomUtils.GetRandom(m_BaseDefMin, m_BaseDefMax);
+    }
+
+    public float GetHpGrow()
+    {
+        return RandomUtils.GetRandom(m_HpGrowMin, m_HpGrowMax);
+    }
+
+    public float GetAtkGrow()
+    {
+        return RandomUtils.GetRandom(m_AtkGrowMin, m_AtkGrowMax);
+    }
+
+    public float GetDefGrow()
+    {
+        return RandomUtils.GetRandom(m_DefGrowMin, m_DefGrowMax);
+    }
+
+    public float MoveSpeed { get { return m_MoveSpeed; } }
+    public float AtkSpeed { get { return m_AtkSpeed; } }
+    public float AtkRange { get { return m_AtkRange; } }
+    public float ViewRange { get { return m_ViewRange; } }
+}

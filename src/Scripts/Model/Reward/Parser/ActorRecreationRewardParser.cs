@@ -1,0 +1,35 @@
+using System;
+using UnityEngine;
+
+public class ActorRecreationRewardParser : BaseRewardParser
+{
+    public override RewardTargetType TargetType => RewardTargetType.Risker;
+
+    public override bool CheckEnoughCost(long id)
+    {
+        var actor = Singleton<MapManager>.Instance.GetActor(id);
+        return actor != null && actor.Recreation >= m_Amount;
+    }
+
+    public override bool WriteIn(long id,float factor = 1f,bool isCrit = false)
+    {
+        var actor = Singleton<MapManager>.Instance.GetActor(id);
+        if (actor != null)
+        {
+            var value = m_Amount * Mathf.FloorToInt(factor + actor.GetNatureFixRewardRate(Type));
+            actor.Recreation += value;
+            actor.PopReward(Type, value, isCrit);
+        }
+        return true;
+    }
+
+    public override bool CostIn(long id)
+    {
+        var actor = Singleton<MapManager>.Instance.GetActor(id);
+        if (actor != null)
+        {
+            actor.Recreation -= m_Amount;
+        }
+        return true;
+    }
+}

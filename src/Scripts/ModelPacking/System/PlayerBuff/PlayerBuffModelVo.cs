@@ -1,0 +1,9 @@
+using Player;
+using System;
+using System.Collections.Generic;
+
+[Serializable]
+public class PlayerBuffModelVo
+{
+    public Dictionary<int, PlayerBuffVo> BuffStore = new Dictionary<int, PlayerBuffVo>();
+}
