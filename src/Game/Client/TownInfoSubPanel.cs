@@ -1,8 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
-using Game;
 using UnityEngine.UI;
-using Client.Core;
 
 public class TownInfoSubPanel : SubPanel
 {

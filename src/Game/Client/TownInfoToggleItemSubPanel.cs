@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game;
 using UnityEngine.UI;
 
 public class TownInfoToggleItemSubPanel : SubPanel, IToggleElm

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Common;
-using Wild;
 using Newtonsoft.Json;
 
 public class WildEnemyGroupVo : BaseVo

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Map;
 using UnityEngine;
-using GameVar;
 
 public class CaveModel : Model<CaveModel, CaveModelEventType>
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Map;
-using Shop;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using SavingData;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,5 +1,4 @@
 using Actor;
-using Priveza;
 using System;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using Actor;
 using Map;
-using Priveza;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

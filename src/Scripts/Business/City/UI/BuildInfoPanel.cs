@@ -1,6 +1,5 @@
 using Actor;
 using Map;
-using Priveza;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -4,7 +4,6 @@ using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using EventUtils;
 
 public class BattleViewePanel : Panel
 {

@@ -1,7 +1,4 @@
-using Config;
 using DG.Tweening;
-using EventUtils;
-using Game;
 using Player;
 using UnityEngine;
 using UnityEngine.UI;

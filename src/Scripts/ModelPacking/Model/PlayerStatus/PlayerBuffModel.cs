@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Player;
-using Timecode;
 using UnityEngine;
 
 /// <summary>

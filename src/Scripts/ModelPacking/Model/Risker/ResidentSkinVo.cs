@@ -1,4 +1,3 @@
-using Risker;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using Risker;
 using System.Collections.Generic;
 
 [Serializable]

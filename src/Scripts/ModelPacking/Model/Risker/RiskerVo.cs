@@ -1,4 +1,3 @@
-using Risker;
 using System.Collections.Generic;
 
 public class RiskerVo : ResidentVo

@@ -1,4 +1,3 @@
-using GameSdk;
 
 public class DefaultPushRewardProxy : IPushRewardProxy
 {

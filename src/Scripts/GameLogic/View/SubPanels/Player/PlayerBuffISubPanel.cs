@@ -1,7 +1,5 @@
-using Config;
 using DG.Tweening;
 using Player;
-using UBCSCore;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ZallaBex.Utils;
 using UnityEngine;
 
 public class BuildColorType

@@ -1,4 +1,3 @@
-using ZallaBex;
 using UnityEngine;
 
 /// <summary>

@@ -1,9 +1,4 @@
-using com.game.consts;
-using com.game.module.core;
-using com.game.module.trick;
-using com.game.vo;
 using UnityEngine;
-using FormerEngine.Utils;
 
 public class BattleEnemyActor : BaseActor
 {

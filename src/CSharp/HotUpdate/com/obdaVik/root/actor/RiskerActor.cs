@@ -1,11 +1,5 @@
-using com.game.consts;
-using com.game.module.core;
-using com.game.module.map;
-using com.game.module.trick;
-using com.game.vo;
 using System.Collections.Generic;
 using UnityEngine;
-using FormerEngine.Utils;
 
 public class RiskerActor : ResidentActor
 {

@@ -1,9 +1,4 @@
-using com.game.consts;
-using com.game.module.core;
-using com.game.module.map;
-using com.game.vo;
 using UnityEngine;
-using FormerEngine.Utils;
 
 // 游客角色
 public class VisitorActor : ResidentActor

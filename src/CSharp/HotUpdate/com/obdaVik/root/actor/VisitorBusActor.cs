@@ -1,7 +1,3 @@
-using com.game.consts;
-using com.game.module.core;
-using com.game.module.map;
-using com.game.vo;
 using UnityEngine;
 
 // 游客巴士角色
