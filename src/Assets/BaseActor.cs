@@ -949,7 +949,7 @@ public abstract class BaseActor : EventListener<ActorProType>, IActor
     }
     public virtual void PopReward(RewardType type, int value, bool isCrit = false)
     {
-        if (ActorProUtils.GetPopRewardType(type) == PopRewardObjectType.Invalid)
+        if (ActorProUtils.GetPopRewardType(type) == RewardPopType.Null)
         {
             return;
         }

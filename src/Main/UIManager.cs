@@ -163,7 +163,7 @@ public class UIManager : SingletonEventListener<UIEventType, UIManager>, ICamera
             }
             if (PrefabDict.ContainsKey(uiType))
             {
-                DoOpenUI(uiType, panel, layerType, true, args);
+                DoOpenUI(uiType, panel, layerType, panel.IsInit, args);
             }
             else
             {
@@ -593,6 +593,30 @@ public class UIManager : SingletonEventListener<UIEventType, UIManager>, ICamera
     }
 
     /// <summary>
+    /// 打开的界面中是否有暂停游戏时间的界面
+    /// </summary>
+    public bool IsPauseTime()
+    {
+        foreach (KeyValuePair<Type, InstanceData> kv in InstanceDict)
+        {
+            Panel panel = kv.Value.Panel as Panel;
+            if (panel != null && panel.IsPauseTime)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// 某一层打开的界面数
+    /// </summary>
+    public int GetLayerCount(LayerType layerType)
+    {
+        return InstanceDict.Values.Count(data => data.LayerType == layerType);
+    }
+
+    /// <summary>
     /// 是否锁相机锁屏幕点击
     /// </summary>
     /// <value><c>true</c> if this instance is lock camera; otherwise, <c>false</c>.</value>
@@ -670,6 +694,28 @@ public class UIManager : SingletonEventListener<UIEventType, UIManager>, ICamera
         {
             return m_UICamera;
         }
+    }
+
+    /// <summary>
+    /// 分辨率
+    /// </summary>
+    public Vector2 ResolutionSize
+    {
+        get { return m_ResolutionSize; }
+        set { m_ResolutionSize = value; }
+    }
+
+    /// <summary>
+    /// 是否全屏
+    /// </summary>
+    public bool IsFullScreen { get; set; }
+
+    /// <summary>
+    /// 按分辨率重设画布缩放
+    /// </summary>
+    public void FixCanvasScale()
+    {
+        m_UIRoot.GetComponent<CanvasScaler>().referenceResolution = m_ResolutionSize;
     }
 
     public Vector3 GetCanvasFitPosition(Vector3 position)

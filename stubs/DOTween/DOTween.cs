@@ -187,6 +187,11 @@ namespace DG.Tweening
             return new ValueTweener<float>(() => target.position.y, v => target.position = new Vector3(target.position.x, v, target.position.z), endValue, duration, LerpUnclamped);
         }
 
+        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
+        {
+            return new ValueTweener<Vector3>(() => target.localScale, v => target.localScale = v, endValue, duration, LerpUnclamped);
+        }
+
         // Fast: each angle turns the short way round
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {

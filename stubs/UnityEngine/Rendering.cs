@@ -16,10 +16,18 @@ namespace UnityEngine
         public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
 
+    public enum SpriteMaskInteraction
+    {
+        None,
+        VisibleInsideMask,
+        VisibleOutsideMask
+    }
+
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
+        public SpriteMaskInteraction maskInteraction { get; set; }
     }
 
     public sealed class LineRenderer : Renderer

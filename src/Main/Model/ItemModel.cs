@@ -236,10 +236,10 @@ public class ItemModel : Model<ItemModel, BaseModelEvent>
         switch (lo.Type)
         {
             case ItemType.Weapon:
-            case ItemType.Armor:
-            case ItemType.Helmet:
+            case ItemType.Coat:
+            case ItemType.Hat:
             case ItemType.Shoe:
-            case ItemType.Gloves:
+            case ItemType.Glove:
             case ItemType.Belt:
             case ItemType.Cloak:
                 vo.Durability = 1;

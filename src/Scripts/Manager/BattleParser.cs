@@ -479,7 +479,7 @@ public abstract class BaseBattleParser : EventListener<BattleEventType>, IBattle
 	}
 	public virtual void BattleFail()
 	{
-		DispatchEvent(BattleEventType.Finished, BattleResultType.Fail);
+		DispatchEvent(BattleEventType.Finished, BattleResultType.Defeat);
 	}
 
 	public virtual void BattleCancel()

@@ -508,7 +508,7 @@ public class VisitorModel : Model<VisitorModel, VisitorModelEventType>
     {
         var vo = GetDefaultVisitorVo(level);
         vo.Id = Model<RiskerModel, RiskerModelEvent>.Instance.GetNewActorId();
-        vo.Sex = (RandomUtils.GetRandom(0, 1) > 0 ? SexType.Men : SexType.Women);
+        vo.Sex = (RandomUtils.GetRandom(0, 1) > 0 ? SexType.Male : SexType.Female);
         vo.IdeaType = IdeaStateType.Visitor;
         vo.Level = level;
         vo.Exp = 0;

@@ -123,7 +123,7 @@ public class RepairManager : Singleton<RepairManager>, IInputHandler
 
             m_LastMoveIsoPosition = m_CurMoveIsoPosition;
             MapTile mapTile = Model<MapModel, MapModelEventType>.Instance.GetTile(m_CurMoveIsoPosition);
-            if (mapTile == null || mapTile.PartType != MapPartType.Center)
+            if (mapTile == null || mapTile.PartType != MapPartType.Enabled)
             {
                 m_DraggingProxy.gameObject.SetActive(false);
                 return;
@@ -153,7 +153,7 @@ public class RepairManager : Singleton<RepairManager>, IInputHandler
     public void Repair()
     {
         MapTile mapTile = Model<MapModel, MapModelEventType>.Instance.GetTile(m_DraggingProxy.IsoPosition);
-        if (mapTile == null || mapTile.PartType != MapPartType.Center)
+        if (mapTile == null || mapTile.PartType != MapPartType.Enabled)
         {
             return;
         }

@@ -1,13 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-public enum InputType
-{
-    Common,
-    BuildPreview,
-    RoadPreview,
-    DismantlePreview,
-}
-
 public class InputManager : SingletonEventListener<InputEventType, InputManager>
 {
     public void Init(InputType defaultType = InputType.Common)

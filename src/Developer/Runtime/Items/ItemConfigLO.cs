@@ -43,6 +43,8 @@ namespace Items
             get { return LaMgr.GetLa(m_Desc); }
             private set { m_Desc = value; }
         }
+        /// <summary>物品子类型</summary>
+        public ItemMinorType MinorType { get; private set; }
 
         public static ItemConfigLO ParseData(BinaryReader br)
         {
@@ -76,6 +78,7 @@ namespace Items
             }
             ret.UseRewards = UseRewardsTemp;
             ret.Desc = br.ReadString();
+            ret.MinorType = (ItemMinorType)Enum.Parse(typeof(ItemMinorType), br.ReadString());
             return ret;
         }
 

@@ -38,6 +38,14 @@ namespace Map
         public List<RewardLo> PassReward { get; private set; }
         /// <summary>使用地图</summary>
         public String Map { get; private set; }
+        /// <summary>城镇等级</summary>
+        public int Level { get; private set; }
+        /// <summary>队伍人数上限</summary>
+        public int TeamLimit { get; private set; }
+        /// <summary>立即拆除花费金币</summary>
+        public int DismantleCostGold { get; private set; }
+        /// <summary>看视频拆除奖励研究点</summary>
+        public int DismantleResearchReward { get; private set; }
 
         public static ExploreRuleLO ParseData(BinaryReader br)
         {
@@ -100,6 +108,10 @@ namespace Map
             {
                 ret.Map = null;
             }
+            ret.Level = br.ReadInt32();
+            ret.TeamLimit = br.ReadInt32();
+            ret.DismantleCostGold = br.ReadInt32();
+            ret.DismantleResearchReward = br.ReadInt32();
             return ret;
         }
 

@@ -200,7 +200,7 @@ public class CaveModel : Model<CaveModel, CaveModelEventType>
         switch(resultType)
         {
             case BattleResultType.GiveUp:
-            case BattleResultType.Defead:
+            case BattleResultType.Defeat:
                 {
                     RemoveCaveVo(id);
                     break;

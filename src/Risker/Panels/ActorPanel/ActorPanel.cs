@@ -127,23 +127,23 @@ public class ActorPanel : Panel, ICameraLockHandler
         long id = (long)args[0];
         ResetActor(id);
         m_EnergyTooltip.Type = TooltipType.Dynamic;
-        m_EnergyTooltip.m_DynamicDesc = GetProTips;
+        m_EnergyTooltip.DynamicDescFunc = GetProTips;
         m_EnergyTooltip.Args = new object[] { id, "Energy" };
 
         m_HealthTooltip.Type = TooltipType.Dynamic;
-        m_HealthTooltip.m_DynamicDesc = GetProTips;
+        m_HealthTooltip.DynamicDescFunc = GetProTips;
         m_HealthTooltip.Args = new object[] { id, "Health" };
 
         m_SatiationTooltip.Type = TooltipType.Dynamic;
-        m_SatiationTooltip.m_DynamicDesc = GetProTips;
+        m_SatiationTooltip.DynamicDescFunc = GetProTips;
         m_SatiationTooltip.Args = new object[] { id, "Satiation" };
 
         m_RecreationTooltip.Type = TooltipType.Dynamic;
-        m_RecreationTooltip.m_DynamicDesc = GetProTips;
+        m_RecreationTooltip.DynamicDescFunc = GetProTips;
         m_RecreationTooltip.Args = new object[] { id, "Recreation" };
 
         m_HappinessTooltip.Type = TooltipType.Dynamic;
-        m_HappinessTooltip.m_DynamicDesc = GetHappinessTips;
+        m_HappinessTooltip.DynamicDescFunc = GetHappinessTips;
         m_HappinessTooltip.Args = new object[] { id };
 
         base.Open(args);

@@ -10,7 +10,7 @@ public class HonorHallPanel : Panel
     GameObject m_CloseBg;
     GameObject m_CloseBtn;
     ToggleGroups<HonorHallToggleItem> m_Toggle;
-    List<Common.GameModeType> m_PageTypes;
+    List<GameModeType> m_PageTypes;
 
     GameModeType m_PageType;
 

@@ -1,3 +1,470 @@
+///动作状态类型
+public enum ActionStateType {
+	None,
+	Idle,
+	Fight,
+}
+
+///角色动作
+public enum ActionType {
+	Idle,
+	Walk,
+	Attack,
+	Hit,
+	Throw,
+	Reset,
+	ToIdle,
+	ToAttack,
+	ToFallDown,
+	UpIdle,
+	UpWalk,
+	DownIdle,
+	DownWalk,
+	AidWalk,
+	CarryWalk,
+	GunIdle,
+	GunWalk,
+	GunAttack,
+	ToGunAttack,
+	ResetGunAttack,
+	CloseWeaponIdle,
+	CloseWeaponWalk,
+	CloseWeaponAttack,
+	CloseWeaponHit,
+	ToCloseWeaponAttack,
+	ResetCloseWeaponAttack,
+}
+
+///角色心情类型
+public enum ActorFeelingType {
+	None,
+}
+
+///角色属性(兼属性更新事件)
+public enum ActorProType {
+	Null,
+	Hp,
+	HpMax,
+	HpRate,
+	Atk,
+	Def,
+	AtkRange,
+	AtkSpeed,
+	MoveSpeed,
+	WorkSpeed,
+	ResearchSpeed,
+	ShoppingSpeed,
+	Level,
+	Exp,
+	Gold,
+	Energy,
+	Health,
+	Satiation,
+	Recreation,
+	Happiness,
+	Home,
+	AtHome,
+	StateType,
+	IdleTime,
+	BattleIndex,
+	PackageAmount,
+	BattleEventAmount,
+	AidJobAmount,
+	ProduceJobAmount,
+	ResearchJobAmount,
+	WildEnemyHuntJobAmount,
+	AttackRangeEnemyAmount,
+	AttackRangeResidentAmount,
+	AttackRangeCenterBuildAmount,
+	AttackRangeCommonBuildAmount,
+	AttackRangeDefenseBuildAmount,
+	ViewRangeEnemyAmount,
+	ViewRangeResidentAmount,
+	ViewRangeCenterBuildAmount,
+	ViewRangeCommonBuildAmount,
+	ViewRangeDefenseBuildAmount,
+	IsUpgradeWeapon,
+	IsUpgradeHat,
+	IsUpgradeCoat,
+	IsUpgradeGlove,
+	IsUpgradeShoe,
+	IsUpgradeNecklace,
+	IsUpgradeRing,
+	WildEnemyOutOfBornRange,
+	VisitorShoppingValid,
+	VisitorShoppingEnough,
+	VisitorShoppingComplete,
+	VisitorReadyToLeave,
+	VisitorWaitBus,
+	VisitorArriveHotel,
+	VisitorBusToHotel,
+	VisitorBusLeaveTown,
+	UpdateBaseProEvent,
+	UpdateBattleProEvent,
+	UpdateEquipEvent,
+	UpdateBehavior,
+	BuffUpdate,
+	FallDown,
+}
+
+///角色类型
+public enum ActorType {
+	Risker,
+	Visitor,
+	VisitorBus,
+	WildEnemy,
+	BattleEnemy,
+	BattleBox,
+	CaveSpawnEnemy,
+}
+
+///广告模型事件
+public enum AdModelEventType {
+	Cached,
+}
+
+///广告代理事件
+public enum AdProxyEventType {
+	Cached,
+	Complete,
+	Cancel,
+	Invalid,
+}
+
+///广告代理类型
+public enum AdProxyType {
+	DefaultAdProxy,
+	AdmobAdProxy,
+	PangolinAdProxy,
+}
+
+///广告场景类型
+public enum AdStageType {
+	Dismantle,
+	Rename,
+	Reskin,
+	DailySupplyReward,
+	ReLoginReward,
+}
+
+///弹窗类型
+public enum AlertPanelType {
+	Alert,
+	YesOrNo,
+	Video,
+	FreeVideo,
+}
+
+///统计事件
+public enum AnalyzeEventType {
+	TryToPlayVideo,
+	NoneVideo,
+	ShowVideoSucceeded,
+	ShowVideoFailed,
+	ShowVideoComplete,
+	InitializePayStart,
+	InitializePayComplete,
+	InitializePayFailed,
+	AskToPayItem,
+	PayItemSucceed,
+	PayItemFailed,
+	PayItemInvalid,
+}
+
+///应用平台
+public enum AppPlatformType {
+	None,
+	PC,
+	AppStore,
+	MacAppStore,
+	IOS_CN,
+	IOS_EN,
+	Android_CN,
+	Android_EN,
+}
+
+///寻路节点状态
+public enum AStarNodeState {
+	None,
+	Walkable,
+	Buildable,
+	Disable,
+	HasBeenBuilt,
+	HasSundries,
+}
+
+///寻路搜索方式
+public enum AStarSearchType {
+	Plus,
+}
+
+///战斗事件
+public enum BattleEventType {
+	ProgressUpdate,
+	LogUpdate,
+	Finished,
+}
+
+///战斗数字事件
+public enum BattleMathType {
+	Complete,
+}
+
+///战斗结果
+public enum BattleResultType {
+	Victory,
+	Defeat,
+	Draw,
+	TimeOver,
+	GiveUp,
+	Cancel,
+}
+
+///战斗类型
+public enum BattleType {
+	Explore,
+	Cave,
+	ToTown,
+}
+
+///行为事件
+public enum BehaviourEventType {
+	Complete,
+	Break,
+}
+
+///行为类型
+public enum BehaviourType {
+	MoveToBuild,
+	EntryBuild,
+	ExitBuild,
+	InitUpgradeEquip,
+	BuyEquip,
+	InitBuyUseItem,
+	BuyAndUseItem,
+	InitGoHomeInfo,
+	TakeRest,
+	InitProduceJobInfo,
+	MoveToMaterialBuild,
+	EntryMaterialBuild,
+	TakeMaterial,
+	ExitMaterialBuild,
+	Produce,
+	InitResearchJobInfo,
+	Research,
+	InitAidInfo,
+	MoveToActor,
+	CarryActor,
+	ThrowActorToBuild,
+	RestAtHome,
+	Stroll,
+	Wait,
+	WaitFew,
+	Wait1S,
+	Faint,
+	ToIdleActionState,
+	ToFightActionState,
+	ChangeToIdleState,
+	WildEnemyWait,
+	WildEnemyPatrol,
+	WildEnemyBackToPatrol,
+	SeachWildEnemy,
+	AttackEnemy,
+	MoveToViewRangeEnemy,
+	InitGotoBattle,
+	WaitTeammate,
+	TeamGo,
+	MoveToBattleEntryPosition,
+	EntryBattle,
+	BattleGoForward,
+	MoveToBattleRangeEnemy,
+	MoveToPosition,
+	InitVisitorBusToHotelInfo,
+	InitVisitorBusLeaveTownInfo,
+	BusUnloadVisitors,
+	BusVisitorComplete,
+	InitVisitorShoppingInfo,
+	SetShoppingEnough,
+	VisitorShopping,
+	VisitorRestAtHotel,
+	VisitorEntryBus,
+}
+
+///BUFF触发事件
+public enum BuffEventType {
+}
+
+///BUFF更新
+public enum BuffUpdateType {
+	Update,
+	Complete,
+}
+
+///建筑模型事件
+public enum BuildModelEventType {
+	AddBuild,
+	RemoveBuild,
+	AmountUpdate,
+	CapacityUpdate,
+	BuildUnlockUpdate,
+	ProduceUnlockUpdate,
+	PreviewStateUpdate,
+	PreviewCostUpdate,
+}
+
+///建筑页签
+public enum BuildPageType {
+	Base,
+	Produce,
+	Live,
+	Shop,
+	Defence,
+	Other,
+}
+
+///建筑类型
+public enum BuildType {
+	Null,
+	Home,
+	Hotel,
+	Road,
+	Decorate,
+	Research,
+	Recruit,
+	Rally,
+	Cave,
+	Grave,
+	Body,
+	Wall,
+	ArrowTower,
+	CannonTower,
+	GunTower,
+	Dismantle,
+	Move,
+	Repair,
+}
+
+///建筑更新事件
+public enum BuildUpdateType {
+	CapacityUpdate,
+	ExportUpdate,
+	BindWorkerUpdate,
+	HotelConnectionUpdate,
+	CoolTimeStart,
+	HpRate,
+}
+
+///相机事件
+public enum CameraEventType {
+	TransitionStart,
+	TransitionComplete,
+}
+
+///洞穴刷怪事件
+public enum CaveEnemySpawnEventType {
+	Remove,
+}
+
+///洞穴模型事件
+public enum CaveModelEventType {
+	Start,
+	Complete,
+}
+
+///防御建筑属性
+public enum DefenseBuildProType {
+	Hp,
+	Atk,
+	Def,
+	Maintain,
+	Repair,
+}
+
+///防御建筑类型
+public enum DefenseBuildType {
+	Common,
+	Wall,
+	ArrowTower,
+	CannonTower,
+	GunTower,
+}
+
+///防御模型事件
+public enum DefenseModelEventType {
+	Upgrade,
+}
+
+///方向
+public enum DirectionType {
+	RightDown,
+	LeftDown,
+	RightUp,
+	LeftUp,
+	NS,
+	WE,
+}
+
+///探索模型事件
+public enum ExploreModelEventType {
+	Start,
+	Complete,
+}
+
+///探索点事件类型
+public enum ExplorePointEventType {
+	Enemy,
+	Box,
+	Boss,
+}
+
+///阵营
+public enum ForceType {
+	All,
+	Friend,
+	Enemy,
+}
+
+///增益类型
+public enum GainType {
+	Normal,
+	Good,
+	Bad,
+}
+
+///游戏难度
+public enum GameModeType {
+	Easy,
+	Normal,
+	Hard,
+	Hell,
+}
+
+///引导模型事件
+public enum GuideModelEventType {
+	Update,
+}
+
+///引导目标类型
+public enum GuideTargetType {
+	None,
+	UI,
+	World,
+}
+
+///血条显示类型
+public enum HpBarType {
+	AlwaysShow,
+	AlwaysHide,
+	Normal,
+	UnFlush,
+}
+
+///网络请求事件
+public enum HttpEventType {
+	Complete,
+	Error,
+}
+
 ///想法状态类型
 public enum IdeaStateType {
 	Null,
@@ -10,6 +477,8 @@ public enum IdeaStateType {
 	WildEnemy,
 	Visitor,
 	VisitorBus,
+	LeaveHome,
+	CaveSpawnEnemy,
 }
 
 ///想法更新
@@ -17,6 +486,12 @@ public enum IdeaUpdateEventType {
 	Update,
 	Cancel,
 	Complete,
+}
+
+///建造拖动方式
+public enum InputBuildDragMode {
+	Mouse,
+	Camera,
 }
 
 ///输入
@@ -34,6 +509,30 @@ public enum InputType {
     RoadPreview,
     /// 拆除预览
     DismantlePreview,
+    /// 建筑移动
+    BuildMove,
+    /// 修理
+    Repair,
+    /// 城墙预览
+    WallPreview,
+}
+
+///IP地址类型
+public enum IpAddressType {
+	IPv4,
+	IPv6,
+}
+
+///物品子类型
+public enum ItemMinorType {
+	MeleeWeapon,
+	GunWeapon,
+	BombWeapon,
+}
+
+///物品品质
+public enum ItemQuality {
+	Common = (int)QualityType.White,
 }
 
 ///物品类型
@@ -51,6 +550,8 @@ public enum ItemType {
 	Recreation,///娱乐度
 	Other,///其它
 	All,
+	Belt,///腰带
+	Cloak,///披风
 	Null = 99,
 }
 
@@ -62,6 +563,8 @@ public enum JobType {
     Produce,
     /// 接待
     Visitor,
+    /// 洞穴
+    Cave,
 }
 
 ///语言种类
@@ -72,6 +575,11 @@ public enum LanguageType {
     English,
     /// 西班牙文
     Spanish,
+}
+
+///Unity层
+public enum LayerEnum {
+	UI = 5,
 }
 
 ///界面层级
@@ -85,6 +593,7 @@ public enum LayerType {
 	Tooltip = 6000,
 	PopTips = 6000,
 	Post = 7000,
+	UI = 8000,
 }
 
 ///地图事件
@@ -122,6 +631,29 @@ public enum NatureFixType {
 	AddIdea,
 	FixPro,
 	FixReward,
+}
+
+///网络记录模型事件
+public enum NetRecordModelEventType {
+}
+
+///付费商品
+public enum PayItemType {
+	SkipAd,
+	MoreOfflineReward,
+}
+
+///商店页签
+public enum PayStorePageType {
+	Common,
+	Gem,
+}
+
+///付费商品类型
+public enum PaySubType {
+	Consumable,
+	NonConsumable,
+	Subscription,
 }
 
 ///玩家BUFF数据事件
@@ -247,6 +779,15 @@ public enum ResearchPageType {
 	Ability,
 }
 
+///居民页签
+public enum ResidentPageType {
+	Ability,
+	Property,
+	Survival,
+	Nature,
+	Equip,
+}
+
 ///资源类型
 public enum ResourceType {
 	Prefab,
@@ -273,6 +814,23 @@ public enum RewardPopType {
     Level,
     ///研究度
     Research,
+    EquipMelee,
+    EquipGun,
+    EquipBomb,
+    EquipHat,
+    EquipCoat,
+    EquipGlove,
+    EquipShoe,
+    EquipNecklace,
+    EquipRing,
+    BreakGun,
+    BreakBomb,
+    BreakHat,
+    BreakCoat,
+    BreakGlove,
+    BreakShoe,
+    BreakNecklace,
+    BreakRing,
 }
 
 /// 奖励目标类型
@@ -405,6 +963,16 @@ public enum TagType {
 	InputBuild,
 }
 
+///角色标签
+public static class ActorTag {
+	public const string InputActor = nameof(TagType.InputActor);
+}
+
+///建筑标签
+public static class BuildTag {
+	public const string InputBuild = nameof(TagType.InputBuild);
+}
+
 ///任务事件
 public enum TaskModelEvent {
 	Update,
@@ -424,6 +992,7 @@ public enum TextureSubFolderName {
 	BattleStages,
 	Towns,
 	PushRewards,
+	PayStore,
 }
 
 ///瓦片规则边界类型
@@ -449,6 +1018,60 @@ public enum TimePartType {
 	Update,
 }
 
+///红点提示类型
+public enum TipEventType {
+	ImmigrantsUpdate,
+}
+
+///红点提示模型事件
+public enum TipModelEventType {
+	Update,
+	NewBuild,
+	NewProduct,
+}
+
+///居民列表排序属性
+public enum TitlePropertyType {
+	Null,
+	Id,
+	Level,
+	State,
+	Hp,
+	Atk,
+	Def,
+	MoveSpeed,
+	WorkSpeed,
+	ResearchSpeed,
+	Gold,
+	Energy,
+	Health,
+	Satiation,
+	Recreation,
+	Happiness,
+	BattleAbility,
+	ExploreAbility,
+	ResearchAbility,
+	WorkAbility,
+	Nature1,
+	Nature2,
+	Nature3,
+	Weapon,
+	Hat,
+	Coat,
+	Glove,
+	Shoe,
+	Necklace,
+	Ring,
+}
+
+///排序方式
+public enum TitleSortingType {
+	Null,
+	Normal,
+	Upper,
+	Lower,
+}
+
 ///提示类型
 public enum TooltipType {
     /// 文本
@@ -467,6 +1090,13 @@ public enum TownDirType {
 	North,
 }
 
+///小镇信息页签
+public enum TownInfoPageType {
+	Info,
+	DayReport,
+	WeekReport,
+}
+
 ///UI事件
 public enum UIEventType {
     /// 打开
@@ -475,6 +1105,17 @@ public enum UIEventType {
     Close,
     /// 动画更新
     AnimationUpdate,
+}
+
+///单位类型
+public enum UnitType {
+	All,
+	Risker,
+	Visitor,
+	VisitorBus,
+	CenterBuild,
+	CommonBuild,
+	DefenseBuild,
 }
 
 ///数据更新类型
@@ -493,6 +1134,11 @@ public enum UserModelEventType {
 	DateHourUpdate,
 	MusicEnabledUpdate,
 	SoundEnabledUpdate,
+	PayInfoUpdate,
+	ReportLogUpdate,
+	RiskerConsumeLogUpdate,
+	VisitorConsumeLogUpdate,
+	KillCountLogUpdate,
 }
 
 ///游客模型事件
@@ -518,4 +1164,5 @@ public enum WildEnemyModelEvent {
 	Add,
 	Remove,
 	KillWaveUpdate,
+	Warning,
 }

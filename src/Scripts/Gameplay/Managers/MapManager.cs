@@ -107,7 +107,7 @@ public class MapManager : Singleton<MapManager> {
                         } else {
                             t.Node.Type = AStarNodeState.HasBeenBuilt;
                         }
-                    } else if(t.PartType == MapPartType.None && t.RuleType == TileRuleType.Grass) {
+                    } else if(t.PartType == MapPartType.Enabled && t.RuleType == TileRuleType.Grass) {
                         t.Node.Type = AStarNodeState.Buildable;
                     } else {
                         t.Node.Type = AStarNodeState.Walkable;
@@ -128,8 +128,8 @@ public class MapManager : Singleton<MapManager> {
             int len = resident.Count;
             for(int i = 0; i < len; i++) {
                 RiskerVo vo = Model<RiskerModel, RiskerModelEvent>.Instance.GetRiskerVo(resident[i]);
-                if(vo.IdeaType == IdeaStateType.None ||
-                    vo.IdeaType == IdeaStateType.Stroll ||
+                if(vo.IdeaType == IdeaStateType.Null ||
+                    vo.IdeaType == IdeaStateType.Idle ||
                     vo.IdeaType == IdeaStateType.LeaveHome ||
                     vo.IdeaType == IdeaStateType.Reset) {
 
@@ -450,7 +450,7 @@ public class MapManager : Singleton<MapManager> {
             List<MapPartVo> list = Model<MapModel, MapModelEventType>.Instance.MapVo.MapParts;
             int len = list.Count;
             for(int i = 0; i < len; i++) {
-                if(list[i].Type == MapPartType.None) {
+                if(list[i].Type == MapPartType.Enabled) {
                     count += 1;
                 }
             }

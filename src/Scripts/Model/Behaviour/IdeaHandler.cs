@@ -123,7 +123,7 @@ public class IdeaHandler : IPoolInstance
         Singleton<LogMgr>.Instance.Log("【" + m_Actor.Name + m_Actor.Id + "】想法完成。" + parser.Idea);
 
         // 看是否有后续想法需要继续执行(优先级低于角色正在执行的想法的话执行会被丢弃)
-        IdeaStateType nextIdeaStateType = (IdeaStateType)(args != null ? (IdeaStateType)args : IdeaStateType.Empty);
+        IdeaStateType nextIdeaStateType = (IdeaStateType)(args != null ? (IdeaStateType)args : IdeaStateType.Null);
 
         // 有反馈需要等想法结束后再反馈
         ClearPopRewardTimer();
@@ -163,7 +163,7 @@ public class IdeaHandler : IPoolInstance
 
         m_CurrentIdeaParser = null;
         // 看是否有后续想法需要继续执行(优先级低于角色正在执行的想法的话执行会被丢弃)
-        if (nextIdeaStateType != IdeaStateType.Empty)
+        if (nextIdeaStateType != IdeaStateType.Null)
         {
             m_Actor.IdeaStateType = nextIdeaStateType;
         }

@@ -78,7 +78,7 @@ public class IdeaParser : EventListener<IdeaUpdateEventType>, IPoolInstance, ICo
                     parser.AddEventListener(BehaviourEventType.Complete, BehaviourCompleteHandler);
                 }
                 // 想法属性更新监听
-                if (ProType != ActorProType.None)
+                if (ProType != ActorProType.Null)
                 {
                     m_Actor.AddEventListener(ProType, CareProUpdateHandler);
                 }
@@ -160,7 +160,7 @@ public class IdeaParser : EventListener<IdeaUpdateEventType>, IPoolInstance, ICo
             m_Vo.Recover();
             m_BehaviourParser = null;
 
-            if (nextIdeaStateType != IdeaStateType.Empty)
+            if (nextIdeaStateType != IdeaStateType.Null)
             {
                 m_Actor.IdeaStateType = nextIdeaStateType;
             } 
@@ -181,7 +181,7 @@ public class IdeaParser : EventListener<IdeaUpdateEventType>, IPoolInstance, ICo
                 m_Vo.Recover();
                 m_BehaviourParser = null;
 
-                if (nextIdeaStateType != IdeaStateType.Empty)
+                if (nextIdeaStateType != IdeaStateType.Null)
                 {
                     DispatchEvent(IdeaUpdateEventType.Complete, nextIdeaStateType);
                 }
@@ -328,7 +328,7 @@ public class IdeaParser : EventListener<IdeaUpdateEventType>, IPoolInstance, ICo
         }
         if (m_Actor != null)
         {
-            if (ProType != ActorProType.None)
+            if (ProType != ActorProType.Null)
             {
                 m_Actor.RemoveEventListener(ProType, CareProUpdateHandler);
             }

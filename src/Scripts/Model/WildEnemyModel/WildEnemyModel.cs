@@ -218,7 +218,7 @@ public class WildEnemyModel: Model <WildEnemyModel, WildEnemyModelEvent>
             {
                 whiteParts.Add(part);
             } 
-            else if(part.Type == MapPartType.Enable)
+            else if(part.Type == MapPartType.Enabled)
             {
                 lockedParts.Add(part);
             }

@@ -43,7 +43,7 @@ public class CommonInputHandler : BaseInputHandler
                         if (actorItem != null)
                         {
                             IActor actor = Singleton<MapManager>.Instance.GetActor(actorItem.Id);
-                            if (actor.ActorType != ActorType.Contract)
+                            if (actor.ActorType != ActorType.Risker)
                             {
                                 if (actor.ActorType == ActorType.Visitor)
                                 {

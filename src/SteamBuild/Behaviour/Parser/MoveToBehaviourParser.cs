@@ -27,7 +27,7 @@ public class MoveToBehaviourParser : BaseActorBehaviourParser, IUpdate, IDrawGiz
     {
         if (m_Path.Count > 0)
         {
-            if (m_Actor.Vo.Type == ActorType.RESIDENT)
+            if (m_Actor.Vo.Type == ActorType.Risker)
             {
                 if ((m_Actor as ResidentActor).IsCarryingActor())
                 {

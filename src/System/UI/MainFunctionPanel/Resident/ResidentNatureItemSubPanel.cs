@@ -96,9 +96,9 @@ public class ResidentNatureItemSubPanel : SubPanel
 
             m_NameText.text = ra.Name;
             m_LevelText.text = ra.Level.ToString();
-            Actor.NatureConfigLO cfg0 = ra.Natures[0];
-            Actor.NatureConfigLO cfg1 = ra.Natures[1];
-            Actor.NatureConfigLO cfg2 = ra.Natures[2];
+            Actor.NatureConfigLO cfg0 = Actor.NatureConfigLO.Get(ra.Natures[0]);
+            Actor.NatureConfigLO cfg1 = Actor.NatureConfigLO.Get(ra.Natures[1]);
+            Actor.NatureConfigLO cfg2 = Actor.NatureConfigLO.Get(ra.Natures[2]);
 
             m_NatureText_1.text = cfg0.Name;
             m_NatureText_1.color = GetNatureColor(cfg0);

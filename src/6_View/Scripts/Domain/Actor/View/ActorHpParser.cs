@@ -52,7 +52,7 @@ public class ActorHpParser : IPoolInstance
         }
 
         if(!isInit)
-        if(m_Type == HpBarType.ShowWhenDamage)
+        if(m_Type == HpBarType.Normal)
         {
             UpdateTimeHandler();
             m_Root.SetActive(true);
@@ -115,7 +115,7 @@ public class ActorHpParser : IPoolInstance
 
     private void HideHandler()
     {
-        if(Type == HpBarType.ShowWhenDamage)
+        if(Type == HpBarType.Normal)
         {
             m_Root.SetActive(false);
         }

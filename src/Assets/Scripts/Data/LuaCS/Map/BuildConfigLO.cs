@@ -39,6 +39,10 @@ namespace Map
         private string m_Desc;
         public string Desc { get { return LaMgr.GetLa(m_Desc); } private set{m_Desc = value;}}
 
+        public string Panel { get; private set; }
+
+        public bool IsRepair { get; private set; }
+
         public static BuildConfigLO ParseData(BinaryReader br)
         {
             BuildConfigLO back = new BuildConfigLO();
@@ -90,6 +94,9 @@ namespace Map
             back.PrefabName = br.ReadString();
             if (string.IsNullOrEmpty(back.PrefabName)) back.PrefabName = null;
             back.Desc = br.ReadString();
+            back.Panel = br.ReadString();
+            if (string.IsNullOrEmpty(back.Panel)) back.Panel = null;
+            back.IsRepair = br.ReadBoolean();
             return back;
         }
 

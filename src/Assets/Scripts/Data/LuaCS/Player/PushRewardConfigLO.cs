@@ -26,6 +26,8 @@ namespace Player
 
         public string Desc { get; private set; }
 
+        public AdStageType AdStageType { get; private set; }
+
         public static PushRewardConfigLO ParseData(BinaryReader br)
         {
             PushRewardConfigLO back = new PushRewardConfigLO();
@@ -61,6 +63,10 @@ namespace Player
             if (string.IsNullOrEmpty(back.Texture)) back.Texture = null;
             back.Desc = br.ReadString();
             if (string.IsNullOrEmpty(back.Desc)) back.Desc = null;
+            {
+                AdStageType result = (AdStageType)System.Enum.Parse(typeof(AdStageType), br.ReadString());
+                back.AdStageType = result;
+            }
             return back;
         }
 

@@ -60,7 +60,7 @@ public class CaveEnemySpawner : EventListener<CaveEnemySpawnEventType>, IPoolIns
     {
         EnemyVo vo = Model<BattleModel, BaseModelEvent>.Instance.GetEnemyVo(m_RuleLo.EnemyLevel, m_EnemyTemplateLo.SkinPath, "CaveSpawnEnemy", m_EnemyTemplateLo.IsReverse, m_EnemyTemplateLo.AtkRange);
         vo.Name = "CaveSpawnEnemy";
-        vo.Type = UnitType.CaveSpawnEnemy;
+        vo.Type = ActorType.CaveSpawnEnemy;
         vo.ForceType = ForceType.Enemy;
         vo.IdeaType = IdeaStateType.CaveSpawnEnemy;
         vo.SkinVo.Name = vo.Name;

@@ -54,7 +54,7 @@ public class ResearchPanel : Panel
             var lor = dictionary.GetEnumerator();
             while (lor.MoveNext())
             {
-                if (lor.Current.Value.PageType==ResearchPageType.None)
+                if (lor.Current.Value.PageType==ResearchPageType.Null)
                 {
                     continue;
                 }

@@ -232,7 +232,7 @@ public class BuildModel : Model<BuildModel,BuildModelEventType>
                     ANode node = Singleton<MapManager>.Instance.GetNode(i,j);
                     if (node != null && !Singleton<MapManager>.Instance.IsUnknown(node.IsoPosition))
                     {
-                        node.Type = proxy.Lo.Type == BuildType.Decorate || proxy.Lo.Type == BuildType.Cave ? AStarNodeState.NonSmart : AStarNodeState.ForbidBuild;
+                        node.Type = proxy.Lo.Type == BuildType.Decorate || proxy.Lo.Type == BuildType.Cave ? AStarNodeState.HasSundries : AStarNodeState.HasBeenBuilt;
                         Singleton<MapManager>.Instance.RefreshTiles(i,j);
                     }
                 }

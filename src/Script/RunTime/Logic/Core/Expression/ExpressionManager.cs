@@ -210,7 +210,7 @@ public class ExpressionManager : Singleton<ExpressionManager>
 
     private object IsBuildingModel(object[] args)
     {
-        if (Singleton<InputManager>.Instance.Type != InputType.Other)
+        if (Singleton<InputManager>.Instance.Type != InputType.Common)
         {
             return true;
         }

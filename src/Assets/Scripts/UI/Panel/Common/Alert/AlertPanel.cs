@@ -53,6 +53,7 @@ public class AlertPanel : Panel
     {
         m_Type = (AlertPanelType)args[0];
         m_InfoStr = (string)args[1];
+        m_InfoText.alignment = (TextAnchor)args[2];
 
         Refresh();
 
@@ -171,11 +172,29 @@ public class AlertPanel : Panel
 
     public static AlertPanel Alert(AlertPanelType type, string info)
     {
+        return Alert(type, info, TextAnchor.MiddleCenter);
+    }
+
+    public static AlertPanel Alert(AlertPanelType type, string info, TextAnchor anchor)
+    {
         if (UIManager.Instance.IsOpen(typeof(AlertPanel)))
         {
             UIManager.Instance.Close(typeof(AlertPanel), false);
         }
 
-        return UIManager.Instance.Open(typeof(AlertPanel), LayerType.PopPanel, type,info) as AlertPanel;
+        return UIManager.Instance.Open(typeof(AlertPanel), LayerType.PopPanel, type, info, anchor) as AlertPanel;
+    }
+
+    public static AlertPanel Alert(AlertArgs args)
+    {
+        return Alert(args.Type, args.ContentText, args.TextAnchor);
+    }
+
+    /// <summary>
+    /// 支付确认弹窗
+    /// </summary>
+    public static AlertPanel AlertPay(string info, string price, TextAnchor anchor)
+    {
+        return Alert(AlertPanelType.YesOrNo, info + "\n" + price, anchor);
     }
 }

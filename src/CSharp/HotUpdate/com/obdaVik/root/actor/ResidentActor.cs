@@ -234,7 +234,7 @@ public abstract class ResidentActor : BaseActor
         var equip = m_Equips[0];
         if (equip != null && equip.Lo.Skin > 0)
         {
-            SkinConfigLO skin = SkinConfigLO.Get(equip.Lo.Skin);
+            Actor.SkinConfigLO skin = Actor.SkinConfigLO.Get(equip.Lo.Skin);
             skinVo.OverlySkins.Add(skin.Type, skin.id);
             skinVo.IsMelee = GetUsingEquipFixPro(ActorProType.AtkRange) <= 1;
         }

@@ -51,7 +51,7 @@ public class ProduceJobParser : BaseJobParser
 
         if (m_ProduceTaskLo.NeedItem > 0)
         {
-            if (Model<ItemModel>.Instance.GetItemFromBuild(m_ProduceTaskLo.NeedItem, m_ProduceTaskLo.NeedItemAmount, m_Proxy.IsoPosition) == null)
+            if (Model<ItemModel, BaseModelEvent>.Instance.GetItemFromBuild(m_ProduceTaskLo.NeedItem, m_ProduceTaskLo.NeedItemAmount, m_Proxy.IsoPosition) == null)
             {
                 return false;
             }
@@ -65,11 +65,11 @@ public class ProduceJobParser : BaseJobParser
     {
         if (Vo.CooldownTime <= 0 && m_ProduceTaskLo != null && Vo.BindWorkers.Count <= 0 && m_Proxy.HasValidCapacity() && m_NowWorker <= 0)
         {
-            Model<JobModel>.Instance.AddJobCache(JobType.Produce, m_Proxy);
+            Model<JobModel, BaseModelEvent>.Instance.AddJobCache(JobType.Produce, m_Proxy);
         }
         else
         {
-            Model<JobModel>.Instance.RemoveJobCache(JobType.Produce, m_Proxy);
+            Model<JobModel, BaseModelEvent>.Instance.RemoveJobCache(JobType.Produce, m_Proxy);
         }
     }
 
@@ -117,7 +117,7 @@ public class ProduceJobParser : BaseJobParser
 
                 if (m_ProduceTaskLo.Rewards != null && m_ProduceTaskLo.Rewards.Count > 0)
                 {
-                    var rewardList = Model<RewardModel>.Instance.GetRewardList(m_ProduceTaskLo.Rewards, 1.0f);
+                    var rewardList = Model<RewardModel, BaseModelEvent>.Instance.GetRewardList(m_ProduceTaskLo.Rewards, 1.0f);
                     if (rewardList != null)
                     {
                         if (m_ProduceTaskLo.Type == ProduceType.Research)

@@ -207,8 +207,7 @@ public class RiskerHeadSkin : IHeadSkin
         case SkinType.Eyes:
         case SkinType.Brow:
         case SkinType.Headwear:
-        case SkinType.HairFront:
-        case SkinType.HairBack:
+        case SkinType.Hair:
             return true;
         }
         return false;

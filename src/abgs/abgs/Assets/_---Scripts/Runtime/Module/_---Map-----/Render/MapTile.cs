@@ -131,7 +131,7 @@ public class MapTile : MonoBehaviour
             // 隐藏
             gameObject.SetActive(false);
         }
-        else if (PartType == MapPartType.Normal)
+        else if (PartType == MapPartType.Enabled)
         {
             gameObject.SetActive(true);
             m_GrayFx.enabled = false;

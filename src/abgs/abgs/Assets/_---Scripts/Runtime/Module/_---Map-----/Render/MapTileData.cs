@@ -117,7 +117,7 @@ public class MapTileData : ScriptableObject
                         var careType = rule.CareTypes[j];
                         var tileIsoPosition = isoPosition + direction;
                         var tile =  map.GetTile(tileIsoPosition.x, tileIsoPosition.y);
-                        if (careType == TileRuleCareType.CareTile)
+                        if (careType == TileRuleCareType.CareSame)
                         {
                             if (tile == null || tile.RuleType != RuleType)
                             {

@@ -1,0 +1,8 @@
+using UnityEngine.UI;
+
+/// <summary>
+/// 游戏按钮
+/// </summary>
+public class GameButton : Button
+{
+}
