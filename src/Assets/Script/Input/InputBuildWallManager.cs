@@ -95,7 +95,7 @@ public class BuildWallManager : Singleton<BuildWallManager>, IInputHandler
         UpdateManager.Instance.Pause();
         var screenCenterPosition = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0);
         Vector2Int centerPosition = MapManager.Instance.GetIsoPositionFromMousePosition(screenCenterPosition);
-        ANode node = Model<MapModel, MapModelEventType>.Instance.GetNode(centerPosition);
+        ANode node = Singleton<MapManager>.Instance.GetNode(centerPosition);
         if (node == null || !node.Buildable)
         {
             Vector2Int validPosition = MapManager.Instance.GetValidBuildIsoPosition(centerPosition, true);
@@ -159,7 +159,7 @@ public class BuildWallManager : Singleton<BuildWallManager>, IInputHandler
                 FillPreviewRoad(m_StartFillRoadIsoPosition, m_CurMoveIsoPosition);
             }
 
-            ANode node = Model<MapModel, MapModelEventType>.Instance.GetNode(m_CurMoveIsoPosition);
+            ANode node = Singleton<MapManager>.Instance.GetNode(m_CurMoveIsoPosition);
             if (node == null)
             {
                 m_DraggingProxy.gameObject.SetActive(false);
@@ -218,7 +218,7 @@ public class BuildWallManager : Singleton<BuildWallManager>, IInputHandler
         int dy = endIsoPosition.y - startIsoPosition.y;
         List<ANode> tempRoads = new List<ANode>();
         ANode startNode =
-            Model<MapModel, MapModelEventType>.Instance.GetNode(startIsoPosition);
+            Singleton<MapManager>.Instance.GetNode(startIsoPosition);
         if (startNode != null)
         {
             tempRoads.Add(startNode);
@@ -237,7 +237,7 @@ public class BuildWallManager : Singleton<BuildWallManager>, IInputHandler
                 dx -= delx;
                 tempPosition.x += delx;
                 ANode targetNode =
-                    Model<MapModel, MapModelEventType>.Instance.GetNode(
+                    Singleton<MapManager>.Instance.GetNode(
                         startIsoPosition + tempPosition);
                 if (targetNode != null)
                 {
@@ -255,7 +255,7 @@ public class BuildWallManager : Singleton<BuildWallManager>, IInputHandler
                 dy -= dely;
                 tempPosition.y += dely;
                 ANode targetNode =
-                    Model<MapModel, MapModelEventType>.Instance.GetNode(
+                    Singleton<MapManager>.Instance.GetNode(
                         startIsoPosition + tempPosition);
                 if (targetNode != null)
                 {
@@ -275,7 +275,7 @@ public class BuildWallManager : Singleton<BuildWallManager>, IInputHandler
                 dy -= dely;
                 tempPosition.y += dely;
                 ANode targetNode =
-                    Model<MapModel, MapModelEventType>.Instance.GetNode(
+                    Singleton<MapManager>.Instance.GetNode(
                         startIsoPosition + tempPosition);
                 if (targetNode != null)
                 {
@@ -293,7 +293,7 @@ public class BuildWallManager : Singleton<BuildWallManager>, IInputHandler
                 dx -= delx;
                 tempPosition.x += delx;
                 ANode targetNode =
-                    Model<MapModel, MapModelEventType>.Instance.GetNode(
+                    Singleton<MapManager>.Instance.GetNode(
                         startIsoPosition + tempPosition);
                 if (targetNode != null)
                 {
@@ -421,7 +421,7 @@ public class BuildWallManager : Singleton<BuildWallManager>, IInputHandler
             {
                 //如果是Buildable状态，会建造
                 ANode node =
-                    Model<MapModel, MapModelEventType>.Instance.GetNode(
+                    Singleton<MapManager>.Instance.GetNode(
                         m_DraggingProxy.IsoPosition);
                 if (node != null && node.Buildable)
                 {
@@ -480,7 +480,7 @@ public class BuildWallManager : Singleton<BuildWallManager>, IInputHandler
                     ClearTempRoads(false);
                 }
 
-                ANode node = Model<MapModel, MapModelEventType>.Instance.GetNode(pos);
+                ANode node = Singleton<MapManager>.Instance.GetNode(pos);
                 if (node == null)
                 {
                     m_DraggingProxy.gameObject.SetActive(false);

@@ -224,7 +224,7 @@ public class RepairManager : Singleton<RepairManager>, IInputHandler
             m_LastSelectBuild = null;
         }
 
-        ANode node = Model<MapModel, MapModelEventType>.Instance.GetNode(pos);
+        ANode node = Singleton<MapManager>.Instance.GetNode(pos);
         if (node == null)
         {
             m_DraggingProxy.gameObject.SetActive(false);

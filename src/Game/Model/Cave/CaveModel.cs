@@ -257,7 +257,7 @@ public class CaveModel : Model<CaveModel, CaveModelEventType>
     }
     public override void SaveCacheData()
     {
-        Singleton<UserCacheMananger>.Instance.SaveCache(this.ModelName, modelVo: this.m_ModelVo);
+        Singleton<UserCacheMananger>.Instance.SaveCache(this.ModelName, null, this.m_ModelVo);
     }
     public override void ClearCacheData()
     {

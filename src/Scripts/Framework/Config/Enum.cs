@@ -292,6 +292,12 @@ public enum BehaviourType {
 
 ///BUFF触发事件
 public enum BuffEventType {
+	Energy,
+	Health,
+	Satiation,
+	Recreation,
+	Happiness,
+	AnyFriendDie,
 }
 
 ///BUFF更新

@@ -83,7 +83,7 @@ public class ImmigrantActorSubPanel : SubPanel
             if (m_Skin == null)
             {
                 m_Skin = Singleton<PoolManager>.Instance.Impl<ResidentActorSkin>();
-                m_Skin.Init(vo.SkinVo, PrefabSubFolderName.ActorSkinRoots, m_ActorTransform);
+                m_Skin.Init((ResidentSkinVo)vo.SkinVo, PrefabSubFolderName.ActorSkinRoots, m_ActorTransform);
                 m_Skin.Scale = 40f;
                 m_Skin.Layer = 5; // Actor Layer Is 5,see Unity Layer Setting!!!
                 m_Skin.SortLayerName = m_SortLayerName;

@@ -30,7 +30,7 @@ public abstract class BaseWildEnemyMoveToViewRangeBehaviourParser : MoveToBehavi
         base.Execute();
 
         {
-            IUnit target = Singleton<MapManager>.Instance.GetUnit(m_SelectEnemyId);
+            IUnit target = Singleton<MapManager>.Instance.GetActor(m_SelectEnemyId);
 
             if (target == null || target.IsDead)
             {

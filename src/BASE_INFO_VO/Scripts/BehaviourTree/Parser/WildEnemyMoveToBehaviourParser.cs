@@ -57,7 +57,7 @@ public class WildEnemyMoveToBehaviourParser : MoveToBehaviourParser
             {
                 Vector2Int iso = Singleton<MapManager>.Instance.GetIsoPosition(cur);
 
-                var node = Model<MapModel, MapModelEventType>.Instance.GetNode(iso);
+                var node = Singleton<MapManager>.Instance.GetNode(iso);
 
                 if (!nodes.Contains(node))
                 {

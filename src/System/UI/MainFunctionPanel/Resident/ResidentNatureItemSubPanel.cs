@@ -78,7 +78,7 @@ public class ResidentNatureItemSubPanel : SubPanel
 
     private void UpdateActorInfo()
     {
-        ResidentActor ra = Singleton<MapManager>.Instance.GetUnit<ResidentActor>(m_Vo.Id);
+        ResidentActor ra = Singleton<MapManager>.Instance.GetActor<ResidentActor>(m_Vo.Id);
 
         if (ra != null)
         {

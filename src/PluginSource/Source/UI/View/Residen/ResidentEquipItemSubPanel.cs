@@ -63,7 +63,7 @@ public class ResidentEquipItemSubPanel : SubPanel
 
     private void UpdateActorInfo()
     {
-        ResidentActor unit = Singleton<MapManager>.Instance.GetUnit<ResidentActor>(m_Vo.Id);
+        ResidentActor unit = Singleton<MapManager>.Instance.GetActor<ResidentActor>(m_Vo.Id);
         if (unit != null)
         {
             switch (unit.ResidentVo.Sex)

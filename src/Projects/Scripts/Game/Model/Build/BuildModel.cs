@@ -449,7 +449,7 @@ public class BuildModel : Model<BuildModel,BuildModelEventType>
     public const string PrefabName = "Build_Proxy";
     public override void SaveCacheData()
     {
-        Singleton<UserCacheMananger>.Instance.SaveCache(this.ModelName, modelVo: this.m_ModelVo);
+        Singleton<UserCacheMananger>.Instance.SaveCache(this.ModelName, null, this.m_ModelVo);
     }
     public override void ClearCacheData()
     {

@@ -147,7 +147,7 @@ public class BuildMoveManager : Singleton<BuildMoveManager>, IInputHandler
                 return;
             }
             m_LastMoveIsoPosition = m_CurMoveIsoPosition;
-            var node = Model<MapModel, MapModelEventType>.Instance.GetNode(m_CurMoveIsoPosition);
+            var node = Singleton<MapManager>.Instance.GetNode(m_CurMoveIsoPosition);
             if (node == null)
             {
                 m_DraggingProxy.gameObject.SetActive(false);
@@ -273,7 +273,7 @@ public class BuildMoveManager : Singleton<BuildMoveManager>, IInputHandler
             BuildProxy newBuildProxy = Model<BuildModel, BuildModelEventType>.Instance.GetBuild(oldVo.Id);
             for (int i = 0; i < oldVo.BindWorkers.Count; i++)
             {
-                ResidentActor resident = Singleton<MapManager>.Instance.GetUnit<ResidentActor>(oldVo.BindWorkers[i]);
+                ResidentActor resident = Singleton<MapManager>.Instance.GetActor<ResidentActor>(oldVo.BindWorkers[i]);
                 switch (newBuildProxy.Lo.Type)
                 {
                     case BuildType.Home:
@@ -355,7 +355,7 @@ public class BuildMoveManager : Singleton<BuildMoveManager>, IInputHandler
             m_DraggingProxy.IsoPosition = pos;
             m_DraggingProxy.UpdateOccupationRect();
             m_DraggingProxy.UpdateValidState();
-            var node = Model<MapModel, MapModelEventType>.Instance.GetNode(pos);
+            var node = Singleton<MapManager>.Instance.GetNode(pos);
             bool isValid = node != null && node.Type == AStarNodeState.Buildable;
             if (isValid && m_DraggingProxy.Lo.IsConnectRoad)
             {

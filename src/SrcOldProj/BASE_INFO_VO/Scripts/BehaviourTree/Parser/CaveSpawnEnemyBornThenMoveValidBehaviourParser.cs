@@ -43,7 +43,7 @@ public class CaveSpawnEnemyBornThenMoveValidBehaviourParser : MoveToBehaviourPar
         {
             var other = self + MapType.EightDirection[i];
 
-            var node = Model<MapModel, MapModelEventType>.Instance.GetNode(other);
+            var node = Singleton<MapManager>.Instance.GetNode(other);
 
             if (node != null && node.Walkable)
             {

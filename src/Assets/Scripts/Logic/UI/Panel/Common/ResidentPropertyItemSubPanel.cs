@@ -48,7 +48,7 @@ public class ResidentPropertyItemSubPanel : SubPanel
 
     private void UpdateActorInfo()
     {
-        var unit = Singleton<MapManager>.Instance.GetUnit<ResidentActor>(m_Vo.Id);
+        var unit = Singleton<MapManager>.Instance.GetActor<ResidentActor>(m_Vo.Id);
         if (null != unit)
         {
             switch (unit.ResidentVo.Sex)

@@ -46,7 +46,7 @@ public class ResidentSurvivalItemSubPanel : SubPanel
 
     private void UpdateActorInfo()
     {
-        var unit = Singleton<MapManager>.Instance.GetUnit<ResidentActor>(m_Vo.Id);
+        var unit = Singleton<MapManager>.Instance.GetActor<ResidentActor>(m_Vo.Id);
         if (null != unit)
         {
             switch (unit.ResidentVo.Sex)

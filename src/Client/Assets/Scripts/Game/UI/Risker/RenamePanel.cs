@@ -33,7 +33,7 @@ public class RenamePanel : Panel
 
     private void Refresh()
     {
-        RiskerActor risker = Singleton<MapManager>.Instance.GetUnit<RiskerActor>(m_ActorId);
+        RiskerActor risker = Singleton<MapManager>.Instance.GetActor<RiskerActor>(m_ActorId);
         if (risker != null)
         {
             m_InputText.text = risker.Name;
@@ -82,7 +82,7 @@ public class RenamePanel : Panel
             return;
         }
 
-        RiskerActor risker = Singleton<MapManager>.Instance.GetUnit<RiskerActor>(m_ActorId);
+        RiskerActor risker = Singleton<MapManager>.Instance.GetActor<RiskerActor>(m_ActorId);
         if (risker == null)
         {
             return;
@@ -110,7 +110,7 @@ public class RenamePanel : Panel
 
     private void ReskinClickHandler(PointerEventData eData)
     {
-        RiskerActor risker = Singleton<MapManager>.Instance.GetUnit<RiskerActor>(m_ActorId);
+        RiskerActor risker = Singleton<MapManager>.Instance.GetActor<RiskerActor>(m_ActorId);
         if (risker == null)
         {
             return;
@@ -140,7 +140,7 @@ public class RenamePanel : Panel
     {
         if (result)
         {
-            RiskerActor risker = Singleton<MapManager>.Instance.GetUnit<RiskerActor>(m_ActorId);
+            RiskerActor risker = Singleton<MapManager>.Instance.GetActor<RiskerActor>(m_ActorId);
             if (risker == null)
             {
                 return;
@@ -172,7 +172,7 @@ public class RenamePanel : Panel
                 return;
             }
 
-            RiskerActor risker = Singleton<MapManager>.Instance.GetUnit<RiskerActor>(m_ActorId);
+            RiskerActor risker = Singleton<MapManager>.Instance.GetActor<RiskerActor>(m_ActorId);
             if (risker == null)
             {
                 return;

@@ -37,7 +37,7 @@ public class ResidentAbilityItemSubPanel : SubPanel
 
     private void UpdateActorInfo()
     {
-        ResidentActor risker = Singleton<MapManager>.Instance.GetUnit<ResidentActor>(m_Vo.Id);
+        ResidentActor risker = Singleton<MapManager>.Instance.GetActor<ResidentActor>(m_Vo.Id);
         if (risker != null)
         {
             switch (risker.ResidentVo.Sex)

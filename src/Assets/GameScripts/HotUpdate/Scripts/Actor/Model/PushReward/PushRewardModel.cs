@@ -111,7 +111,7 @@ public class PushRewardModel : Model<PushRewardModel, PushRewardModelEventType>,
         return list;
     }
 
-    public void PlayVideo(Action<bool, object> callback, string sid, object args)
+    public void PlayVideo(Action<bool, object> callback, string sid, object args = null)
     {
         if (m_Proxy == null || m_Proxy.IsPlaying)
         {
