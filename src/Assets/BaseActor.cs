@@ -1132,7 +1132,7 @@ public abstract class BaseActor : EventListener<ActorProType>, IActor
         m_BattleEnemyRelations.Clear();
     }
     public bool IsDead { get { return m_Vo.IsDead; } }
-    public string Name { get { return m_Vo.Name; } }
+    public string Name { get { return m_Vo.Name; } set { m_Vo.Name = value; } }
     public virtual int Level
     {
         get { return m_Vo.Level; }

@@ -388,6 +388,19 @@ public class ActorProUtils
     }
 
     /// <summary>
+    /// 获取视野范围内某类单位中最近的有效敌人（可寻路抵达）
+    /// </summary>
+    public static IActor GetValidViewRangeEnemy(IActor actor, UnitType type)
+    {
+        IActor enemy = actor.ViewRangeHandler.GetNearlyEnemy(type) as IActor;
+        if (enemy != null && Singleton<MapManager>.Instance.FindPath(actor.Position, enemy.Position, true, true) != null)
+        {
+            return enemy;
+        }
+        return null;
+    }
+
+    /// <summary>
     /// 获取体力健康buff说明
     /// </summary>
     public static string GetProTips(long id, string tag)

@@ -335,6 +335,14 @@ public class ExploreModel : Model<ExploreModel, ExploreModelEventType>
         return ruleLo.Distance;
     }
     
+    /// <summary>
+    /// 获取当前探索规则
+    /// </summary>
+    public Map.ExploreRuleLO GetExploreRuleLo()
+    {
+        return Map.ExploreRuleLO.Get(Singleton<MapManager>.Instance.MapPartEnableAmount);
+    }
+
     public bool HasAnyExploringTask()
     {
         return m_ModelVo.DataStore.Count > 0;

@@ -268,6 +268,11 @@ public partial class MapModel : Model<MapModel, MapModelEventType>, IMap
         return null;
     }
 
+    public BuildProxy GetProxy(int x, int y)
+    {
+        return Model<BuildModel, BuildModelEventType>.Instance.GetBuild(x, y);
+    }
+
     /// <summary>
     /// 节点信息
     /// </summary>

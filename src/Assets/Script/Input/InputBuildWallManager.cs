@@ -98,7 +98,7 @@ public class BuildWallManager : Singleton<BuildWallManager>, IInputHandler
         ANode node = Singleton<MapManager>.Instance.GetNode(centerPosition);
         if (node == null || !node.Buildable)
         {
-            Vector2Int validPosition = MapManager.Instance.GetValidBuildIsoPosition(centerPosition, true);
+            Vector2Int validPosition = MapManager.Instance.GetHasBuildIsoPosition(centerPosition);
             Vector3 worldPosition = MapManager.Instance.GetWorldPosition(validPosition);
             CameraManager.Instance.SetPositionTo(worldPosition.x, worldPosition.y);
         }
@@ -330,7 +330,7 @@ public class BuildWallManager : Singleton<BuildWallManager>, IInputHandler
                 var buildProxy = Model<BuildModel, BuildModelEventType>.Instance.GetNewBuildProxy();
                 buildProxy.gameObject.name = "TempRoad" + index;
                 MapManager.Instance.AddTempBuild(buildProxy.DisplayObject);
-                buildProxy.UpdateInfo(buildVo, false);
+                buildProxy.UpdateInfo(buildVo);
                 buildProxy.IsShowAffectArea = false;
                 buildProxy.IsShowAttackArea = false;
                 m_TempRoads.Add(buildProxy);
@@ -394,7 +394,7 @@ public class BuildWallManager : Singleton<BuildWallManager>, IInputHandler
             if (cost != 0)
             {
                 RewardPopArgs args =
-                    ActorProUtils.GetRewardPopArgs("BuildRoad", RewardType.Gold, -cost);
+                    ActorProUtils.GetRewardPopArgs("BuildRoad", RewardType.Gold, -cost, false);
                 if (args != null)
                 {
                     RewardPopManager.Instance.PlayPop(args, MapManager.Instance.GetWorldPosition(m_DraggingProxy.IsoPosition));
@@ -433,7 +433,7 @@ public class BuildWallManager : Singleton<BuildWallManager>, IInputHandler
                     if (m_WallLo.BuildCost != 0)
                     {
                         RewardPopArgs args =
-                            ActorProUtils.GetRewardPopArgs("BuildRoad", RewardType.Gold, -m_WallLo.BuildCost);
+                            ActorProUtils.GetRewardPopArgs("BuildRoad", RewardType.Gold, -m_WallLo.BuildCost, false);
                         if (args != null)
                         {
                             RewardPopManager.Instance.PlayPop(args, MapManager.Instance.GetWorldPosition(m_DraggingProxy.IsoPosition));
@@ -543,6 +543,7 @@ public class BuildWallManager : Singleton<BuildWallManager>, IInputHandler
     {
         return m_IsDragging;
     }
+    void IInputHandler.OnMouseLeftKeepDown() { OnMouseLeftKeepDown(); }
 
     public void OnMouseRightUp()
     {

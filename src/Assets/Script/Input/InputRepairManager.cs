@@ -193,7 +193,7 @@ public class RepairManager : Singleton<RepairManager>, IInputHandler
 
         if (cost != 0)
         {
-            RewardPopArgs args = ActorProUtils.GetRewardPopArgs("Repair", RewardType.Gold, -cost);
+            RewardPopArgs args = ActorProUtils.GetRewardPopArgs("Repair", RewardType.Gold, -cost, false);
             if (args != null)
             {
                 RewardPopManager.Instance.PlayPop(args, MapManager.Instance.GetWorldPosition(build.IsoPosition));
@@ -273,6 +273,7 @@ public class RepairManager : Singleton<RepairManager>, IInputHandler
     {
         return m_IsDragging;
     }
+    void IInputHandler.OnMouseLeftKeepDown() { OnMouseLeftKeepDown(); }
 
     public void OnMouseRightUp()
     {

@@ -91,19 +91,10 @@ public class DismantleManager : Singleton<DismantleManager>, IInputHandler
         BuildProxy build = Model<BuildModel, BuildModelEventType>.Instance.GetBuild(pos);
         if (build != null)
         {
-            if (build.Lo.IsDismantle == false)
+            if (DismantleBuild(build))
             {
-                Singleton<PopMgr>.Instance.Show("此处不能拆除!");
-                return;
+                m_LastSelectBuild = null;
             }
-            if (Model<WalletModel, WalletModelEvent>.Instance.Gold < m_Cost)
-            {
-                Singleton<PopMgr>.Instance.Show("金币不足,无法拆除!");
-                return;
-            }
-            Model<WalletModel, WalletModelEvent>.Instance.Gold -= m_DismantleIcon.Lo.BuildCost;
-            Model<BuildModel, BuildModelEventType>.Instance.RemoveBuild(build.Vo.Id);
-            m_LastSelectBuild = null;
         }
         else
         {
@@ -121,6 +112,26 @@ public class DismantleManager : Singleton<DismantleManager>, IInputHandler
                 Singleton<MapManager>.Instance.UpdateActorAi();
             }
         }
+    }
+    /// <summary>
+    /// 拆除指定建筑，成功返回true
+    /// </summary>
+    public bool DismantleBuild(BuildProxy build)
+    {
+        if (build.Lo.IsDismantle == false)
+        {
+            Singleton<PopMgr>.Instance.Show("此处不能拆除!");
+            return false;
+        }
+        int cost = Model<BuildModel, BuildModelEventType>.Instance.GetDismantleBuildCost();
+        if (Model<WalletModel, WalletModelEvent>.Instance.Gold < cost)
+        {
+            Singleton<PopMgr>.Instance.Show("金币不足,无法拆除!");
+            return false;
+        }
+        Model<WalletModel, WalletModelEvent>.Instance.Gold -= cost;
+        Model<BuildModel, BuildModelEventType>.Instance.RemoveBuild(build.Vo.Id);
+        return true;
     }
     public virtual void OnMouseLeftDown() { }
     public virtual void OnMouseLeftKeepDown() { }
@@ -151,6 +162,10 @@ public class DismantleManager : Singleton<DismantleManager>, IInputHandler
         Singleton<UpdateManager>.Instance.Resume();
     }
 
+
+    public string Name { get { return m_DismantleIcon.Lo.Name; } }
+
+    public int Cost { get { return m_Cost; } }
 
     private int m_Cost;
     private BuildProxy m_DismantleIcon;

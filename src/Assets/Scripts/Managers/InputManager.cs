@@ -8,6 +8,9 @@ public class InputManager : SingletonEventListener<InputEventType, InputManager>
         AddHandler(InputType.BuildPreview, Singleton<BuildPreviewManager>.Instance);
         AddHandler(InputType.RoadPreview, Singleton<BuildRoadManager>.Instance);
         AddHandler(InputType.DismantlePreview, Singleton<DismantleManager>.Instance);
+        AddHandler(InputType.BuildMove, Singleton<BuildMoveManager>.Instance);
+        AddHandler(InputType.Repair, Singleton<RepairManager>.Instance);
+        AddHandler(InputType.WallPreview, Singleton<BuildWallManager>.Instance);
 
         ChangeModel(defaultType);
     }

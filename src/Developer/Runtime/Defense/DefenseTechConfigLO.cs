@@ -17,6 +17,10 @@ namespace Defense
         public DefenseBuildType Type { get; private set; }
         public int UnlockBuild { get; private set; }
         public String PrefabName { get; private set; }
+        public int Hp { get; private set; }
+        public int Atk { get; private set; }
+        public int Def { get; private set; }
+        public int Repair { get; private set; }
 
         public static DefenseTechConfigLO ParseData(BinaryReader br)
         {
@@ -30,6 +34,10 @@ namespace Defense
             {
                 ret.PrefabName = null;
             }
+            ret.Hp = br.ReadInt32();
+            ret.Atk = br.ReadInt32();
+            ret.Def = br.ReadInt32();
+            ret.Repair = br.ReadInt32();
             return ret;
         }
 

@@ -46,6 +46,8 @@ namespace Map
         public int DismantleCostGold { get; private set; }
         /// <summary>看视频拆除奖励研究点</summary>
         public int DismantleResearchReward { get; private set; }
+        /// <summary>每日补给金币</summary>
+        public int DailySupplyGold { get; private set; }
 
         public static ExploreRuleLO ParseData(BinaryReader br)
         {
@@ -112,6 +114,7 @@ namespace Map
             ret.TeamLimit = br.ReadInt32();
             ret.DismantleCostGold = br.ReadInt32();
             ret.DismantleResearchReward = br.ReadInt32();
+            ret.DailySupplyGold = br.ReadInt32();
             return ret;
         }
 

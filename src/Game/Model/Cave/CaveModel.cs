@@ -46,7 +46,7 @@ public class CaveModel : Model<CaveModel, CaveModelEventType>
     public void CreateBattle(long caveId, List<long> fighters)
     {
         BuildProxy proxy = Model<BuildModel, BuildModelEventType>.Instance.GetBuild(caveId);
-        MapTileVo tile = Model<MapModel, MapModelEventType>.Instance.GetTile(proxy.IsoPosition.x,proxy.IsoPosition.y);
+        MapTile tile = Model<MapModel, MapModelEventType>.Instance.GetTile(proxy.IsoPosition.x,proxy.IsoPosition.y);
         if (tile.PartType != MapPartType.Enabled)
         {
             Singleton<PopMgr>.Instance.Show("当前地图块未解锁，不可探索");
@@ -239,6 +239,10 @@ public class CaveModel : Model<CaveModel, CaveModelEventType>
     public float GetCurCaveDistance()
     {
         return CaveRuleLO.Get(Singleton<MapManager>.Instance.MapPartEnableAmount).Distance;
+    }
+    public CaveRuleLO GetCaveLo()
+    {
+        return CaveRuleLO.Get(Singleton<MapManager>.Instance.MapPartEnableAmount);
     }
     public bool HasCaveTask(long id)
     {

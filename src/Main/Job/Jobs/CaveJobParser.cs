@@ -76,7 +76,7 @@ public class CaveJobParser : BaseJobParser
         base.Vo.JobTask = 0;
     }
 
-    public override JobType GetJobType()
+    protected override JobType GetJobType()
     {
         return JobType.Cave;
     }

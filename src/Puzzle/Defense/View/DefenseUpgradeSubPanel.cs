@@ -298,7 +298,7 @@ public class DefenseUpgradeSubPanel : SubPanel
     private string GetPro(DefenseBuildProType type, int level)
     {
         float pro = Model<BattleModel, BaseModelEvent>.Instance.GetBuildPro(m_Lo.Type, type, level);
-        return StringUtils.GetSimpleValue(pro);
+        return StringUtils.GetSimpleValue(Mathf.FloorToInt(pro));
     }
 
 	private void ClickHandler(PointerEventData data)

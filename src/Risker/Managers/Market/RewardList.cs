@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 public class RewardList : IPoolInstance
 {
@@ -113,6 +114,49 @@ public class RewardList : IPoolInstance
     public void WriteInFactor(List<long> actors, float factor, bool isCrit = false, bool recover = true)
     {
         WriteIn(actors, factor, isCrit, recover);
+    }
+
+    /// <summary>
+    /// 检测玩家是否有足够的消耗
+    /// </summary>
+    public bool CheckEnoughCost()
+    {
+        for (int i = 0, count = m_Parsers.Count; i < count; i++)
+        {
+            if (!m_Parsers[i].CheckEnoughCost(-1))
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// 玩家消耗
+    /// </summary>
+    public void CostIn()
+    {
+        for (int i = 0, count = m_Parsers.Count; i < count; i++)
+        {
+            m_Parsers[i].CostIn(-1);
+        }
+        Singleton<PoolManager>.Instance.Recover(this);
+    }
+
+    /// <summary>
+    /// 某类奖励的数量
+    /// </summary>
+    public int GetAmount(RewardType type, float factor = 1)
+    {
+        int amount = 0;
+        for (int i = 0, count = m_Parsers.Count; i < count; i++)
+        {
+            if (m_Parsers[i].Type == type)
+            {
+                amount += Mathf.FloorToInt(m_Parsers[i].Amount * factor);
+            }
+        }
+        return amount;
     }
 
     public void PopRewards(float factor = 1)

@@ -246,4 +246,28 @@ public class TaskVoData
 {
     public int Id;
     public Task.TaskConfigLO Lo;
+
+    /// <summary>
+    /// 完成条件"数值>=目标"中的目标，条件不是这种形式时为0
+    /// </summary>
+    public int ProgressTotal
+    {
+        get
+        {
+            int index = Lo.CompleteCondition.IndexOf(">=");
+            return index > 0 ? int.Parse(Lo.CompleteCondition.Substring(index + 2)) : 0;
+        }
+    }
+
+    /// <summary>
+    /// 完成条件"数值>=目标"中数值的当前值
+    /// </summary>
+    public int Progress
+    {
+        get
+        {
+            int index = Lo.CompleteCondition.IndexOf(">=");
+            return index > 0 ? System.Convert.ToInt32(Singleton<ExpressionManager>.Instance.Run(Lo.CompleteCondition.Substring(0, index))) : 0;
+        }
+    }
 }

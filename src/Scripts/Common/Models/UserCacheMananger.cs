@@ -149,6 +149,16 @@ public class UserCacheMananger : Singleton<UserCacheMananger>
         PlayerPrefs.SetString(SettingKey, byteStr);
     }
 
+    /// <summary>
+    /// 该难度的最高结算记录
+    /// </summary>
+    public UserRecordVo GetUserRecordVo(GameModeType type)
+    {
+        UserRecordVo vo;
+        GetSetting().UserRecords.TryGetValue(type, out vo);
+        return vo;
+    }
+
     string GetNowDate()
     {
         var now = DateTime.Now;

@@ -999,6 +999,7 @@ public enum TextureSubFolderName {
 	Towns,
 	PushRewards,
 	PayStore,
+	Feelings,
 }
 
 ///瓦片规则边界类型

@@ -1,4 +1,5 @@
 public interface IMap
 {
     MapTile GetTile(int x, int y);
+    BuildProxy GetProxy(int x, int y);
 }

@@ -13,7 +13,8 @@ public interface IPushRewardParser : IEventListener<PushRewardModelEventType>, I
     /// <summary>
     /// 赠予奖励
     /// </summary>
-    void WriteRewards();
+    /// <param name="factor">系数</param>
+    void WriteRewards(float factor = 1f);
 
     /// <summary>
     /// 跳过

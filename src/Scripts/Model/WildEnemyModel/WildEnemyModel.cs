@@ -421,6 +421,22 @@ public class WildEnemyModel: Model <WildEnemyModel, WildEnemyModelEvent>
         }
     }
 
+    /// <summary>
+    /// 野怪出现的时间点(时)
+    /// </summary>
+    public int GetSpawnHour()
+    {
+        return int.Parse(Common.GameSettingLO.Get("Map_WildEnemySpawnHour").Content);
+    }
+
+    /// <summary>
+    /// 野怪开始警告的时间点(时)
+    /// </summary>
+    public int GetWarningHour()
+    {
+        return int.Parse(Common.GameSettingLO.Get("Map_WildEnemyWarningHour").Content);
+    }
+
     public int GetKillWave()
     {
         return m_ModelVo.KillWave;

@@ -219,6 +219,61 @@ public class BattleModel : Model<BattleModel, BaseModelEvent>
         return vo;
     }
 
+    /// <summary>
+    /// 获取防御建筑属性(配置为1级数值，按等级倍增；维护费取建筑配置)
+    /// </summary>
+    /// <returns></returns>
+    public float GetBuildPro(DefenseBuildType type, DefenseBuildProType proType, int level)
+    {
+        foreach (var item in Defense.DefenseTechConfigLO.Dictionary)
+        {
+            Defense.DefenseTechConfigLO lo = item.Value;
+            if (lo.Type != type)
+            {
+                continue;
+            }
+            switch (proType)
+            {
+                case DefenseBuildProType.Hp:
+                    return lo.Hp * level;
+                case DefenseBuildProType.Atk:
+                    return lo.Atk * level;
+                case DefenseBuildProType.Def:
+                    return lo.Def * level;
+                case DefenseBuildProType.Maintain:
+                    return Map.BuildConfigLO.Get(lo.UnlockBuild).MaintainCost;
+                case DefenseBuildProType.Repair:
+                    return lo.Repair * level;
+            }
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// 防御等级提升后，刷新该类建筑的属性
+    /// </summary>
+    public void UpdateBuildPro(DefenseBuildType type, int level)
+    {
+        foreach (var pair in Model<BuildModel, BuildModelEventType>.Instance.BuildStore)
+        {
+            BuildProxy build = pair.Value;
+            DefenseBuildType buildType;
+            if (!System.Enum.TryParse(build.Lo.Type.ToString(), out buildType))
+            {
+                buildType = DefenseBuildType.Common;
+            }
+            if (buildType != type || !build.Lo.IsRepair)
+            {
+                continue;
+            }
+            int hpMax = Mathf.FloorToInt(GetBuildPro(type, DefenseBuildProType.Hp, level));
+            build.ProVo.Hp += hpMax - build.ProVo.HpMax;
+            build.ProVo.HpMax = hpMax;
+            build.ProVo.Atk = Mathf.FloorToInt(GetBuildPro(type, DefenseBuildProType.Atk, level));
+            build.ProVo.Def = Mathf.FloorToInt(GetBuildPro(type, DefenseBuildProType.Def, level));
+        }
+    }
+
     public override void SaveCacheData()
     {
         

@@ -105,7 +105,7 @@ public class UserHistoryVo
 /// <summary>
 /// 游戏结算记录数据
 /// </summary>
-public class UserRecordVo
+public class UserRecordVo : BaseVo
 {
     public string Name;
     public GameModeType ModeType;

@@ -85,7 +85,7 @@ public abstract class BaseAttackBehaviourParser : BaseActorBehaviourParser
     {
         ClearTimer();
 
-        m_Actor.DoAttack(enemy);
+        m_Actor.DoAttack(enemy as IActor);
 
         //攻速期间计时器
         m_TimerId = Singleton<TimerHeap>.Instance.CallLater(m_Actor.ProVo.AtkSpeed, Complete);

@@ -50,7 +50,7 @@ public abstract class BaseWildEnemyMoveToViewRangeBehaviourParser : MoveToBehavi
                 return;
             }
 
-            var path = Singleton<MapManager>.Instance.FindPath(m_Actor.Position, target.Position, true, true, true);
+            var path = Singleton<MapManager>.Instance.FindPath(m_Actor.Position, target.Position, true, true);
 
             if (path != null)
             {

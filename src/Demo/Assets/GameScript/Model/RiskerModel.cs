@@ -614,6 +614,14 @@ public class RiskerModel : Model<RiskerModel, RiskerModelEvent>
         return null;
     }
 
+    /// <summary>
+    /// 心情气泡图标
+    /// </summary>
+    public Sprite GetFeelingPopSprite(string name)
+    {
+        return Singleton<GameResMgr>.Instance.GetSprite(name, TextureSubFolderName.Feelings);
+    }
+
     public ResidentSkinVo GetDefaultSkinVo(SexType sex)
     {
         var vo = new ResidentSkinVo();

@@ -147,4 +147,8 @@ public class BuildRoadManager : Singleton<BuildRoadManager>, IInputHandler
         Singleton<GameManager>.Instance.RecoverDefaultMenuState();
         Singleton<UpdateManager>.Instance.Resume();
     }
+
+    public string Name { get { return m_RoadIcon.Lo.Name; } }
+
+    public int Cost { get { return m_Cost; } }
 }

@@ -99,7 +99,7 @@ public class LanguagePanel : Panel
         if (m_SelectLaType != LaMgr.LanguageType && Singleton<StageManager>.Instance.CurStageType != StageType.Game)
         {
             Singleton<UserCacheMananger>.Instance.GetSetting().LanguageType = m_SelectLaType;
-            Singleton<UserCacheMananger>.Instance.SaveSetting(false);
+            Singleton<UserCacheMananger>.Instance.SaveSetting();
             LaMgr.LanguageType = m_SelectLaType;
             Singleton<StageManager>.Instance.ChangeStage(StageType.Login, null);
         }

@@ -35,7 +35,8 @@ public class PlayerBuffModel : Model<PlayerBuffModel, PlayerBuffModelEventType>
     /// 添加buff
     /// </summary>
     /// <param name="id"></param>
-    public void AddBuild(int id)
+    /// <param name="isForever">永久（支付购买所得）</param>
+    public void AddBuff(int id, bool isForever)
     {
         if (m_ParserStore.ContainsKey(id))
         {
@@ -53,7 +54,7 @@ public class PlayerBuffModel : Model<PlayerBuffModel, PlayerBuffModelEventType>
         vo.Id = id;
         float time = Singleton<TimerHeap>.Instance.Timestamp;
         vo.StartTime = time;
-        vo.EndTime = time + lo.Time;
+        vo.EndTime = isForever ? float.MaxValue : time + lo.Time;
         PlayerBuffParser parser2 = Singleton<PoolManager>.Instance.Impl<PlayerBuffParser>();
         parser2.Init(vo);
         parser2.AddEventListener(PlayerBuffModelEventType.Finished, BuffCompleteHandler);
@@ -144,6 +145,15 @@ public class PlayerBuffModel : Model<PlayerBuffModel, PlayerBuffModelEventType>
             return m_ParserStore[id].Vo;
         }
         return null;
+    }
+    /// <summary>
+    /// 获取buff说明
+    /// </summary>
+    public List<string> GetBuffDesc(PlayerBuffConfigLO lo)
+    {
+        List<string> descs = new List<string>();
+        descs.Add(lo.Desc);
+        return descs;
     }
     /// <summary>
     /// 获取当前存活的buff类型

@@ -178,4 +178,8 @@ public class BuildPreviewManager : Singleton<BuildPreviewManager>,IInputHandler
         m_LastMovePosition = new Vector2Int(9999,9999);
         Singleton<GameManager>.Instance.RecoverDefaultMenuState();
     }
+
+    public string Name { get { return m_BuildLo.Name; } }
+
+    public int Cost { get { return m_BuildLo.BuildCost; } }
 }

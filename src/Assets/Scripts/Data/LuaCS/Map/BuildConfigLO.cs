@@ -43,6 +43,8 @@ namespace Map
 
         public bool IsRepair { get; private set; }
 
+        public bool IsConnectRoad { get; private set; }
+
         public static BuildConfigLO ParseData(BinaryReader br)
         {
             BuildConfigLO back = new BuildConfigLO();
@@ -97,6 +99,7 @@ namespace Map
             back.Panel = br.ReadString();
             if (string.IsNullOrEmpty(back.Panel)) back.Panel = null;
             back.IsRepair = br.ReadBoolean();
+            back.IsConnectRoad = br.ReadBoolean();
             return back;
         }
 

@@ -136,7 +136,7 @@ public class AdmobAdProxy : BaseAdProxy
         }
     }
 
-    public void HandleUserEarnedReward(object sender, Reward args)
+    public void HandleUserEarnedReward(object sender, GoogleMobileAds.Api.Reward args)
     {
         m_IsGetReward = true;
     }

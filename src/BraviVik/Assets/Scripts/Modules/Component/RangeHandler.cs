@@ -147,6 +147,27 @@ public class RangeHandler : MonoBehaviourEventListener<RangeEventType>
     }
 
     /// <summary>
+    /// 获取最近某类单位的Enemy
+    /// </summary>
+    public IUnit GetNearlyEnemy(UnitType type)
+    {
+        IActor _result = null;
+        List<IActor> _targets = GetTargets(ForceType.Enemy);
+        float _distance = 99999f;
+        for (int i = 0; i < _targets.Count; i++)
+        {
+            IActor _actor = _targets[i];
+            float _curDistance = VectorUtils.Distance(this.transform.position, _actor.Position);
+            if (IsUnitType(_actor, type) && _curDistance < _distance)
+            {
+                _distance = _curDistance;
+                _result = _actor;
+            }
+        }
+        return _result;
+    }
+
+    /// <summary>
     /// 获取最近Friend
     /// </summary>
     /// <returns></returns>
@@ -380,6 +401,38 @@ public class RangeHandler : MonoBehaviourEventListener<RangeEventType>
     public int GetEnemyCount(bool includeDead = false)
     {
         return GetTargetCount(ForceType.Enemy,includeDead);
+    }
+
+    /// <summary>
+    /// 某类单位的敌人数量
+    /// </summary>
+    public int GetEnemyCount(UnitType type)
+    {
+        int _count = 0;
+        List<IActor> _targets = GetTargets(ForceType.Enemy);
+        for (int i = 0; i < _targets.Count; i++)
+        {
+            if (IsUnitType(_targets[i], type))
+            {
+                _count++;
+            }
+        }
+        return _count;
+    }
+
+    /// <summary>
+    /// 是否某类单位（范围只检测角色，建筑类单位不在其中）
+    /// </summary>
+    private bool IsUnitType(IActor actor, UnitType type)
+    {
+        switch (type)
+        {
+            case UnitType.All: return true;
+            case UnitType.Risker: return actor.ActorType == ActorType.Risker;
+            case UnitType.Visitor: return actor.ActorType == ActorType.Visitor;
+            case UnitType.VisitorBus: return actor.ActorType == ActorType.VisitorBus;
+            default: return false;
+        }
     }
 
     /// <summary>

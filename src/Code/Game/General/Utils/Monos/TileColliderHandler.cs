@@ -49,6 +49,30 @@ public class TileColliderHandler : MonoBehaviour, IColliderHandler
         gameObject.transform.localScale = new Vector3(size * 2 + 1, size * 2 + 1, size * 2 + 1);
     }
 
+    public void Init(Action<Collider> enterHandler, Action<Collider> exitHandler)
+    {
+        Init(m_KeyCode, enterHandler, exitHandler, 0);
+    }
+
+    public Collider Collider
+    {
+        get { return m_Collider; }
+    }
+
+    public Vector3 Offset
+    {
+        get { return m_Offset; }
+        set
+        {
+            m_Offset = value;
+            gameObject.transform.localPosition = m_Offset;
+        }
+    }
+
+    public Vector3 Size { get; set; }
+
+    public float Radius { get; set; }
+
     public bool Enabled
     {
         get { return this.enabled; }

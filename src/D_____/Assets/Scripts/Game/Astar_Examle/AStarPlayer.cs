@@ -57,7 +57,7 @@ public class AStarPlayer : MonoBehaviour
 
         if (VectorUtils.Distance(transform.position, targetPos) < playerMoveSpeed * Time.deltaTime)
         {
-            transform.position = targetPos.FixActorPositionZ();
+            transform.position = IsometricUtils.FixActorPositionZ(targetPos);
             m_Progress++;
             if (m_Progress < m_Path.Count)
             {
@@ -69,7 +69,7 @@ public class AStarPlayer : MonoBehaviour
         }
         else
         {
-            transform.position = Vector3.MoveTowards(transform.position, targetPos, playerMoveSpeed * Time.deltaTime).FixActorPositionZ();
+            transform.position = IsometricUtils.FixActorPositionZ(Vector3.MoveTowards(transform.position, targetPos, playerMoveSpeed * Time.deltaTime));
         }
     }
 }

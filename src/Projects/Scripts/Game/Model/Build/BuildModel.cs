@@ -19,6 +19,7 @@ public class BuildModel : Model<BuildModel,BuildModelEventType>
     private List<BuildProxy> m_BuildCachePool = new List<BuildProxy>();
 
     private BuildProxy m_PreviewBuild;
+    private BuildProxy m_SelectBuild;
     public BuildProxy PreviewBuild
     {
         get { return m_PreviewBuild; }
@@ -268,7 +269,7 @@ public class BuildModel : Model<BuildModel,BuildModelEventType>
         {
             m_DataStore.Remove(id);
             RemoveBuildProxy(id);
-            DispatchEvent(BuildModelEventType.RemoveBuild);
+            DispatchEvent(BuildModelEventType.RemoveBuild, id);
             DispatchEvent(BuildModelEventType.AmountUpdate);
         }
     }
@@ -416,6 +417,22 @@ public class BuildModel : Model<BuildModel,BuildModelEventType>
         }
         return 0;
     }
+    public int GetBuildAmount()
+    {
+        return m_BuildStore.Count;
+    }
+    /// <summary>
+    /// 每天的维护费用总计
+    /// </summary>
+    public int GetTotalMaintain()
+    {
+        int gold = 0;
+        foreach (var pair in m_BuildStore)
+        {
+            gold += pair.Value.Lo.MaintainCost;
+        }
+        return gold;
+    }
     public BuildProxy GetBuild(long id)
     {
         if (m_BuildStore.ContainsKey(id))
@@ -544,6 +561,74 @@ public class BuildModel : Model<BuildModel,BuildModelEventType>
             Model<WalletModel, WalletModelEvent>.Instance.Research -= lo.ResearchCost;
             DispatchEvent(BuildModelEventType.ProduceUnlockUpdate, id);
         }
+    }
+    /// <summary>
+    /// 选中建筑，null为取消选中并关闭建筑菜单
+    /// </summary>
+    public void SetSelectBuild(BuildProxy build)
+    {
+        if (m_SelectBuild != null)
+            m_SelectBuild.IsSelectBuild = false;
+        m_SelectBuild = build;
+        if (m_SelectBuild != null)
+            m_SelectBuild.IsSelectBuild = true;
+        else
+            Singleton<UIManager>.Instance.Close(typeof(SelectBuildMenuPanel));
+    }
+    public int GetBuildCost(int baseId, int level)
+    {
+        return BuildConfigLO.Get(baseId).BuildCost;
+    }
+    public int GetMoveBuildCost()
+    {
+        return GetBuildCost(BuildType.Move);
+    }
+    public int GetDismantleBuildCost()
+    {
+        return GetBuildCost(BuildType.Dismantle);
+    }
+    private int GetBuildCost(BuildType type)
+    {
+        foreach (var pair in BuildConfigLO.Dictionary)
+        {
+            if (pair.Value.Type == type)
+                return pair.Value.BuildCost;
+        }
+        return 0;
+    }
+    /// <summary>
+    /// 修理费用(建筑加固的等级修理费)
+    /// </summary>
+    public int GetRepairCost(int level)
+    {
+        return Mathf.FloorToInt(Model<BattleModel, BaseModelEvent>.Instance.GetBuildPro(DefenseBuildType.Common, DefenseBuildProType.Repair, level));
+    }
+    public int GetRepairAllCost()
+    {
+        int cost = 0;
+        foreach (var pair in m_BuildStore)
+        {
+            if (IsNeedRepair(pair.Value))
+                cost += GetRepairCost(pair.Value.Level);
+        }
+        return cost;
+    }
+    public void RepairAllBuilds()
+    {
+        if (Model<WalletModel, WalletModelEvent>.Instance.Gold < GetRepairAllCost())
+        {
+            Singleton<PopMgr>.Instance.Show(LaMgr.GetLa("Common_Pop_NotEnoughGold"));
+            return;
+        }
+        foreach (var pair in m_BuildStore)
+        {
+            if (IsNeedRepair(pair.Value))
+                Singleton<RepairManager>.Instance.RepairBuild(pair.Value);
+        }
+    }
+    private bool IsNeedRepair(BuildProxy build)
+    {
+        return build.Lo.IsRepair && build.ProVo.Hp < build.ProVo.HpMax;
     }
     public int GetHomeAffectSize()
     {

@@ -12,6 +12,7 @@ public class BuildVo:BaseVo
     public float CooldownTime;
     public Dictionary<int,ItemVo> Store = new Dictionary<int,ItemVo>();
     public bool IsExport = true;
+    public ActorProVo ProVo;
 }
 public class BuildModelVo
 {

@@ -68,7 +68,7 @@ public class BuildMoveManager : Singleton<BuildMoveManager>, IInputHandler
             vo.BaseId = m_MoveLo.id;
             vo.IsoPosition = Vector2Int.zero;
             vo.Direction = DirectionType.RightDown;
-            m_DefaultProxy.UpdateInfo(vo, true);
+            m_DefaultProxy.UpdateInfo(vo);
         }
 
         BuildProxy proxy = Model<BuildModel, BuildModelEventType>.Instance.GetBuild(id);
@@ -244,7 +244,7 @@ public class BuildMoveManager : Singleton<BuildMoveManager>, IInputHandler
 
             if (m_MoveLo.BuildCost != 0)
             {
-                RewardPopArgs rewardPopArgs = ActorProUtils.GetRewardPopArgs("BuildMove", RewardType.Gold, -m_MoveLo.BuildCost, null);
+                RewardPopArgs rewardPopArgs = ActorProUtils.GetRewardPopArgs("BuildMove", RewardType.Gold, -m_MoveLo.BuildCost, false);
                 if (rewardPopArgs != null)
                 {
                     Singleton<RewardPopManager>.Instance.PlayPop(rewardPopArgs, Singleton<MapManager>.Instance.GetWorldPosition(m_DraggingProxy.IsoPosition));
@@ -268,7 +268,7 @@ public class BuildMoveManager : Singleton<BuildMoveManager>, IInputHandler
             oldVo.Id = Model<SystemModel, BaseModelEvent>.Instance.GetId(Model<MapModel, MapModelEventType>.Instance.ModelName);
 
             //创建新建筑对象
-            Model<BuildModel, BuildModelEventType>.Instance.CreateBuild(oldVo, false);
+            Model<BuildModel, BuildModelEventType>.Instance.CreateBuild(oldVo);
 
             BuildProxy newBuildProxy = Model<BuildModel, BuildModelEventType>.Instance.GetBuild(oldVo.Id);
             for (int i = 0; i < oldVo.BindWorkers.Count; i++)
@@ -389,7 +389,7 @@ public class BuildMoveManager : Singleton<BuildMoveManager>, IInputHandler
         v.Direction = proxy.Direction;
         v.ProVo = proxy.ProVo;
         BuildProxy p = Model<BuildModel, BuildModelEventType>.Instance.GetNewBuildProxy();
-        p.UpdateInfo(v, true);
+        p.UpdateInfo(v);
         return p;
     }
 
@@ -418,6 +418,7 @@ public class BuildMoveManager : Singleton<BuildMoveManager>, IInputHandler
     {
         return m_IsDragging;
     }
+    void IInputHandler.OnMouseLeftKeepDown() { OnMouseLeftKeepDown(); }
 
     public void OnMouseRightUp()
     {

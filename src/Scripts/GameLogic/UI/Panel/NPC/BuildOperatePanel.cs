@@ -156,16 +156,16 @@ public class BuildOperatePanel : Panel
         switch (Singleton<InputManager>.Instance.Type)
         {
             case InputType.BuildPreview:
-                Singleton<BuildPreviewManager>.Instance.PutBuild();
+                Singleton<BuildPreviewManager>.Instance.OnMouseLeftUp();
                 break;
             case InputType.BuildMove:
                 Singleton<BuildMoveManager>.Instance.PutBuild();
                 break;
             case InputType.RoadPreview:
-                Singleton<BuildRoadManager>.Instance.PutBuild();
+                Singleton<BuildRoadManager>.Instance.OnMouseLeftUp();
                 break;
             case InputType.DismantlePreview:
-                Singleton<DismantleManager>.Instance.Dismantle();
+                Singleton<DismantleManager>.Instance.OnMouseLeftUp();
                 break;
             case InputType.Repair:
                 Singleton<RepairManager>.Instance.Repair();
@@ -217,7 +217,7 @@ public class BuildOperatePanel : Panel
         switch (Singleton<InputManager>.Instance.Type)
         {
             case InputType.DismantlePreview:
-                Singleton<DismantleManager>.Instance.Dismantle();
+                Singleton<DismantleManager>.Instance.OnMouseLeftUp();
                 break;
         }
     }

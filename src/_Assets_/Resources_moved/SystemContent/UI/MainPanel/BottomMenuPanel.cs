@@ -113,12 +113,12 @@ public class BottomMenuPanel : Panel
 
     private void ClickResidentBtnHandler(PointerEventData eData)
     {
-        Singleton<PopMgr>.Instance.Show("功能尚未开启。");
+        Singleton<UIManager>.Instance.Open(typeof(ResidentPanel), LayerType.PopPanel);
     }
 
     private void ClickTownInfoBtnHandler(PointerEventData eData)
     {
-        Singleton<PopMgr>.Instance.Show("功能尚未开启。");
+        Singleton<UIManager>.Instance.Open(typeof(TownInfoPanel), LayerType.PopPanel);
     }
 
     private void ClickFriendshipBtnHandler(PointerEventData eData)

@@ -70,7 +70,7 @@ public class PrivacyAlertPanel : Panel
         if (setting != null)
         {
             setting.IsAgreePrivacyAgreement = true;
-            Singleton<UserCacheMananger>.Instance.SaveSetting(false);
+            Singleton<UserCacheMananger>.Instance.SaveSetting();
         }
         
         CloseClickHandler(null);

@@ -47,6 +47,16 @@ public class MapType
 
     public const float MapCellOffsetY = 0.29f;
 
+    /// <summary>
+    /// 集结范围网格顶点(一个格子的菱形，按范围缩放)
+    /// </summary>
+    public static readonly Vector3[] RallyMeshVertives = {
+        new Vector3(0, MapCellOffsetY, 0),
+        new Vector3(0.5f, 0, 0),
+        new Vector3(0, -MapCellOffsetY, 0),
+        new Vector3(-0.5f, 0, 0),
+    };
+
     public static readonly Vector2Int[] FourDirection = {
         Vector2Int.up,
         Vector2Int.right,

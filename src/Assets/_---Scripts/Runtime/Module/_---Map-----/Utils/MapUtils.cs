@@ -6,6 +6,14 @@ using UnityEngine;
 public class MapUtils
 {
     /// <summary>
+    /// 格子内随机移动偏移
+    /// </summary>
+    public static Vector3 GetRandomMovePositionOffset()
+    {
+        return new Vector3(RandomUtils.GetRandom(-0.2f, 0.2f), RandomUtils.GetRandom(-0.1f, 0.1f), 0);
+    }
+
+    /// <summary>
     /// 获取A*偏移量
     /// </summary>
     /// <param name="mapRect"></param>

@@ -62,6 +62,16 @@ public abstract class ResidentActor : BaseActor
         return skin;
     }
 
+    // 更换皮肤
+    public void UpdateSkin(ResidentSkinVo vo)
+    {
+        vo.Id = Id;
+        vo.Name = Name;
+        m_Vo.SkinVo = vo;
+        ((ResidentActorSkin)m_Skin).Init(vo, PrefabSubFolderName.ActorSkinRoots, m_Root);
+        UpdateEquipSkin();
+    }
+
     // 清理检查属性
     protected void ClearTimePass()
     {

@@ -12,6 +12,15 @@ public class RiskerActor : ResidentActor
     // 指派工作列表
     protected List<BuildProxy> m_AssignWorks = new List<BuildProxy>();
 
+    // 思考间隔
+    private const float ThinkCd = 15f;
+
+    // 下次可思考的时间
+    private float m_ThinkTimeCd;
+
+    // 思考气泡
+    private ActorThinkingPop m_ThinkingPop;
+
     // 初始化
     public override void Init(ActorVo vo)
     {
@@ -339,11 +348,53 @@ public class RiskerActor : ResidentActor
         get { return m_RiskerVo; }
     }
 
+    // 是否已被救
+    public bool IsRescued
+    {
+        get { return Model<JobModel, BaseModelEvent>.Instance.IsAided(Id); }
+    }
+
+    // 下次可思考的时间
+    public float ThinkTimeCd
+    {
+        get { return m_ThinkTimeCd; }
+    }
+
+    // 刷新思考冷却
+    public void UpdateThinkCd()
+    {
+        m_ThinkTimeCd = Singleton<TimerHeap>.Instance.Timestamp + ThinkCd;
+    }
+
+    // 当前可表达的心情（ActorFeelingType 尚无心情可选）
+    public ActorFeelingType GetValidFeeling()
+    {
+        return ActorFeelingType.None;
+    }
+
+    // 思考气泡
+    public void ThinkPop(ActorFeelingType type, float duration, float cd)
+    {
+        if (m_ThinkingPop == null)
+        {
+            m_ThinkingPop = Singleton<PoolManager>.Instance.Impl<ActorThinkingPop>();
+            m_ThinkingPop.Init(m_Root);
+        }
+        m_ThinkingPop.Visible = Visible;
+        m_ThinkingPop.Show(type, duration, cd);
+    }
+
     // 回收
     public override void Recover()
     {
         m_LastTimeStore.Clear();
         m_AssignWorks.Clear();
+        m_ThinkTimeCd = 0;
+        if (m_ThinkingPop != null)
+        {
+            Singleton<PoolManager>.Instance.Recover(m_ThinkingPop);
+            m_ThinkingPop = null;
+        }
         base.Recover();
     }
 }

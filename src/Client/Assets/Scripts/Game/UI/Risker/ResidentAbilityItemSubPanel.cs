@@ -58,9 +58,9 @@ public class ResidentAbilityItemSubPanel : SubPanel
             m_ExploreAbilityText.text = risker.ProVo.ExploreAbility + ColorUtils.SetTextColor("(" + risker.BaseProVo.BaseExploreAbility + ")", "#D0FF4C");
             m_ResearchAbilityText.text = risker.ProVo.ResearchAbility + ColorUtils.SetTextColor("(" + risker.BaseProVo.BaseResearchAbility + ")", "#D0FF4C");
 
-            m_RankText.text = risker.GetRankLo().Flag;
+            m_RankText.text = risker.Gold.ToString();
 
-            m_StateText.text = ActorProUtils.GetToBattleResidentStateDesc(risker);
+            m_StateText.text = ActorProUtils.GetStateDesc(risker.IdeaStateType);
         }
     }
 

@@ -4,8 +4,6 @@ using UnityEngine;
 
 public class BuffPushRewardParser : BasePushRewardParser
 {
-    protected PlayerBuffConfigLO m_BuffLo;
-
     /// <summary>
     /// 添加解锁事件监听
     /// </summary>
@@ -49,7 +47,7 @@ public class BuffPushRewardParser : BasePushRewardParser
     /// <summary>
     /// 奖励点击处理
     /// </summary>
-    public override void ClickHandler()
+    public void ClickHandler()
     {
         if (m_BuffLo == null)
         {

@@ -76,7 +76,7 @@ public class DailySupplyPushParser : BasePushRewardParser
         base.WriteRewards(factor);
     }
 
-    public override void ClickHandler()
+    public void ClickHandler()
     {
         Singleton<UIManager>.Instance.Open(typeof(DailySupplyPanel), Id);
     }

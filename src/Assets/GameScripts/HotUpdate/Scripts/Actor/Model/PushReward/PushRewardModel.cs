@@ -69,12 +69,26 @@ public class PushRewardModel : Model<PushRewardModel, PushRewardModelEventType>,
         return null;
     }
 
-    public void WriteRewards(int id)
+    public void WriteRewards(int id, float factor = 1f)
     {
         if (m_ParserStore.ContainsKey(id))
         {
-            m_ParserStore[id].WriteRewards();
+            m_ParserStore[id].WriteRewards(factor);
         }
+    }
+
+    public IPushRewardParser GetValidParser(int id)
+    {
+        return IsValid(id) ? m_ParserStore[id] : null;
+    }
+
+    /// <summary>
+    /// 上次领取每日补给的天数
+    /// </summary>
+    public int LastDrawDailySupplyDay
+    {
+        get { return m_ModelVo.LastDrawDailySupplyDay; }
+        set { m_ModelVo.LastDrawDailySupplyDay = value; }
     }
 
     public void Skip(int id)
@@ -165,6 +179,7 @@ public class PushRewardModel : Model<PushRewardModel, PushRewardModelEventType>,
 public class PushRewardModelVo
 {
     public Dictionary<int, PushRewardVo> Store = new Dictionary<int, PushRewardVo>();
+    public int LastDrawDailySupplyDay;
 }
 
 public class PushRewardVo

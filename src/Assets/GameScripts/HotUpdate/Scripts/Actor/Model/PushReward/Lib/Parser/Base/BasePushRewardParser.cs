@@ -12,7 +12,15 @@ public abstract class BasePushRewardParser : EventListener<PushRewardModelEventT
     protected abstract void AddCareEventListeners();
     protected abstract void RemoveCareEventListeners();
     protected abstract bool IsTrigger(object args = null);
-    public abstract string GetDesc();
+
+    public virtual string GetDesc()
+    {
+        if (m_BuffLo != null)
+        {
+            return m_BuffLo.Desc;
+        }
+        return null;
+    }
 
     public virtual void Init(PushRewardVo vo)
     {
@@ -20,7 +28,7 @@ public abstract class BasePushRewardParser : EventListener<PushRewardModelEventT
         m_Lo = PushRewardConfigLO.Get(vo.Id);
         if (!IsUnlock())
         {
-            Model<TaskModel, TaskModelEvent>.Instance.AddEventListener(TaskModelEvent.TaskComplete, TaskUpdateHandler);
+            AddUnlockEventListeners();
         }
         else
         {
@@ -28,11 +36,27 @@ public abstract class BasePushRewardParser : EventListener<PushRewardModelEventT
         }
     }
 
-    private void TaskUpdateHandler(IEventListener<TaskModelEvent> target, object args)
+    /// <summary>
+    /// 添加解锁事件监听
+    /// </summary>
+    protected virtual void AddUnlockEventListeners()
+    {
+        Model<TaskModel, TaskModelEvent>.Instance.AddEventListener(TaskModelEvent.TaskComplete, UnlockEventUpdateHandler);
+    }
+
+    /// <summary>
+    /// 移除解锁事件监听
+    /// </summary>
+    protected virtual void RemoveUnlockEventListeners()
+    {
+        Model<TaskModel, TaskModelEvent>.Instance.RemoveEventListener(TaskModelEvent.TaskComplete, UnlockEventUpdateHandler);
+    }
+
+    protected void UnlockEventUpdateHandler(object target, object args)
     {
         if (IsUnlock())
         {
-            Model<TaskModel, TaskModelEvent>.Instance.RemoveEventListener(TaskModelEvent.TaskComplete, TaskUpdateHandler);
+            RemoveUnlockEventListeners();
             Start();
         }
     }
@@ -106,11 +130,11 @@ public abstract class BasePushRewardParser : EventListener<PushRewardModelEventT
         }
     }
 
-    public virtual void WriteRewards()
+    public virtual void WriteRewards(float factor = 1f)
     {
         if (m_BuffLo != null)
         {
-            Model<PlayerBuffModel, PlayerBuffModelEventType>.Instance.AddBuild(m_BuffLo.id);
+            Model<PlayerBuffModel, PlayerBuffModelEventType>.Instance.AddBuff(m_BuffLo.id, false);
         }
         m_BuffLo = null;
         m_IsValid = false;
