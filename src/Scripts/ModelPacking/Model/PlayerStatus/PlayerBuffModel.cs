@@ -35,6 +35,15 @@ public class PlayerBuffModel : Model<PlayerBuffModel, PlayerBuffModelEventType>
     /// 添加buff
     /// </summary>
     /// <param name="id"></param>
+    public void AddBuild(int id)
+    {
+        AddBuff(id, false);
+    }
+
+    /// <summary>
+    /// 添加buff
+    /// </summary>
+    /// <param name="id"></param>
     /// <param name="isForever">永久（支付购买所得）</param>
     public void AddBuff(int id, bool isForever)
     {
