@@ -240,10 +240,6 @@ public class CaveModel : Model<CaveModel, CaveModelEventType>
     {
         return CaveRuleLO.Get(Singleton<MapManager>.Instance.MapPartEnableAmount).Distance;
     }
-    public CaveRuleLO GetCaveLo()
-    {
-        return CaveRuleLO.Get(Singleton<MapManager>.Instance.MapPartEnableAmount);
-    }
     public bool HasCaveTask(long id)
     {
         return m_ModelVo.DataStore.ContainsKey(id);

@@ -151,20 +151,7 @@ public class RangeHandler : MonoBehaviourEventListener<RangeEventType>
     /// </summary>
     public IUnit GetNearlyEnemy(UnitType type)
     {
-        IActor _result = null;
-        List<IActor> _targets = GetTargets(ForceType.Enemy);
-        float _distance = 99999f;
-        for (int i = 0; i < _targets.Count; i++)
-        {
-            IActor _actor = _targets[i];
-            float _curDistance = VectorUtils.Distance(this.transform.position, _actor.Position);
-            if (IsUnitType(_actor, type) && _curDistance < _distance)
-            {
-                _distance = _curDistance;
-                _result = _actor;
-            }
-        }
-        return _result;
+        return GetNearTarget(ForceType.Enemy, false, type);
     }
 
     /// <summary>
@@ -181,7 +168,7 @@ public class RangeHandler : MonoBehaviourEventListener<RangeEventType>
     /// </summary>
     /// <param name="type"></param>
     /// <returns></returns>
-    public IActor GetNearTarget(ForceType type,bool includeDead = false)
+    public IActor GetNearTarget(ForceType type,bool includeDead = false, UnitType unitType = UnitType.All)
     {
         IActor _result = null;
         List<IActor> _targets = GetTargets(type,includeDead);
@@ -192,7 +179,7 @@ public class RangeHandler : MonoBehaviourEventListener<RangeEventType>
             for (int i = 0; i < _length; i++)
             {
                 IActor _actor = _targets[i];
-                if (!_actor.IsDead || includeDead)
+                if ((!_actor.IsDead || includeDead) && IsUnitType(_actor, unitType))
                 {
                     float _curDistance = VectorUtils.Distance(this.transform.position, _actor.Position);
                     if (_curDistance < _distance)
@@ -408,16 +395,7 @@ public class RangeHandler : MonoBehaviourEventListener<RangeEventType>
     /// </summary>
     public int GetEnemyCount(UnitType type)
     {
-        int _count = 0;
-        List<IActor> _targets = GetTargets(ForceType.Enemy);
-        for (int i = 0; i < _targets.Count; i++)
-        {
-            if (IsUnitType(_targets[i], type))
-            {
-                _count++;
-            }
-        }
-        return _count;
+        return GetTargets(ForceType.Enemy).FindAll(actor => IsUnitType(actor, type)).Count;
     }
 
     /// <summary>
