@@ -151,6 +151,8 @@ namespace DG.Tweening
 
         internal static void Add(Tween tween) { s_Tweens.Add(tween); }
 
+        internal static void Clear() { s_Tweens.Clear(); }
+
         // Called by the stand-in's frame loop
         internal static void Update(float deltaTime)
         {

@@ -1,5 +1,5 @@
 // Stand-in for Unity's engine services: Time, Screen, Application, Input, Debug, PlayerPrefs (kept in a file
-// under Application.persistentDataPath), Resources, and the yield instructions of coroutines.
+// under Application.persistentDataPath), and the yield instructions of coroutines.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -98,8 +98,8 @@ namespace UnityEngine
 
     public class Debug
     {
-        public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
+        public static void Log(object message) { Console.Error.WriteLine(message); }
+        public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color)
@@ -181,6 +181,8 @@ namespace UnityEngine
         internal Coroutine(IEnumerator routine) { Routine = routine; }
 
         internal IEnumerator Routine { get; }
+        internal object Waiting { get; set; }
+        internal bool Done { get; set; }
     }
 
     public class AsyncOperation : YieldInstruction
@@ -193,36 +195,5 @@ namespace UnityEngine
     public sealed class ResourceRequest : AsyncOperation
     {
         public Object asset { get; internal set; }
-    }
-
-    // Assets come from files under Resources/ beside the built game; null where nothing of that name ships.
-    public sealed class Resources
-    {
-        public static string Root { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
-
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-
-        public static Object Load(string path, Type systemTypeInstance)
-        {
-            if (systemTypeInstance == typeof(TextAsset) || systemTypeInstance == typeof(Object))
-            {
-                foreach (string extension in new[] { ".bytes", ".txt", ".json" })
-                {
-                    string file = Path.Combine(Root, path + extension);
-                    if (File.Exists(file))
-                    {
-                        return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
-                    }
-                }
-            }
-            return null;
-        }
-
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object
-        {
-            return new ResourceRequest { asset = Load<T>(path), isDone = true, progress = 1f };
-        }
-
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
     }
 }

@@ -143,6 +143,7 @@ namespace UnityEngine
         private static GameObject CopyTree(GameObject original, Transform parent, Dictionary<Object, Object> map)
         {
             GameObject copy = new GameObject(original.name, original.transform is RectTransform, false);
+            copy.SetActiveInternal(original.activeSelf, false);
             copy.layer = original.layer;
             copy.tag = original.tag;
             map[original] = copy;
@@ -168,10 +169,9 @@ namespace UnityEngine
         }
 
         // Unity copies the serialized fields: public ones and those marked [SerializeField]. The stand-in's own
-        // components keep their state in private fields, so those are copied whole.
+        // types keep their state in private fields, so those are copied whole, but for the lifetime flags.
         private static void CopyFields(Component source, Component target, Dictionary<Object, Object> map)
         {
-            bool isStandIn = source.GetType().Assembly == typeof(Object).Assembly;
             for (Type type = source.GetType(); type != typeof(Component) && type != null; type = type.BaseType)
             {
                 bool ownType = type.Assembly == typeof(Object).Assembly;
@@ -181,7 +181,7 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), true) || (isStandIn && ownType);
+                    bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), true) || ownType;
                     if (!serialized)
                     {
                         continue;

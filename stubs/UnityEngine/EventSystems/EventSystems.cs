@@ -69,6 +69,48 @@ namespace UnityEngine.EventSystems
 
         public bool IsPointerOverGameObject() { return pointerTarget != null && pointerTarget.activeInHierarchy; }
 
+        // The host's click on a UI object: down, up and click reach the first handler of each on it or its parents
+        public void Click(GameObject target)
+        {
+            pointerTarget = target;
+            PointerEventData data = new PointerEventData(this) { position = Input.mousePosition, pressPosition = Input.mousePosition, pointerEnter = target };
+            GameObject down = Execute<IPointerDownHandler>(target, h => h.OnPointerDown(data));
+            data.pointerPress = down ?? Handler<IPointerClickHandler>(target);
+            if (data.pointerPress != null)
+            {
+                Execute<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
+                Execute<IPointerClickHandler>(data.pointerPress, h => h.OnPointerClick(data));
+            }
+        }
+
+        private static GameObject Handler<T>(GameObject target)
+        {
+            for (Transform t = target.transform; t != null; t = t.parent)
+            {
+                foreach (T handler in t.GetComponents<T>())
+                {
+                    if (!(handler is Behaviour behaviour) || behaviour.isActiveAndEnabled)
+                    {
+                        return t.gameObject;
+                    }
+                }
+            }
+            return null;
+        }
+
+        private static GameObject Execute<T>(GameObject target, System.Action<T> call)
+        {
+            GameObject handlerObject = Handler<T>(target);
+            if (handlerObject != null)
+            {
+                foreach (T handler in handlerObject.GetComponents<T>())
+                {
+                    call(handler);
+                }
+            }
+            return handlerObject;
+        }
+
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             if (IsPointerOverGameObject())

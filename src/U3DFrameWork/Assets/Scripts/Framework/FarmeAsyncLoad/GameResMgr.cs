@@ -108,11 +108,12 @@ public class GameResMgr : Singleton<GameResMgr>, IForceUpdate
             m_Loaders.RemoveAt(0);
             var handler = loader.Handler;
             var args = loader.Args;
-            var res = Load<GameObject>(loader.Path);
+            var path = loader.Path;
+            var res = Load<GameObject>(path);
             Singleton<PoolManager>.Instance.Recover(loader);
             if (res == null)
             {
-                Singleton<LogMgr>.Instance.LogError("找不到资源:", loader.Path);
+                Singleton<LogMgr>.Instance.LogError("找不到资源:", path);
                 continue;
             }
             handler(res, args);

@@ -1,0 +1,184 @@
+// The host's part: the boot scene's named objects, the objects of the scenes the game loads, the frame loop
+// at a fixed step, and typed commands to play: frames N, ui, click PATH, type PATH TEXT, map X Y, quit.
+using System;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.Tilemaps;
+using UnityEngine.UI;
+
+public static class PlayerHost
+{
+    public const float FrameTime = 1f / 30f;
+
+    private const string BootScene = @"
+Main
+  UIRoot: CanvasScaler
+  UICamera: Camera
+  HUDRoot
+    Elements
+    HUDCamera: Camera
+EventSystem: EventSystem";
+
+    private const string GameScene = @"
+MapRoot: MapEntry(enabled=false)
+  GroundTransform
+  ActorTransform
+  BuildTransform
+  EffectTransform
+  AStarTransform
+  MathTransform
+  BattleTransform: Transform(localPosition=0 -10 0)
+    BattleCamera: Camera
+  GameTilemap
+    Tilemap: Tilemap(cellSize=1 0.58 1), Transform(localPosition=0 -0.29 0)
+  GameCamera: Camera";
+
+    // Builds the boot scene and registers the scenes of the stages; the first frame starts MainEntry
+    public static GameObject Boot(string persistentDataPath)
+    {
+        Application.persistentDataPath = persistentDataPath;
+        SceneManager.RegisterScene("Login", () => { });
+        SceneManager.RegisterScene("Game", () => SceneManager.BuildRoots(GameScene)[0].transform.Find("GameCamera").tag = "MainCamera");
+        GameObject main = SceneManager.BuildRoots(BootScene)[0];
+        UnityEngine.Object.DontDestroyOnLoad(main);
+        UnityEngine.Object.DontDestroyOnLoad(GameObject.Find("EventSystem"));
+        main.AddComponent<MainEntry>();
+        return main;
+    }
+
+    public static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            EngineLoop.Frame(FrameTime);
+        }
+    }
+
+    // The active object at a path under the UI root ("LoginPanel/NewGameBtn"), or the first active one of that name
+    public static GameObject Find(string path)
+    {
+        Transform found = UIManager.Instance.UIRoot.Find(path);
+        if (found != null && found.gameObject.activeInHierarchy)
+        {
+            return found.gameObject;
+        }
+        string name = path.Substring(path.LastIndexOf('/') + 1);
+        foreach (Transform t in UIManager.Instance.UIRoot.GetComponentsInChildren<Transform>())
+        {
+            if (t.name == name && t.gameObject.activeInHierarchy)
+            {
+                return t.gameObject;
+            }
+        }
+        return null;
+    }
+
+    public static bool Click(string path)
+    {
+        GameObject target = Find(path);
+        if (target == null)
+        {
+            return false;
+        }
+        EventSystem.current.Click(target);
+        EventSystem.current.pointerTarget = null;
+        Frames(1);
+        return true;
+    }
+
+    public static bool Type(string path, string text)
+    {
+        GameObject target = Find(path);
+        InputField field = target == null ? null : target.GetComponent<InputField>();
+        if (field == null)
+        {
+            return false;
+        }
+        field.text = text;
+        return true;
+    }
+
+    // A tap on the map at iso tile (x, y): the pointer over the tile's centre, pressed one frame and released
+    public static void TapMap(int x, int y)
+    {
+        Tilemap grid = GameObject.Find("GameTilemap").transform.Find("Tilemap").GetComponent<Tilemap>();
+        Vector3 world = grid.CellToWorld(new Vector3Int(x, y, 0)) + new Vector3(0f, grid.cellSize.y / 2f, 0f);
+        Input.mousePosition = GameObject.Find("GameCamera").GetComponent<Camera>().WorldToScreenPoint(world);
+        Input.SetMouseButton(0, true);
+        Frames(1);
+        Input.SetMouseButton(0, false);
+        Frames(1);
+    }
+
+    // The open panels and the active objects under them, with their texts
+    public static string Ui()
+    {
+        StringBuilder text = new StringBuilder();
+        foreach (Transform panel in UIManager.Instance.UIRoot)
+        {
+            if (panel.gameObject.activeInHierarchy)
+            {
+                Print(panel, 0, text);
+            }
+        }
+        return text.ToString();
+    }
+
+    private static void Print(Transform t, int depth, StringBuilder text)
+    {
+        Text label = t.GetComponent<Text>();
+        text.Append(' ', depth * 2).Append(t.name);
+        if (label != null && label.text.Length > 0)
+        {
+            text.Append(": \"").Append(label.text.Replace("\n", "\\n")).Append('"');
+        }
+        text.AppendLine();
+        foreach (Transform child in t)
+        {
+            if (child.gameObject.activeInHierarchy)
+            {
+                Print(child, depth + 1, text);
+            }
+        }
+    }
+
+    public static void Main(string[] args)
+    {
+        Boot(args.Length > 0 ? args[0] : Application.persistentDataPath);
+        Frames(1);
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+            {
+                continue;
+            }
+            switch (words[0])
+            {
+                case "frames":
+                    Frames(int.Parse(words[1]));
+                    break;
+                case "ui":
+                    Console.Write(Ui());
+                    break;
+                case "click":
+                    Console.WriteLine(Click(words[1]) ? "clicked " + words[1] : "no object " + words[1]);
+                    break;
+                case "type":
+                    Console.WriteLine(Type(words[1], words.Length > 2 ? words[2] : "") ? "typed" : "no input field " + words[1]);
+                    break;
+                case "map":
+                    TapMap(int.Parse(words[1]), int.Parse(words[2]));
+                    break;
+                case "quit":
+                    return;
+                default:
+                    Console.WriteLine("commands: frames N, ui, click PATH, type PATH TEXT, map X Y, quit");
+                    break;
+            }
+        }
+    }
+}
