@@ -468,6 +468,7 @@ public class UserModel : Model<UserModel, UserModelEventType>, ILateUpdate, IMon
 
     void AutoSave()
     {
+        Singleton<ModelManager>.Instance.SaveModelCacheData();
         Singleton<UserCacheMananger>.Instance.SaveFile(0, true);
     }
 
