@@ -1,5 +1,5 @@
 // The host's part: the boot scene's named objects, the objects of the scenes the game loads, the frame loop
-// at a fixed step, and typed commands to play: frames N, ui, click PATH, type PATH TEXT, map X Y, quit.
+// at a fixed step, and typed commands to play: frames N, ui, click PATH, type PATH TEXT, map X Y, open PANEL, quit.
 using System;
 using System.Text;
 using UnityEngine;
@@ -56,7 +56,7 @@ MapRoot: MapEntry(enabled=false)
         }
     }
 
-    // The active object at a path under the UI root ("LoginPanel/NewGameBtn"), or the first active one of that name
+    // The active object at a path under the UI root ("LoginPanel/NewGameBtn"), or the first active one of that name or text
     public static GameObject Find(string path)
     {
         Transform found = UIManager.Instance.UIRoot.Find(path);
@@ -67,7 +67,7 @@ MapRoot: MapEntry(enabled=false)
         string name = path.Substring(path.LastIndexOf('/') + 1);
         foreach (Transform t in UIManager.Instance.UIRoot.GetComponentsInChildren<Transform>())
         {
-            if (t.name == name && t.gameObject.activeInHierarchy)
+            if ((t.name == name || t.GetComponent<Text>() != null && t.GetComponent<Text>().text == name) && t.gameObject.activeInHierarchy)
             {
                 return t.gameObject;
             }
@@ -173,10 +173,15 @@ MapRoot: MapEntry(enabled=false)
                 case "map":
                     TapMap(int.Parse(words[1]), int.Parse(words[2]));
                     break;
+                case "open":
+                    // a screen nothing in the game opens, as the game would open it
+                    Type panel = typeof(MainEntry).Assembly.GetType(words[1]);
+                    Console.WriteLine(panel != null && UIManager.Instance.Open(panel) != null ? "opened " + words[1] : "no panel " + words[1]);
+                    break;
                 case "quit":
                     return;
                 default:
-                    Console.WriteLine("commands: frames N, ui, click PATH, type PATH TEXT, map X Y, quit");
+                    Console.WriteLine("commands: frames N, ui, click PATH, type PATH TEXT, map X Y, open PANEL, quit");
                     break;
             }
         }
