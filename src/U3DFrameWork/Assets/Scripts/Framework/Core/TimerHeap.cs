@@ -12,17 +12,17 @@ public class TimerHeap : Singleton<TimerHeap>, IUpdate, IForceUpdate
     private class Timer
     {
         public uint Id;
-        public float Time;
+        public double Time;
         public float Interval;
         public bool IsRepeat;
         public Action Handler;
     }
 
     private uint m_NextId;
-    private float m_Timestamp;
-    private float m_ForceTimestamp;
-    private PriorityQueue<Timer, (float, uint)> m_Timers = new PriorityQueue<Timer, (float, uint)>();
-    private PriorityQueue<Timer, (float, uint)> m_ForceTimers = new PriorityQueue<Timer, (float, uint)>();
+    private double m_Timestamp;
+    private double m_ForceTimestamp;
+    private PriorityQueue<Timer, (double, uint)> m_Timers = new PriorityQueue<Timer, (double, uint)>();
+    private PriorityQueue<Timer, (double, uint)> m_ForceTimers = new PriorityQueue<Timer, (double, uint)>();
     private HashSet<uint> m_ValidIds = new HashSet<uint>();
 
     public TimerHeap()
@@ -35,7 +35,7 @@ public class TimerHeap : Singleton<TimerHeap>, IUpdate, IForceUpdate
     /// </summary>
     public float Timestamp
     {
-        get { return m_Timestamp; }
+        get { return (float)m_Timestamp; }
     }
 
     /// <summary>
@@ -92,7 +92,7 @@ public class TimerHeap : Singleton<TimerHeap>, IUpdate, IForceUpdate
         m_ValidIds.Remove(id);
     }
 
-    private uint Add(PriorityQueue<Timer, (float, uint)> timers, float now, float delay, bool isRepeat, Action handler)
+    private uint Add(PriorityQueue<Timer, (double, uint)> timers, double now, float delay, bool isRepeat, Action handler)
     {
         var timer = new Timer { Id = ++m_NextId, Time = now + delay, Interval = delay, IsRepeat = isRepeat, Handler = handler };
         m_ValidIds.Add(timer.Id);
@@ -112,10 +112,10 @@ public class TimerHeap : Singleton<TimerHeap>, IUpdate, IForceUpdate
         Run(m_ForceTimers, m_ForceTimestamp);
     }
 
-    private void Run(PriorityQueue<Timer, (float, uint)> timers, float now)
+    private void Run(PriorityQueue<Timer, (double, uint)> timers, double now)
     {
         Timer timer;
-        (float, uint) key;
+        (double, uint) key;
         while (timers.TryPeek(out timer, out key) && timer.Time <= now)
         {
             timers.Dequeue();

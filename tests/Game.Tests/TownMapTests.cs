@@ -1,0 +1,123 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class TownMapTests
+{
+    private static string TextOf(string name)
+    {
+        return PlayerHost.Find(name).GetComponent<Text>().text;
+    }
+
+    private static BuildProxy Build(BuildType type)
+    {
+        return Model<BuildModel, BuildModelEventType>.Instance.GetSingleBuild(type);
+    }
+
+    private static void Tap(int x, int y)
+    {
+        PlayerHost.TapMap(x, y);
+        PlayerHost.Frames(2);
+    }
+
+    private static void Drag(float fromX, float toX)
+    {
+        Input.mousePosition = new Vector3(fromX, 300, 0);
+        Input.SetMouseButton(0, true);
+        PlayerHost.Frames(1);
+        Input.mousePosition = new Vector3(toX, 300, 0);
+        PlayerHost.Frames(1);
+        Input.SetMouseButton(0, false);
+        PlayerHost.Frames(1);
+    }
+
+    [Fact]
+    public void TheHudShowsTheTownAndMovesWithTime()
+    {
+        GameRun.ToTown();
+        Assert.Equal("0/" + Model<RiskerModel, RiskerModelEvent>.Instance.ResidentMax, TextOf("ResidentValueText"));
+        Assert.Equal(Model<WalletModel, WalletModelEvent>.Instance.Research.ToString(), TextOf("ResearchValueText"));
+        string date = TextOf("DateText");
+
+        PlayerHost.Frames(600);
+
+        Assert.NotEqual(date, TextOf("DateText"));
+        Assert.Equal(Model<UserModel, UserModelEventType>.Instance.GetDate(), TextOf("DateText"));
+        Model<WalletModel, WalletModelEvent>.Instance.Gold += 234;
+        Assert.Equal(Model<WalletModel, WalletModelEvent>.Instance.Gold.ToString(), TextOf("GoldValueText"));
+        Model<PlayerBuffModel, PlayerBuffModelEventType>.Instance.AddBuff(1, false);
+        PlayerHost.Frames(1);
+        Assert.NotNull(PlayerHost.Find("DateMenuPanel/BuffScrollView/Viewport/Content/BuffItem(Clone)") ?? PlayerHost.Find("BuffItem"));
+    }
+
+    [Fact]
+    public void TheMenuButtonsOpenTheirScreens()
+    {
+        GameRun.ToTown();
+        Assert.True(PlayerHost.Click("DiplomacyBtn"));
+        Assert.False(UIManager.Instance.IsOpen(typeof(FriendshipPanel)));
+        Assert.Contains("功能尚未开启", PlayerHost.Ui());
+    }
+
+    [Fact]
+    public void ATapOnABuildingOpensItsPanel()
+    {
+        GameRun.ToTown();
+        BuildProxy rally = Build(BuildType.Rally);
+        // any tile of its footprint
+        Tap(rally.IsoPosition.x + 1, rally.IsoPosition.y + 1);
+        Assert.True(UIManager.Instance.IsOpen(typeof(RallyBuildInfoPanel)));
+        UIManager.Instance.Close(typeof(RallyBuildInfoPanel));
+        PlayerHost.Frames(30);
+
+        BuildProxy recruit = Build(BuildType.Recruit);
+        Tap(recruit.IsoPosition.x, recruit.IsoPosition.y + 1);
+        Assert.True(UIManager.Instance.IsOpen(typeof(ImmigrantPanel)));
+    }
+
+    [Fact]
+    public void ATapOnALockedPartOpensExplorationOnceTheTaskIsDone()
+    {
+        GameRun.ToTown();
+        MapPartVo part = Model<MapModel, MapModelEventType>.Instance.GetMapParts(MapPartType.Locked)[0];
+        Vector2Int tile = new Vector2Int(part.PartRect.x + part.PartRect.width / 2, part.PartRect.y + part.PartRect.height / 2);
+        Tap(tile.x, tile.y);
+        Assert.False(UIManager.Instance.IsOpen(typeof(ExplorePanel)));
+
+        // 探索在任务2完成后开启
+        object vo = typeof(TaskModel).GetField("m_ModelVo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Model<TaskModel, TaskModelEvent>.Instance);
+        ((List<int>)vo.GetType().GetField("Finished").GetValue(vo)).Add(2);
+        Tap(tile.x, tile.y);
+        Assert.True(UIManager.Instance.IsOpen(typeof(ExplorePanel)));
+        Assert.Equal("探索新区域", TextOf("TitleText"));
+    }
+
+    [Fact]
+    public void DragAndWheelMoveAndZoomTheCamera()
+    {
+        GameRun.ToTown();
+        Camera camera = GameObject.Find("GameCamera").GetComponent<Camera>();
+        Vector3 start = camera.transform.position;
+        float size = camera.orthographicSize;
+
+        // 引导剧情锁住镜头
+        Drag(600, 700);
+        Assert.Equal(start, camera.transform.position);
+
+        for (int i = 0; i < 2; i++)
+        {
+            Assert.True(PlayerHost.Click("GuildStoryClickArea"));
+            PlayerHost.Frames(30);
+        }
+        Drag(600, 700);
+        Assert.Equal(start.x - 100 * size * 2 / Screen.height, camera.transform.position.x, 3);
+        Assert.Equal(start.y, camera.transform.position.y, 3);
+
+        Input.SetAxis("Mouse ScrollWheel", 0.5f);
+        PlayerHost.Frames(1);
+        Input.SetAxis("Mouse ScrollWheel", 0f);
+        Assert.Equal(size - 1f, camera.orthographicSize, 3);
+    }
+}
