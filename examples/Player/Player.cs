@@ -77,7 +77,11 @@ MapRoot: MapEntry(enabled=false)
 
     public static bool Click(string path)
     {
-        GameObject target = Find(path);
+        return Click(Find(path));
+    }
+
+    public static bool Click(GameObject target)
+    {
         if (target == null)
         {
             return false;
