@@ -53,4 +53,89 @@ public class BuildingTests
         // 80 for the hut, 200 the reward of the first task (build a home)
         Assert.Equal(1000 - 80 + 200, Wallet.Gold);
     }
+
+    [Fact]
+    public void ARoadIsLaidOnGrassForItsGold()
+    {
+        OpenBuildMenu();
+        Assert.True(PlayerHost.Click("ToggleItem(Clone)"));
+        Assert.True(PlayerHost.Click(Item(100003)));
+        Vector2Int tile = Builds.PreviewBuild.IsoPosition;
+        Assert.Equal(AStarNodeState.Buildable, Singleton<MapManager>.Instance.GetNode(tile).Type);
+        Assert.True(PlayerHost.Click("SureBtn"));
+
+        Assert.Equal(AStarNodeState.Walkable, Singleton<MapManager>.Instance.GetNode(tile).Type);
+        Assert.Equal(TileRuleType.Road, Model<MapModel, MapModelEventType>.Instance.GetTile(tile.x, tile.y).RuleType);
+        Assert.Equal(1000 - 5, Wallet.Gold);
+        Assert.True(PlayerHost.Click("CancelBtn"));
+        Assert.Equal(InputType.Common, Singleton<InputManager>.Instance.Type);
+    }
+
+    [Fact]
+    public void APlacedHutIsDismantled()
+    {
+        PreviewHut();
+        Vector2Int tile = Builds.PreviewBuild.IsoPosition;
+        Assert.True(PlayerHost.Click("SureBtn"));
+        Assert.True(PlayerHost.Click("BuildBtn"));
+        Assert.True(PlayerHost.Click("ToggleItem(Clone)"));
+        Assert.True(PlayerHost.Click(Item(100004)));
+        Assert.Equal(tile, Builds.PreviewBuild.IsoPosition);
+        int gold = Wallet.Gold;
+        Assert.True(PlayerHost.Click("DismantleBtn"));
+
+        Assert.Null(Builds.GetBuild(tile));
+        Assert.Equal(AStarNodeState.Buildable, Singleton<MapManager>.Instance.GetNode(tile).Type);
+        Assert.Equal(gold - Builds.GetDismantleBuildCost(), Wallet.Gold);
+    }
+
+    [Fact]
+    public void WithoutGoldNothingIsBuilt()
+    {
+        BuildProxy preview = PreviewHut();
+        Wallet.Gold = 79;
+        Assert.True(PlayerHost.Click("SureBtn"));
+
+        Assert.Null(Builds.GetBuild(preview.IsoPosition));
+        Assert.Same(preview, Builds.PreviewBuild);
+        Assert.Equal(79, Wallet.Gold);
+        Assert.Contains("金币不足,无法建造!", PlayerHost.Ui());
+        Assert.True(PlayerHost.Click("CancelBtn"));
+        Assert.Null(Builds.PreviewBuild);
+    }
+
+    [Fact]
+    public void NoRoadIsLaidOnABuiltTile()
+    {
+        PreviewHut();
+        Vector2Int tile = Builds.PreviewBuild.IsoPosition;
+        Assert.True(PlayerHost.Click("SureBtn"));
+        int gold = Wallet.Gold;
+        Assert.True(PlayerHost.Click("BuildBtn"));
+        Assert.True(PlayerHost.Click("ToggleItem(Clone)"));
+        Assert.True(PlayerHost.Click(Item(100003)));
+        Assert.Equal(tile, Builds.PreviewBuild.IsoPosition);
+        Assert.True(PlayerHost.Click("SureBtn"));
+
+        Assert.Equal(AStarNodeState.HasBeenBuilt, Singleton<MapManager>.Instance.GetNode(tile).Type);
+        Assert.Equal(gold, Wallet.Gold);
+    }
+
+    [Fact]
+    public void ALockedBuildingIsUnlockedOnlyWithEnoughResearch()
+    {
+        OpenBuildMenu();
+        Assert.True(PlayerHost.Click(Item(1104)));
+        Assert.Contains("解锁建筑需要消耗50科技点", PlayerHost.Ui());
+        Assert.True(PlayerHost.Click("AlertPanel/Window/Btns/SureBtn"));
+        Assert.False(Builds.IsUnlockBuild(1104));
+        Assert.Contains("科技点不足!", PlayerHost.Ui());
+        Assert.Null(Builds.PreviewBuild);
+
+        Assert.True(PlayerHost.Click(Item(1102)));
+        Assert.True(PlayerHost.Click("AlertPanel/Window/Btns/SureBtn"));
+        Assert.True(Builds.IsUnlockBuild(1102));
+        Assert.Equal(0, Wallet.Research);
+        Assert.Equal("砖房", Item(1102).transform.Find("BuildNameText").GetComponent<UnityEngine.UI.Text>().text);
+    }
 }
