@@ -1,6 +1,5 @@
 using Map;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -28,18 +27,6 @@ public class ProductionTests
         return PlayerHost.Find(path).GetComponent<Text>().text;
     }
 
-    // A click on one of several list items of the same name, through the same event path as PlayerHost.Click
-    private static void Click(GameObject target)
-    {
-        EventSystem.current.Click(target);
-        EventSystem.current.pointerTarget = null;
-        PlayerHost.Frames(1);
-    }
-
-    private static GameObject Item(string list, int index, string child)
-    {
-        return PlayerHost.Find(list).transform.GetChild(index).Find(child).gameObject;
-    }
 
     [Fact]
     public void AProductionBuildingShowsItsLinesAndTogglesExport()
