@@ -1,5 +1,5 @@
 // The host's part: the boot scene's named objects, the objects of the scenes the game loads, the frame loop
-// at a fixed step, and typed commands to play: frames N, ui, click PATH, type PATH TEXT, map X Y, quit.
+// at a fixed step, and typed commands to play: frames N, ui, click PATH, type PATH TEXT, map X Y, open PANEL, quit.
 using System;
 using System.Text;
 using UnityEngine;
@@ -56,7 +56,8 @@ MapRoot: MapEntry(enabled=false)
         }
     }
 
-    // The active object at a path under the UI root ("LoginPanel/NewGameBtn"), or the first active one of that name
+    // The active object at a path under the UI root ("LoginPanel/NewGameBtn"), or the first active one of that name,
+    // or the first active label showing that text
     public static GameObject Find(string path)
     {
         Transform found = UIManager.Instance.UIRoot.Find(path);
@@ -70,6 +71,14 @@ MapRoot: MapEntry(enabled=false)
             if (t.name == name && t.gameObject.activeInHierarchy)
             {
                 return t.gameObject;
+            }
+        }
+        // else the first active label that reads so (rows of a list share one name)
+        foreach (Text label in UIManager.Instance.UIRoot.GetComponentsInChildren<Text>())
+        {
+            if (label.text == path && label.gameObject.activeInHierarchy)
+            {
+                return label.gameObject;
             }
         }
         return null;
@@ -173,10 +182,15 @@ MapRoot: MapEntry(enabled=false)
                 case "map":
                     TapMap(int.Parse(words[1]), int.Parse(words[2]));
                     break;
+                case "open":
+                    // a screen nothing in the game opens, as its code expects: UIManager.Open(type, PopPanel)
+                    Type panel = typeof(MainEntry).Assembly.GetType(words[1]);
+                    Console.WriteLine(panel != null && UIManager.Instance.Open(panel, LayerType.PopPanel) != null ? "opened " + words[1] : "no panel " + words[1]);
+                    break;
                 case "quit":
                     return;
                 default:
-                    Console.WriteLine("commands: frames N, ui, click PATH, type PATH TEXT, map X Y, quit");
+                    Console.WriteLine("commands: frames N, ui, click PATH, type PATH TEXT, map X Y, open PANEL, quit");
                     break;
             }
         }
