@@ -49,6 +49,7 @@ public class ResidentWeaponEquipIconSubPanel : SubPanel
         }
 
         base.Open(arg);
+        Refresh();
     }
 
     public override void Refresh()

@@ -32,6 +32,7 @@ public class ResidentEquipIconSubPanel : SubPanel
         }
         
         base.Open(arg);
+        Refresh();
     }
 
     public override void Refresh()
