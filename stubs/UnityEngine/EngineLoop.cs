@@ -19,7 +19,9 @@ namespace UnityEngine
             Time.frameCount++;
             SceneManagement.SceneManager.FinishLoad();
 
-            List<MonoBehaviour> behaviours = ActiveBehaviours();
+            // the behaviours of the frame's start: one added later starts next frame, as in Unity
+            List<Animator> animators = new List<Animator>();
+            List<MonoBehaviour> behaviours = ActiveBehaviours(animators);
             foreach (MonoBehaviour behaviour in behaviours)
             {
                 if (!behaviour.Started && behaviour.isActiveAndEnabled)
@@ -29,24 +31,21 @@ namespace UnityEngine
                 }
             }
             Send(behaviours, "Update");
-            foreach (MonoBehaviour behaviour in ActiveBehaviours())
+            foreach (MonoBehaviour behaviour in behaviours)
             {
                 StepCoroutines(behaviour, false);
             }
-            foreach (GameObject go in GameObject.AllObjects.ToArray())
+            foreach (Animator animator in animators)
             {
-                foreach (Animator animator in go.GetComponents<Animator>())
+                if (animator.isActiveAndEnabled)
                 {
-                    if (animator.isActiveAndEnabled)
-                    {
-                        animator.Update(Time.deltaTime);
-                    }
+                    animator.Update(Time.deltaTime);
                 }
             }
-            Send(ActiveBehaviours(), "LateUpdate");
+            Send(behaviours, "LateUpdate");
             DG.Tweening.DOTween.Update(Time.deltaTime);
             Triggers();
-            foreach (MonoBehaviour behaviour in ActiveBehaviours())
+            foreach (MonoBehaviour behaviour in behaviours)
             {
                 StepCoroutines(behaviour, true);
             }
@@ -68,7 +67,7 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        private static List<MonoBehaviour> ActiveBehaviours()
+        private static List<MonoBehaviour> ActiveBehaviours(List<Animator> animators)
         {
             List<MonoBehaviour> result = new List<MonoBehaviour>();
             foreach (GameObject go in GameObject.AllObjects.ToArray())
@@ -76,6 +75,7 @@ namespace UnityEngine
                 if (go.activeInHierarchy)
                 {
                     result.AddRange(go.GetComponents<MonoBehaviour>());
+                    animators.AddRange(go.GetComponents<Animator>());
                 }
             }
             return result;
@@ -152,16 +152,22 @@ namespace UnityEngine
                     colliders.AddRange(go.GetComponents<Collider>());
                 }
             }
+            colliders.RemoveAll(c => !c.enabled);
+            Bounds[] bounds = colliders.ConvertAll(Physics.WorldBounds).ToArray();
             HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
             {
-                for (int j = i + 1; j < colliders.Count; j++)
+                if (!colliders[i].isTrigger)
+                {
+                    continue;
+                }
+                for (int j = 0; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i];
                     Collider b = colliders[j];
-                    if ((a.isTrigger || b.isTrigger) && a.enabled && b.enabled && a.gameObject != b.gameObject && Overlap(a, b))
+                    if ((!b.isTrigger || j > i) && a.gameObject != b.gameObject && Overlap(a, bounds[i], b, bounds[j]))
                     {
-                        touching.Add((a, b));
+                        touching.Add(j > i ? (a, b) : (b, a));
                     }
                 }
             }
@@ -183,10 +189,8 @@ namespace UnityEngine
             s_Touching.UnionWith(touching);
         }
 
-        private static bool Overlap(Collider a, Collider b)
+        private static bool Overlap(Collider a, Bounds x, Collider b, Bounds y)
         {
-            Bounds x = Physics.WorldBounds(a);
-            Bounds y = Physics.WorldBounds(b);
             if (a is SphereCollider && b is SphereCollider)
             {
                 return Vector3.Distance(x.center, y.center) <= x.extents.x + y.extents.x;
