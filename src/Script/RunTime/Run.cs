@@ -32,6 +32,7 @@ public class GameManager : Singleton<GameManager>
         Model<ExploreModel, ExploreModelEventType>.Instance.InitModelCacheData();
         Model<CaveModel, CaveModelEventType>.Instance.InitModelCacheData();
         Model<BattleModel, BaseModelEvent>.Instance.InitModelCacheData();
+        Model<DefenseModel, DefenseModelEventType>.Instance.InitModelCacheData();
         Model<WildEnemyModel, WildEnemyModelEvent>.Instance.InitModelCacheData();
         Model<TaskModel, TaskModelEvent>.Instance.InitModelCacheData();
         Model<PlayerBuffModel, PlayerBuffModelEventType>.Instance.InitModelCacheData();

@@ -262,7 +262,7 @@ public class BattleModel : Model<BattleModel, BaseModelEvent>
             {
                 buildType = DefenseBuildType.Common;
             }
-            if (buildType != type || !build.Lo.IsRepair)
+            if (buildType != type || !build.Lo.IsRepair || build.ProVo == null)
             {
                 continue;
             }
