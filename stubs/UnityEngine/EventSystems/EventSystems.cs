@@ -69,14 +69,29 @@ namespace UnityEngine.EventSystems
 
         public bool IsPointerOverGameObject() { return pointerTarget != null && pointerTarget.activeInHierarchy; }
 
+        private PointerEventData m_Press;
+
         // The host's click on a UI object: down, up and click reach the first handler of each on it or its parents
         public void Click(GameObject target)
         {
+            PointerDown(target);
+            PointerUp();
+        }
+
+        // The host's press held on a UI object until PointerUp
+        public void PointerDown(GameObject target)
+        {
             pointerTarget = target;
-            PointerEventData data = new PointerEventData(this) { position = Input.mousePosition, pressPosition = Input.mousePosition, pointerEnter = target };
-            GameObject down = Execute<IPointerDownHandler>(target, h => h.OnPointerDown(data));
-            data.pointerPress = down ?? Handler<IPointerClickHandler>(target);
-            if (data.pointerPress != null)
+            m_Press = new PointerEventData(this) { position = Input.mousePosition, pressPosition = Input.mousePosition, pointerEnter = target };
+            GameObject down = Execute<IPointerDownHandler>(target, h => h.OnPointerDown(m_Press));
+            m_Press.pointerPress = down ?? Handler<IPointerClickHandler>(target);
+        }
+
+        public void PointerUp()
+        {
+            PointerEventData data = m_Press;
+            m_Press = null;
+            if (data != null && data.pointerPress != null)
             {
                 Execute<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
                 Execute<IPointerClickHandler>(data.pointerPress, h => h.OnPointerClick(data));

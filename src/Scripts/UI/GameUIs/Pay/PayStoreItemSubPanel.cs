@@ -35,6 +35,7 @@ public class PayStoreItemSubPanel : SubPanel
     {
         m_Vo = (PayItemVo)arg[0];
         base.Open(arg);
+        Refresh();
     }
 
     public override void Refresh()
