@@ -3,11 +3,10 @@ using Newtonsoft.Json;
 using Together;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-// Videos, the store, the re-login reward and the feedback screens (alerts, messages, tooltips, the loading mask)
+// Videos, the store, the re-login reward and the feedback screens (alerts, messages, tooltips, masks)
 public class StoreAdsTests
 {
     private static UserModel User => Model<UserModel, UserModelEventType>.Instance;
@@ -34,7 +33,7 @@ public class StoreAdsTests
     private static void OpenStore()
     {
         GameRun.ToTown();
-        // 由SDK初始化调用
+        // PayModel.Init has no caller in the game: the store SDK starts it
         Model<PayModel, BaseModelEvent>.Instance.Init(null);
         Assert.False(UIManager.Instance.IsOpen(typeof(LoadingMaskPanel)));
         UIManager.Instance.Open(typeof(PayStorePanel), LayerType.PopPanel);
@@ -142,7 +141,7 @@ public class StoreAdsTests
     }
 
     [Fact]
-    public void ATooltipShowsWhilePressedAndTheLoadingMaskShowsItsText()
+    public void ATooltipShowsWhilePressedAndTheMasksShowAndClose()
     {
         GameRun.ToTown();
         GameObject gold = PlayerHost.Find("GoldValueText");
@@ -156,5 +155,11 @@ public class StoreAdsTests
         UIManager.Instance.Open(typeof(LoadingMaskPanel), LayerType.Loading);
         PlayerHost.Frames(1);
         Assert.Equal("加载中……", Shown("LoadingMaskPanel/TextInfo"));
+
+        UIManager.Instance.Open(typeof(ScreenMaskerPanel), LayerType.Loading, true);
+        PlayerHost.Frames(30);
+        Assert.NotEqual(0f, PlayerHost.Find("ScreenMaskerPanel/Pic").transform.localEulerAngles.z);
+        Assert.True(PlayerHost.Click("ScreenMaskerPanel/Masker"));
+        Assert.False(UIManager.Instance.IsOpen(typeof(ScreenMaskerPanel)));
     }
 }
