@@ -1,5 +1,5 @@
 // The host's part: the boot scene's named objects, the objects of the scenes the game loads, the frame loop
-// at a fixed step, and typed commands to play: frames N, ui, click PATH, type PATH TEXT, map X Y, open PANEL, quit.
+// at a fixed step, and typed commands to play: frames N, ui, click PATH, type PATH TEXT, map X Y, open PANEL [ID], quit.
 using System;
 using System.Text;
 using UnityEngine;
@@ -180,12 +180,12 @@ MapRoot: MapEntry(enabled=false)
                 case "open":
                     // a screen nothing in the game opens, as the game would open it
                     Type panel = typeof(MainEntry).Assembly.GetType(words[1]);
-                    Console.WriteLine(panel != null && UIManager.Instance.Open(panel) != null ? "opened " + words[1] : "no panel " + words[1]);
+                    Console.WriteLine(panel != null && (words.Length > 2 ? UIManager.Instance.Open(panel, int.Parse(words[2])) : UIManager.Instance.Open(panel)) != null ? "opened " + words[1] : "no panel " + words[1]);
                     break;
                 case "quit":
                     return;
                 default:
-                    Console.WriteLine("commands: frames N, ui, click PATH, type PATH TEXT, map X Y, open PANEL, quit");
+                    Console.WriteLine("commands: frames N, ui, click PATH, type PATH TEXT, map X Y, open PANEL [ID], quit");
                     break;
             }
         }

@@ -205,7 +205,7 @@ public class GuideModel : Model<GuideModel, GuideModelEventType>
         if (!m_ModelVo.FinishedStoryStore.Contains(id))
         {
             m_ModelVo.FinishedStoryStore.Add(id);
-            UpdateHandler();
+            UpdateHandler(true);
         }
     }
 

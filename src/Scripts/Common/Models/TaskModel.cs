@@ -169,7 +169,7 @@ public class TaskModel : Model<TaskModel, TaskModelEvent>
             var rewardList = Model<RewardModel, BaseModelEvent>.Instance.GetRewardList(lo.Rewards);
             if (rewardList != null)
             {
-                Singleton<PopMgr>.Instance.Show("达成目标" + ColorUtils.SetTextColor("[" + lo.Name + "]", QualityUtils.GetColor(QualityType.Green)) + "\n获得：" + rewardList.GetDesc());
+                Singleton<PopMgr>.Instance.Show("达成目标" + ColorUtils.SetTextColor("[" + lo.Name + "]", QualityUtils.GetColor(QualityType.Green)) + "\n获得：" + rewardList.GetDesc(","));
                 rewardList.WriteIn();
             }
         }
