@@ -1,0 +1,148 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class TaskRewardTests
+{
+    private static WalletModel Wallet { get { return Model<WalletModel, WalletModelEvent>.Instance; } }
+    private static TaskModel Tasks { get { return Model<TaskModel, TaskModelEvent>.Instance; } }
+
+    private static string TextOf(string name)
+    {
+        return PlayerHost.Find(name).GetComponent<Text>().text;
+    }
+
+    private static string TextOf(string panel, string path)
+    {
+        return PlayerHost.Find(panel).transform.Find(path).GetComponent<Text>().text;
+    }
+
+    // The welcome story told to its end, then a hut built as the guide's finger leads (task 1)
+    private static void BuildFirstHut()
+    {
+        GameRun.ToTown();
+        PlayerHost.Click("GuildStoryClickArea");
+        PlayerHost.Frames(30);
+        PlayerHost.Click("GuildStoryClickArea");
+        PlayerHost.Frames(30);
+        Assert.True(PlayerHost.Click("BuildBtn"));
+        Assert.True(PlayerHost.Click("木屋"));
+        PlayerHost.Frames(90);
+        Assert.True(PlayerHost.Click("SureBtn"));
+        PlayerHost.Frames(5);
+    }
+
+    [Fact]
+    public void TheGuideTellsItsStoryThenPointsAtTheBuildButton()
+    {
+        GameRun.ToTown();
+        GameObject story = PlayerHost.Find("GuildStory");
+        Assert.True(story.activeInHierarchy);
+        Assert.Equal("欢迎来到幸存者小镇！我是你的向导。", TextOf("ContentText"));
+        // a click goes on to the next line, typed out word by word
+        Assert.True(PlayerHost.Click("GuildStoryClickArea"));
+        Assert.Equal("", TextOf("ContentText"));
+        PlayerHost.Frames(30);
+        Assert.Equal("先为居民建造一座住所吧。", TextOf("ContentText"));
+        Assert.True(PlayerHost.Click("GuildStoryClickArea"));
+
+        Assert.False(story.activeInHierarchy);
+        GameObject finger = PlayerHost.Find("GuideElm");
+        Assert.True(finger.activeInHierarchy);
+        Vector3 target = UIManager.Instance.GetCanvasFitPosition(UIManager.Instance.Camera.WorldToScreenPoint(PlayerHost.Find("BuildBtn").transform.position));
+        Assert.Equal(new Vector3(target.x, target.y + 30, 0), finger.transform.localPosition);
+
+        Assert.True(PlayerHost.Click("BuildBtn"));
+        Assert.False(finger.activeInHierarchy);
+    }
+
+    [Fact]
+    public void BuildingTheHutCompletesTheFirstTaskAndPaysItsReward()
+    {
+        GameRun.ToTown();
+        Assert.Equal("建造住所", TextOf("NameText"));
+        BuildFirstHut();
+
+        Assert.Equal("达成目标<color=#33CC33>[建造住所]</color>\n获得：金币+200", TextOf("PopMsgPanel", "LayoutRect/Root(Clone)/MsgInfo/Rect/Text"));
+        Assert.Equal(1000 - 80 + 200, Wallet.Gold);
+        Assert.True(Tasks.IsFinished(1));
+        // the next task shows, in the corner and in the task pop
+        Assert.Equal("接纳居民", TextOf("TaskMenuPanel", "BackgroundImage/NameText"));
+        UIManager.Instance.Open(typeof(TaskPopPanel), LayerType.Tooltip);
+        PlayerHost.Frames(2);
+        Assert.Equal("在移民局接纳两名居民。(<color=#00FF00>0/2</color>)", TextOf("TaskPopPanel", "BackgroundImage/Text"));
+        // and the guide tells the next story
+        PlayerHost.Frames(30);
+        Assert.Equal("有了住所，就去移民局接纳新居民。", TextOf("ContentText"));
+    }
+
+    [Fact]
+    public void ATaskPaysOnceAndOnlyWhenItsConditionHolds()
+    {
+        BuildFirstHut();
+        int gold = Wallet.Gold;
+        // a second hut: task 1 is done and pays no more, task 2 (two residents) does not hold
+        Model<BuildModel, BuildModelEventType>.Instance.DispatchEvent(BuildModelEventType.AmountUpdate);
+        Assert.Equal(gold, Wallet.Gold);
+        Assert.False(Tasks.IsFinished(2));
+        Assert.Equal(2, Tasks.GetAnyProgressTask().Id);
+    }
+
+    [Fact]
+    public void AWatchedOfferGivesABuffAndASkippedOneGoes()
+    {
+        BuildFirstHut();
+        // the one-time gift comes 120 s after the first task
+        PlayerHost.Frames(3700);
+        Assert.True(PlayerHost.Click("PushItem"));
+        Assert.StartsWith("观看影片获得以下奖励：\n", TextOf("InfoText"));
+        Together.TGSDK.SetRewardForTest(true);
+        try
+        {
+            Assert.True(PlayerHost.Click("VideoBtn"));
+        }
+        finally
+        {
+            Together.TGSDK.SetRewardForTest(false);
+        }
+        PlayerHost.Frames(2);
+
+        Assert.Single(Model<PlayerBuffModel, PlayerBuffModelEventType>.Instance.GetValidBuffs());
+        Assert.True(PlayerHost.Find("BuffItem(Clone)").activeInHierarchy);
+        Assert.Null(PlayerHost.Find("OncePush(Clone)"));
+    }
+
+    [Fact]
+    public void AnUnwatchedOfferIsSkippedWithoutABuff()
+    {
+        BuildFirstHut();
+        PlayerHost.Frames(3700);
+        Assert.True(PlayerHost.Click("PushItem"));
+        Assert.True(PlayerHost.Click("VideoBtn"));
+
+        Assert.Null(Model<PlayerBuffModel, PlayerBuffModelEventType>.Instance.GetValidBuffs());
+        Assert.Null(PlayerHost.Find("OncePush(Clone)"));
+        Assert.False(PushRewardModel.Instance.IsValid(2));
+    }
+
+    [Fact]
+    public void TheDailySupplyLetterPaysItsGoldButNoVideoRewardOnceDrawn()
+    {
+        GameRun.ToTown();
+        UIManager.Instance.Open(typeof(DailySupplyPanel), 5);
+        PlayerHost.Frames(2);
+        Assert.Equal("+100", TextOf("NormalGoldText"));
+        Assert.True(PlayerHost.Click("SureBtn"));
+        Assert.Equal(1000 + 100, Wallet.Gold);
+        Assert.Equal("领取了每日补给：<color=#FFEB04>+100</color>", TextOf("PopMsgPanel", "LayoutRect/Root(Clone)/MsgInfo/Rect/Text"));
+        Assert.False(UIManager.Instance.IsOpen(typeof(DailySupplyPanel)));
+
+        // the three-fold video reward only while the day's offer stands: drawn today, it pays nothing
+        UIManager.Instance.Open(typeof(DailySupplyPanel), 5);
+        PlayerHost.Frames(2);
+        Assert.Equal("+300", TextOf("VideoGoldText"));
+        Assert.True(PlayerHost.Click("VideoBtn"));
+        Assert.Equal(1000 + 100, Wallet.Gold);
+        Assert.True(UIManager.Instance.IsOpen(typeof(DailySupplyPanel)));
+    }
+}
