@@ -111,6 +111,11 @@ public class TownMapTests
             Assert.True(PlayerHost.Click("GuildStoryClickArea"));
             PlayerHost.Frames(30);
         }
+        // 引导手指也锁住点击，没有引导面板时镜头才能拖动
+        Drag(600, 700);
+        Assert.Equal(start, camera.transform.position);
+        UIManager.Instance.Close(typeof(GuidePanel));
+        PlayerHost.Frames(2);
         Drag(600, 700);
         Assert.Equal(start.x - 100 * size * 2 / Screen.height, camera.transform.position.x, 3);
         Assert.Equal(start.y, camera.transform.position.y, 3);
