@@ -105,9 +105,9 @@ public class WildEnemyModel: Model <WildEnemyModel, WildEnemyModelEvent>
         {
             var handler = Singleton<PoolManager>.Instance.Impl<WildEnemyGroupHandler>();
             handler.Init(vo, EnemyGroupKillHandler);
+            m_HandlerStore.Add(vo.Id, handler);
             handler.StartHandler();
 
-            m_HandlerStore.Add(vo.Id, handler);
             
             Singleton<MapManager>.Instance.UpdateActorAi();
             

@@ -38,8 +38,8 @@ public class WildEnemyGroupHandler : IPoolInstance
                         enemy.Position = GetValidPatrolPosition(false);
                         actor.Init(enemy);
                         MapManager.Instance.AddActor(actor);
-                        actor.FreeActor();
                         m_AppearEnemyStore.Add(enemy.Id, actor);
+                        actor.FreeActor();
                         getEnemyNum--;
                         if (getEnemyNum <= 0)
                         {
