@@ -271,6 +271,7 @@ public class ExploreModel : Model<ExploreModel, ExploreModelEventType>
                 break;
             case BattleResultType.Defeat:
             case BattleResultType.Draw:
+            case BattleResultType.Cancel:
                 RemoveExploreVo(id);
                 break;
         }

@@ -200,6 +200,7 @@ public class CaveModel : Model<CaveModel, CaveModelEventType>
         switch(resultType)
         {
             case BattleResultType.GiveUp:
+            case BattleResultType.Cancel:
             case BattleResultType.Defeat:
                 {
                     RemoveCaveVo(id);

@@ -1,4 +1,4 @@
-public abstract class BaseBehaviourParser : EventListener<BehaviourEventType>, IBehaviourParser
+public abstract class BaseBehaviourParser : EventListener<BehaviourEventType>, IBehaviourParser, IPoolInstance
 {
 	protected IActor m_Actor;
 	protected bool m_IsExecuting;

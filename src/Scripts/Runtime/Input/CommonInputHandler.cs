@@ -108,7 +108,7 @@ public class CommonInputHandler : BaseInputHandler
                                 case BuildType.Cave:
                                     BuildProxy curBuildProxy = Model<BuildModel, BuildModelEventType>.Instance.GetBuild(buildItem.Id);
                                     MapTile mapTile = Model<MapModel, MapModelEventType>.Instance.GetTile(curBuildProxy.IsoPosition.x, curBuildProxy.IsoPosition.y);
-                                    if (mapTile != null && mapTile.PartType == MapPartType.Exploring)
+                                    if (mapTile != null && mapTile.PartType == MapPartType.Enabled)
                                     {
                                         CaveVo item = Model<CaveModel, CaveModelEventType>.Instance.GetVo(curBuildProxy.Id);
                                         if (item is not null)

@@ -17,14 +17,7 @@ public class TakeRestBehaviourParser : TimeProgressBehaviourParser
         
         base.Execute();
         m_Actor.WorkProgress = 0f;
-        if (Model<BuildModel, BuildModelEventType>.Instance.HasBuild(m_Vo.ToBuildId))
-        {
-            StartTime(RestTime);
-        }
-        else
-        {
-            BreakOff();
-        }
+        StartTime(RestTime);
     }
 
     protected override void ProgressHandler(float progress)
