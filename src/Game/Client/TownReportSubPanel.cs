@@ -36,6 +36,7 @@ public class TownReportSubPanel : SubPanel
     {
         m_Type = (TownInfoPageType)arg[0];
         base.Open(arg);
+        Refresh();
     }
 
     public override void Refresh()

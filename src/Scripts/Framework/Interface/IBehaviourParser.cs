@@ -1,4 +1,4 @@
-public interface IBehaviourParser : IEventListener<BehaviourEventType>
+public interface IBehaviourParser : IEventListener<BehaviourEventType>, IPoolInstance
 {
     /// <summary>
     /// 初始化

@@ -82,7 +82,8 @@ public class TownInfoPanel : Panel
         switch (m_PageType)
         {
             case TownInfoPageType.Info:
-                m_InfoPanel.Show();
+                m_InfoPanel.Open();
+                m_InfoPanel.Refresh();
                 m_DayReportPanel.Hide();
                 m_WeekReportPanel.Hide();
                 break;

@@ -5,7 +5,7 @@ public class RestAtHomeBehaviourParser: TimeProgressBehaviourParser
     public override bool IsValid()
     {
         var actor = GetActor<ResidentActor>();
-        if (actor.Home > 0 && actor.EntryBuildId == actor.Home)
+        if (actor.Home > 0)
         {
             return true;
         }
@@ -47,5 +47,7 @@ public class RestAtHomeBehaviourParser: TimeProgressBehaviourParser
     {
         m_Actor.WorkProgress = 0f;
         m_Actor.FixHp(m_Actor.ProVo.HpMax);
+        m_Actor.Energy = 100;
+        base.Complete();
     }
 }
