@@ -61,9 +61,9 @@ public class LifeTests
         Assert.False(UIManager.Instance.IsOpen(typeof(TownInfoPanel)));
     }
 
-    // A resident (accepted as ImmigrantPanel's accept button does) with a hut built from the build menu
-    [Fact]
-    public void ATiredResidentGoesHomeToRest()
+    // The town with a hut built from the build menu and two residents, accepted as ImmigrantPanel's accept button
+    // does (RiskerModel.AcceptImmigrant); the first lives in the hut. The guide then leaves the camera free.
+    private static RiskerActor TownWithResidents()
     {
         GameRun.ToTown();
         for (int i = 0; i < 2; i++)
@@ -71,15 +71,20 @@ public class LifeTests
             PlayerHost.Click("GuildStoryClickArea");
             PlayerHost.Frames(30);
         }
-        Assert.True(PlayerHost.Click("BuildBtn"));
-        Assert.True(PlayerHost.Click(UIManager.Instance.GetPanel<BuildPreviewPanel>().GetBuild(1101)));
-        PlayerHost.Frames(90);
-        Assert.True(PlayerHost.Click("SureBtn"));
+        Build("生活", 1101, b => true);
         long id = Riskers.GetImmigrantList()[0].Id;
         Riskers.AcceptImmigrant(id);
+        Riskers.AcceptImmigrant(Riskers.GetImmigrantList()[0].Id);
+        PlayerHost.Frames(60);
         RiskerActor actor = Singleton<MapManager>.Instance.GetActor<RiskerActor>(id);
         Assert.True(actor.Home > 0);
-        PlayerHost.Frames(60);
+        return actor;
+    }
+
+    [Fact]
+    public void ATiredResidentGoesHomeToRest()
+    {
+        RiskerActor actor = TownWithResidents();
 
         // 精力低于30时回家休息
         actor.Energy = 20;
@@ -92,5 +97,75 @@ public class LifeTests
         PlayerHost.Frames(6 * 30);
         Assert.True(actor.Energy > 90);
         Assert.NotEqual("GoHomeRest", actor.IdeaHandler.Idea);
+    }
+
+    // Builds from the build menu; while the preview is red or not where it should be, a drag of the map moves it (a spiral)
+    private static BuildProxy Build(string page, int buildId, System.Func<BuildProxy, bool> near)
+    {
+        Assert.True(PlayerHost.Click("BuildBtn"));
+        Assert.True(PlayerHost.Click(page));
+        Assert.True(PlayerHost.Click(UIManager.Instance.GetPanel<BuildPreviewPanel>().GetBuild(buildId)));
+        PlayerHost.Frames(90);
+        Vector3[] ways = { new Vector3(60, 0, 0), new Vector3(0, 60, 0), new Vector3(-60, 0, 0), new Vector3(0, -60, 0) };
+        for (int i = 0, way = 0; Builds.PreviewBuild.OverlayColor.r > 0 || !near(Builds.PreviewBuild); i++)
+        {
+            Assert.True(i < 60);
+            if (IsTurn(i))
+            {
+                way++;
+            }
+            Drag(ways[way % 4]);
+        }
+        Vector2Int tile = Builds.PreviewBuild.IsoPosition;
+        Assert.True(PlayerHost.Click("SureBtn"));
+        return Builds.GetBuild(tile);
+    }
+
+    // 螺线的拐点: 1, 2, 4, 6, 9, 12, 16...
+    private static bool IsTurn(int i)
+    {
+        for (int k = 1, at = 1; at <= i; k++, at += (k + 1) / 2)
+        {
+            if (at == i)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    private static void Drag(Vector3 by)
+    {
+        Input.mousePosition = new Vector3(600, 300, 0);
+        Input.SetMouseButton(0, true);
+        PlayerHost.Frames(1);
+        Input.mousePosition += by;
+        PlayerHost.Frames(1);
+        Input.SetMouseButton(0, false);
+        PlayerHost.Frames(1);
+    }
+
+    // Goods reach a shop's store as its production does (BuildProxy.AddItemToStore)
+    [Fact]
+    public void AHungryResidentBuysFoodAndABetterHatNearHome()
+    {
+        RiskerActor actor = TownWithResidents();
+        BuildProxy bakery = Build("商店", 1301, b => actor.IsValidWorkRect(b));
+        Assert.Equal(1301, bakery.Vo.BaseId);
+        bakery.AddItemToStore(Model<ItemModel, BaseModelEvent>.Instance.GetNewItemVoDate(200101, 1));
+        bakery.AddItemToStore(Model<ItemModel, BaseModelEvent>.Instance.GetNewItemVoDate(310101, 1));
+        int gold = Wallet.Gold;
+
+        // 饱食低于30时去买吃的
+        actor.Satiation = 20;
+        for (int i = 0; i < 60 && actor.GetUsingEquip(ItemType.Hat) == null; i++)
+        {
+            PlayerHost.Frames(30);
+        }
+        Assert.True(actor.Satiation > 50);
+        Assert.Equal(310101, actor.GetUsingEquip(ItemType.Hat).Id);
+        Assert.Equal(100 - 10 - 15, actor.Gold);
+        Assert.Equal(gold + 10 + 15, Wallet.Gold);
+        Assert.Equal(0, bakery.GetItemAmount(200101) + bakery.GetItemAmount(310101));
     }
 }
