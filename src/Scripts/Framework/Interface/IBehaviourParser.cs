@@ -1,4 +1,4 @@
-public interface IBehaviourParser : IEventListener<BehaviourEventType>, IPoolInstance
+public interface IBehaviourParser : IEventListener<BehaviourEventType>
 {
     /// <summary>
     /// 初始化
