@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -53,22 +54,95 @@ public class EnemyTests
         Assert.Equal(0, Wild.GetKillWave());
     }
 
-    [Fact]
-    public void AnEnemyOutOfRangeIsNotAttacked()
+    // A resident, accepted as ImmigrantPanel's accept button does (RiskerModel.AcceptImmigrant), and a rally point
+    // placed as BuildPreviewManager.OnMouseLeftUp places it
+    private static RiskerActor ResidentAndRally(out BuildProxy rally)
     {
         GameRun.ToTown();
         FinishTask5();
-        // residents come through RiskerModel.AcceptImmigrant, what ImmigrantPanel's accept calls
         RiskerModel risker = Model<RiskerModel, RiskerModelEvent>.Instance;
-        risker.AcceptImmigrant(risker.GetImmigrantList()[0].Id);
+        long id = risker.GetImmigrantList()[0].Id;
+        risker.AcceptImmigrant(id);
+        BuildVo vo = BuildModel.Instance.GetBuildVoFromLo(Map.BuildConfigLO.Get(1004), new Vector2Int(7, 0));
+        BuildModel.Instance.CreateBuild(vo);
+        rally = BuildModel.Instance.GetBuild(vo.Id);
         PlayerHost.Frames(10);
+        return Singleton<MapManager>.Instance.GetActor<RiskerActor>(id);
+    }
 
-        IActor enemy = Actors().First(a => a is WildEnemyActor);
-        foreach (IActor resident in Actors().Where(a => a is ResidentActor))
+    [Fact]
+    public void ResidentsOnTheRallyHuntTheWaveDownAndTheKillCounts()
+    {
+        RiskerActor resident = ResidentAndRally(out BuildProxy rally);
+        // the rally point's panel, its first place, the resident picked
+        PlayerHost.TapMap(rally.IsoPosition.x, rally.IsoPosition.y + 1);
+        PlayerHost.Frames(2);
+        Assert.True(UIManager.Instance.IsOpen(typeof(RallyBuildInfoPanel)));
+        Assert.True(PlayerHost.Click("Assigner0"));
+        Assert.True(PlayerHost.Click("ActorInfo(Clone)"));
+        Assert.True(PlayerHost.Click("SureBtn"));
+        Assert.Equal(new List<long> { resident.Id }, rally.BindWorkers);
+
+        bool hpBarShown = false;
+        for (int i = 0; i < 120 && Wild.GetKillWave() == 0; i++)
         {
-            Assert.Equal(0, resident.AttackRangeHandler.GetEnemyCount());
+            PlayerHost.Frames(10);
+            hpBarShown |= resident.IdeaHandler.Idea == "HuntAttack" && resident.HpParser.Visible;
         }
+        Assert.True(hpBarShown);
+        Assert.Equal(1, Wild.GetKillWave());
+        Assert.Equal(0, Wild.GetWildEnemyAmount());
+        Assert.DoesNotContain(Actors(), a => a is WildEnemyActor);
+        Assert.True(resident.Exp > 0);
+    }
+
+    [Fact]
+    public void AnEnemyOutOfRangeIsChasedNotAttacked()
+    {
+        RiskerActor resident = ResidentAndRally(out BuildProxy rally);
+        // what the rally point's worker picker calls
+        BuildModel.Instance.AssignBuildWorker(rally.Id, resident.Id, true);
+        for (int i = 0; i < 600 && resident.ViewRangeHandler.GetEnemyCount(false) == 0; i++)
+        {
+            PlayerHost.Frames(1);
+        }
+        // in sight, out of reach: chased, not hit
+        IActor enemy = resident.ViewRangeHandler.GetNearlyEnemy(false);
+        Assert.Equal(0, resident.AttackRangeHandler.GetEnemyCount());
+        Assert.Equal("HuntChase", resident.IdeaHandler.Idea);
         Assert.Equal(enemy.ProVo.HpMax, enemy.ProVo.Hp);
+
+        // hit once in reach
+        for (int i = 0; i < 300 && enemy.ProVo.Hp == enemy.ProVo.HpMax; i++)
+        {
+            PlayerHost.Frames(1);
+        }
+        Assert.True(enemy.ProVo.Hp < enemy.ProVo.HpMax);
+        Assert.Equal("HuntAttack", resident.IdeaHandler.Idea);
+    }
+
+    [Fact]
+    public void TheNextWaveComesAfterItsRefreshTime()
+    {
+        GameRun.ToTown();
+        FinishTask5();
+        // the wave's enemies die as WildEnemyActor reports a death
+        for (IActor enemy = Actors().FirstOrDefault(a => a is WildEnemyActor); enemy != null; enemy = Actors().FirstOrDefault(a => a is WildEnemyActor))
+        {
+            Wild.SetEnemyDead(enemy.Id);
+        }
+        Assert.Equal(1, Wild.GetKillWave());
+        Assert.Equal(0, Wild.GetWildEnemyAmount());
+
+        // checked every 5 s; the rule's refresh time is 300 s (the clock's float steps are some seconds here)
+        float now = TimerHeap.Instance.Timestamp;
+        TimerHeap.Instance.FixTime(now + 250);
+        PlayerHost.Frames(1);
+        Assert.Equal(0, Wild.GetWildEnemyAmount());
+        TimerHeap.Instance.FixTime(now + 350);
+        PlayerHost.Frames(1);
+        Assert.Equal(1, Wild.GetWildEnemyAmount());
+        Assert.Contains(Actors(), a => a is WildEnemyActor);
     }
 
     [Fact]
