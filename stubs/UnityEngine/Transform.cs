@@ -54,6 +54,14 @@ namespace UnityEngine
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
+            // as Unity, a parent in the transform's own subtree (or itself) is refused
+            for (Transform t = p; t != null; t = t.m_Parent)
+            {
+                if (t == this)
+                {
+                    return;
+                }
+            }
             Vector3 position = this.position;
             Quaternion rotation = this.rotation;
             Vector3 scale = lossyScale;

@@ -168,4 +168,56 @@ public class LifeTests
         Assert.Equal(gold + 10 + 15, Wallet.Gold);
         Assert.Equal(0, bakery.GetItemAmount(200101) + bakery.GetItemAmount(310101));
     }
+
+    private static VisitorModel Visitors { get { return Model<VisitorModel, VisitorModelEventType>.Instance; } }
+
+    // A hotel linked to a town (its screen, then the town picker) gets a bus of visitors; they shop at a bakery
+    // near the hotel, rest at the hotel, board the bus and leave
+    [Fact]
+    public void AVisitorBusBringsVisitorsWhoShopRestAndLeave()
+    {
+        TownWithResidents();
+        BuildProxy hotel = Build("生活", 1103, b => true);
+        int size = Builds.GetHomeAffectSize();
+        BuildProxy bakery = Build("商店", 1301, b => Mathf.Abs(b.IsoPosition.x - hotel.IsoPosition.x) < size && Mathf.Abs(b.IsoPosition.y - hotel.IsoPosition.y) < size);
+        for (int i = 0; i < 6; i++)
+        {
+            bakery.AddItemToStore(Model<ItemModel, BaseModelEvent>.Instance.GetNewItemVoDate(200101, 1));
+        }
+        // 城镇1已解锁 (探索胜利时 VisitorModel.ExploreComplete 所设)
+        Visitors.GetTownVo(1).IsUnlock = true;
+        PlayerHost.TapMap(hotel.IsoPosition.x, hotel.IsoPosition.y);
+        PlayerHost.Frames(2);
+        Assert.True(PlayerHost.Click("TownImage"));
+        Assert.True(PlayerHost.Click("SelectBtn"));
+        Assert.Equal(1, hotel.Vo.JobTask);
+        VisitorGroupVo group = Visitors.GetVisitorGroupVo(hotel.Id);
+        Assert.Equal(3, group.Visitors.Count);
+        int gold = Wallet.Gold;
+
+        for (int i = 0; i < 120 && Visitors.HasVisitorGroup(hotel.Id); i++)
+        {
+            PlayerHost.Frames(30);
+        }
+        Assert.False(Visitors.HasVisitorGroup(hotel.Id));
+        Assert.Equal(3, group.CompleteVisitors.Count);
+        Assert.Equal(3, group.Bus.LeaveActors.Count);
+        Assert.Null(Singleton<MapManager>.Instance.GetActor(group.Bus.Id));
+        Assert.Equal(10, Visitors.GetTownVo(1).Friendship);
+        Assert.Equal(gold + 6 * 10, Wallet.Gold);
+        Assert.Equal(0, bakery.GetItemAmount(200101));
+    }
+
+    // 每2天刷新一批移民
+    [Fact]
+    public void ImmigrantsRefreshEveryTwoDays()
+    {
+        GameRun.ToTown();
+        RiskerVo first = Riskers.GetImmigrantList()[0];
+        PassToNextDay();
+        Assert.Same(first, Riskers.GetImmigrantList()[0]);
+        PassToNextDay();
+        Assert.Equal(3, Riskers.GetImmigrantList().Count);
+        Assert.DoesNotContain(first, Riskers.GetImmigrantList());
+    }
 }

@@ -561,7 +561,7 @@ public class MapManager : Singleton<MapManager> {
         ANode node = GetNode(refIsoPosition);
         ANode lastNode = node;
         node = GetNode(lastNode.IsoPosition + dir);
-        while(node != null && node.Type != AStarNodeState.None) {
+        while(node != null && node.Type != AStarNodeState.Disable) {
             lastNode = node;
             node = GetNode(lastNode.IsoPosition + dir);
         }
