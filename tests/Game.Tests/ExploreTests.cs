@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -73,6 +74,58 @@ public class ExploreTests
         Assert.Equal(0, fighter.BattleIndex);
         Assert.Equal(MapPartType.Locked, part.Type);
         Assert.Null(Model<ExploreModel, ExploreModelEventType>.Instance.GetExploreVo(part));
+    }
+
+    private static ExploreVo SendTheFirstResident(MapPartVo part)
+    {
+        Assert.True(PlayerHost.Click("ActorInfo(Clone)"));
+        Assert.True(PlayerHost.Click("StartBtn"));
+        return Model<ExploreModel, ExploreModelEventType>.Instance.GetExploreVo(part);
+    }
+
+    [Fact]
+    public void AWonExpeditionOpensThePartAndItsResultIsCollected()
+    {
+        MapPartVo part = TapALockedPartWithTwoResidents();
+        // 玩家已完成任务5：结算时弹出结果界面（可看影片加倍）
+        TaskhModelVo tasks = (TaskhModelVo)typeof(TaskModel).GetField("m_ModelVo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Model<TaskModel, TaskModelEvent>.Instance);
+        tasks.Finished.Add(5);
+        ExploreVo explore = SendTheFirstResident(part);
+        IActor fighter = Singleton<MapManager>.Instance.GetActor(explore.Fighters[0]);
+        fighter.ProVo.Atk = 100; // 身强力壮，胜负不靠运气
+        for (int i = 0; i < 40 && !UIManager.Instance.IsOpen(typeof(BattleResultPanel)); i++)
+        {
+            PlayerHost.Frames(100);
+        }
+
+        Assert.True(UIManager.Instance.IsOpen(typeof(BattleResultPanel)));
+        Assert.Equal(MapPartType.Enabled, part.Type);
+        Assert.Null(Model<ExploreModel, ExploreModelEventType>.Instance.GetExploreVo(part));
+        Assert.Contains("2倍奖励", PlayerHost.Find("BattleResultPanel/Window/DescText").GetComponent<Text>().text);
+        int research = WalletModel.Instance.Research;
+        Assert.True(PlayerHost.Click("BattleResultPanel/Window/CloseBtn"));
+
+        Assert.False(UIManager.Instance.IsOpen(typeof(BattleResultPanel)));
+        Assert.Equal(research + 5, WalletModel.Instance.Research);
+    }
+
+    [Fact]
+    public void AFighterBeatenInBattleFallsAndTheExpeditionGoesOn()
+    {
+        MapPartVo part = TapALockedPartWithTwoResidents();
+        ExploreVo explore = SendTheFirstResident(part);
+        IActor fighter = Singleton<MapManager>.Instance.GetActor(explore.Fighters[0]);
+        fighter.ProVo.Hp = 5; // 带伤出征
+        for (int i = 0; i < 20 && !fighter.IsDead; i++)
+        {
+            PlayerHost.Frames(100);
+        }
+
+        Assert.Equal(IdeaStateType.FallDown, fighter.IdeaStateType);
+        Assert.Equal(explore.ConfigVo.Index, fighter.BattleIndex);
+        Assert.Equal(MapPartType.Exploring, part.Type);
+        Assert.False(UIManager.Instance.IsOpen(typeof(BattleResultPanel)));
+        Assert.Contains(Singleton<BattleManager>.Instance.GetParser(fighter.BattleIndex).Config.Logs, log => log.EndsWith("重伤倒地，撤离战场。"));
     }
 
     [Fact]
