@@ -129,6 +129,35 @@ public class ExploreTests
     }
 
     [Fact]
+    public void ATeamClearsACave()
+    {
+        TapALockedPartWithTwoResidents();
+        Assert.True(PlayerHost.Click("CloseBtn"));
+        // 洞穴所在的区域已探索
+        BuildProxy cave = Model<BuildModel, BuildModelEventType>.Instance.GetBuild(BuildType.Cave)[0];
+        Vector2Int parentPart = Model<MapModel, MapModelEventType>.Instance.GetTile(cave.IsoPosition).TileVo.ParentPart;
+        MapPartVo part = Model<MapModel, MapModelEventType>.Instance.GetMapPart(parentPart.x, parentPart.y);
+        part.Type = MapPartType.Enabled;
+        Singleton<MapManager>.Instance.RefreshPart(part);
+        PlayerHost.TapMap(cave.IsoPosition.x, cave.IsoPosition.y);
+        PlayerHost.Frames(2);
+        Assert.Equal("探索洞穴", PlayerHost.Find("ExplorePanel/Window/TitleText").GetComponent<Text>().text);
+        Assert.True(PlayerHost.Click("ActorInfo(Clone)"));
+        Assert.True(PlayerHost.Click("StartBtn"));
+        long caveId = cave.Id;
+        CaveVo vo = Model<CaveModel, CaveModelEventType>.Instance.GetVo(caveId);
+        Singleton<MapManager>.Instance.GetActor(vo.Fighters[0]).ProVo.Atk = 100; // 身强力壮，胜负不靠运气
+        for (int i = 0; i < 40 && Model<CaveModel, CaveModelEventType>.Instance.GetVo(caveId) != null; i++)
+        {
+            PlayerHost.Frames(100);
+        }
+
+        Assert.Null(Model<CaveModel, CaveModelEventType>.Instance.GetVo(caveId));
+        Assert.Null(Model<BuildModel, BuildModelEventType>.Instance.GetBuild(caveId));
+        Assert.Equal(1, Model<CaveModel, CaveModelEventType>.Instance.ExploreCount);
+    }
+
+    [Fact]
     public void NoTeamNoExpedition()
     {
         MapPartVo part = TapALockedPartWithTwoResidents();
