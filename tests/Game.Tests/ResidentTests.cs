@@ -15,12 +15,19 @@ public class ResidentTests
         return PlayerHost.Find(name).GetComponent<Text>().text;
     }
 
-    // 点击招募建筑打开移民面板
+    // 点击招募建筑打开移民面板；居民走在建筑前时点中的是居民(先于建筑)，关掉其卡片再点
     private static void OpenImmigrants()
     {
         BuildProxy recruit = Model<BuildModel, BuildModelEventType>.Instance.GetSingleBuild(BuildType.Recruit);
         PlayerHost.TapMap(recruit.IsoPosition.x, recruit.IsoPosition.y + 1);
         PlayerHost.Frames(2);
+        for (int i = 0; i < 10 && UIManager.Instance.IsOpen(typeof(ActorPanel)); i++)
+        {
+            UIManager.Instance.Close(typeof(ActorPanel));
+            PlayerHost.Frames(30);
+            PlayerHost.TapMap(recruit.IsoPosition.x, recruit.IsoPosition.y + 1);
+            PlayerHost.Frames(2);
+        }
         Assert.True(UIManager.Instance.IsOpen(typeof(ImmigrantPanel)));
     }
 
@@ -119,6 +126,23 @@ public class ResidentTests
         Assert.False(UIManager.Instance.IsOpen(typeof(ActorPanel)));
         Assert.Empty(Riskers.GetRsidentList());
         Assert.Null(Singleton<MapManager>.Instance.GetActor<RiskerActor>(id));
+    }
+
+    [Fact]
+    public void ATapOnAResidentOpensItsCard()
+    {
+        GameRun.ToTown();
+        RiskerActor actor = Recruit();
+        PlayerHost.Frames(60);
+        // 指针按在走动的居民身上，松开时打开其卡片
+        Vector3 at = Singleton<MapManager>.Instance.Camera.WorldToScreenPoint(actor.Position + new Vector3(0, 0.2f, 0));
+        Input.mousePosition = new Vector3(at.x, at.y, 0);
+        Input.SetMouseButton(0, true);
+        PlayerHost.Frames(1);
+        Input.SetMouseButton(0, false);
+        PlayerHost.Frames(2);
+        Assert.True(UIManager.Instance.IsOpen(typeof(ActorPanel)));
+        Assert.Equal(actor.Name, TextOf("ActorNameText"));
     }
 
     [Fact]
