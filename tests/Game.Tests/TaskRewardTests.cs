@@ -145,4 +145,37 @@ public class TaskRewardTests
         Assert.Equal(1000 + 100, Wallet.Gold);
         Assert.True(UIManager.Instance.IsOpen(typeof(DailySupplyPanel)));
     }
+    // 奖励写入居民(金币、物品)，在居民头上弹出，上飘后消失
+    [Fact]
+    public void ARewardPaidToAResidentGoesIntoThemAndPopsAboveThem()
+    {
+        GameRun.ToTown();
+        BuildProxy recruit = Model<BuildModel, BuildModelEventType>.Instance.GetSingleBuild(BuildType.Recruit);
+        PlayerHost.TapMap(recruit.IsoPosition.x, recruit.IsoPosition.y + 1);
+        PlayerHost.Frames(2);
+        Assert.True(PlayerHost.Click("AcceptBtn"));
+        PlayerHost.Frames(30);
+        long id = Model<RiskerModel, RiskerModelEvent>.Instance.GetRsidentList()[0];
+        RiskerActor actor = Singleton<MapManager>.Instance.GetActor<RiskerActor>(id);
+        int gold = actor.Gold;
+
+        var rewards = new System.Collections.Generic.List<jsonDataLo.RewardLo>
+        {
+            new jsonDataLo.RewardLo { Type = RewardType.ActorGold, Amount = 20 },
+            new jsonDataLo.RewardLo { Type = RewardType.ActorItem, Code = 200101, Amount = 2 },
+        };
+        Model<RewardModel, BaseModelEvent>.Instance.GetRewardList(rewards).WriteIn(id);
+
+        Assert.Equal(gold + 20, actor.Gold);
+        Assert.True(actor.HasItem(200101, 2));
+        Transform pops = GameObject.Find("RewardPops").transform;
+        Assert.Equal(new[] { "ActorGold+20", "Cargo+2" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<Transform>(pops), p => p.GetComponent<TMPro.TextMeshPro>().text)));
+        Transform pop = pops.GetChild(0);
+        Vector3 at = pop.position;
+        Assert.Equal(actor.Position + new Vector3(0, 0.3f, 0), at);
+        PlayerHost.Frames(15);
+        Assert.True(pop.position.y > at.y);
+        PlayerHost.Frames(30);
+        Assert.False(pop.gameObject.activeSelf);
+    }
 }

@@ -30,6 +30,7 @@ public class ActorItemRewardParser : BaseRewardParser
         {
             var value = Mathf.FloorToInt(m_Amount * factor);
             var itemVo = Model<ItemModel, BaseModelEvent>.Instance.GetNewItemVoDate(m_Code, value);
+            itemVo.Vo.Amount = value;
             actor.AddItemToPackage(itemVo);
             actor.PopReward(Type, value, isCrit);
         }
