@@ -168,4 +168,48 @@ public class LifeTests
         Assert.Equal(gold + 10 + 15, Wallet.Gold);
         Assert.Equal(0, bakery.GetItemAmount(200101) + bakery.GetItemAmount(310101));
     }
+
+    // 健康低于30时得到减速的buff，到时消失；生命耗尽时倒地，同伴把他抱回家，在家养好后起身
+    [Fact]
+    public void AnIllResidentSlowsForAWhileAndAFaintedOneIsCarriedHomeByAFriend()
+    {
+        RiskerActor actor = TownWithResidents();
+        RiskerActor friend = Singleton<MapManager>.Instance.GetActor<RiskerActor>(Riskers.GetRsidentList().Find(id => id != actor.Id));
+        var buffEvents = new System.Collections.Generic.List<object>();
+        actor.AddEventListener(ActorProType.BuffUpdate, (target, args) => buffEvents.Add(args));
+        float speed = actor.MoveSpeed;
+
+        actor.Health = 20;
+        Assert.True(actor.HasBuffBaseId(3002));
+        Assert.Equal(new object[] { 3002 }, buffEvents);
+        Assert.Equal(speed * 0.7f, actor.MoveSpeed, 3);
+
+        actor.FixHp(-actor.ProVo.HpMax);
+        Assert.Equal(IdeaStateType.FallDown, actor.IdeaStateType);
+        Assert.True(friend.HasBuffBaseId(3006));
+        bool aided = false;
+        for (int i = 0; i < 60 && actor.EntryBuildId != actor.Home; i++)
+        {
+            PlayerHost.Frames(15);
+            aided |= friend.IdeaHandler.Idea == "AidFriend";
+        }
+        Assert.True(aided);
+        Assert.Equal(actor.Home, actor.EntryBuildId);
+
+        for (int i = 0; i < 200 && actor.IsDead; i++)
+        {
+            PlayerHost.Frames(15);
+        }
+        Assert.False(actor.IsDead);
+        Assert.Equal(actor.ProVo.HpMax, actor.ProVo.Hp);
+        // 60秒后buff到期
+        for (int i = 0; i < 100 && actor.HasBuffBaseId(3002); i++)
+        {
+            PlayerHost.Frames(30);
+        }
+        Assert.False(actor.HasBuffBaseId(3002));
+        // 加上、(同伴倒地时自己也收到的)伤心、到期
+        Assert.Equal(new object[] { 3002, 3006, 3002 }, buffEvents);
+        Assert.Equal(speed, actor.MoveSpeed, 3);
+    }
 }
