@@ -145,37 +145,79 @@ public class TaskRewardTests
         Assert.Equal(1000 + 100, Wallet.Gold);
         Assert.True(UIManager.Instance.IsOpen(typeof(DailySupplyPanel)));
     }
+
+    // 在招募建筑接纳一名居民
+    private static RiskerActor Recruit()
+    {
+        BuildProxy recruit = Model<BuildModel, BuildModelEventType>.Instance.GetSingleBuild(BuildType.Recruit);
+        PlayerHost.TapMap(recruit.IsoPosition.x, recruit.IsoPosition.y + 1);
+        PlayerHost.Frames(2);
+        Assert.True(PlayerHost.Click("AcceptBtn"));
+        UIManager.Instance.Close(typeof(ImmigrantPanel));
+        PlayerHost.Frames(30);
+        long id = Model<RiskerModel, RiskerModelEvent>.Instance.GetRsidentList()[0];
+        return Singleton<MapManager>.Instance.GetActor<RiskerActor>(id);
+    }
+
+    private static void PayResident(RiskerActor actor, params jsonDataLo.RewardLo[] rewards)
+    {
+        Model<RewardModel, BaseModelEvent>.Instance.GetRewardList(new System.Collections.Generic.List<jsonDataLo.RewardLo>(rewards)).WriteIn(actor.Id);
+    }
+
+    private static string[] Pops()
+    {
+        Transform pops = GameObject.Find("RewardPops").transform;
+        return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(System.Linq.Enumerable.Cast<Transform>(pops), p => p.gameObject.activeSelf), p => p.GetComponent<TMPro.TextMeshPro>().text));
+    }
+
     // 奖励写入居民(金币、物品)，在居民头上弹出，上飘后消失
     [Fact]
     public void ARewardPaidToAResidentGoesIntoThemAndPopsAboveThem()
     {
         GameRun.ToTown();
-        BuildProxy recruit = Model<BuildModel, BuildModelEventType>.Instance.GetSingleBuild(BuildType.Recruit);
-        PlayerHost.TapMap(recruit.IsoPosition.x, recruit.IsoPosition.y + 1);
-        PlayerHost.Frames(2);
-        Assert.True(PlayerHost.Click("AcceptBtn"));
-        PlayerHost.Frames(30);
-        long id = Model<RiskerModel, RiskerModelEvent>.Instance.GetRsidentList()[0];
-        RiskerActor actor = Singleton<MapManager>.Instance.GetActor<RiskerActor>(id);
+        RiskerActor actor = Recruit();
         int gold = actor.Gold;
 
-        var rewards = new System.Collections.Generic.List<jsonDataLo.RewardLo>
-        {
-            new jsonDataLo.RewardLo { Type = RewardType.ActorGold, Amount = 20 },
-            new jsonDataLo.RewardLo { Type = RewardType.ActorItem, Code = 200101, Amount = 2 },
-        };
-        Model<RewardModel, BaseModelEvent>.Instance.GetRewardList(rewards).WriteIn(id);
+        PayResident(actor, new jsonDataLo.RewardLo { Type = RewardType.ActorGold, Amount = 20 },
+            new jsonDataLo.RewardLo { Type = RewardType.ActorItem, Code = 200101, Amount = 2 });
 
         Assert.Equal(gold + 20, actor.Gold);
         Assert.True(actor.HasItem(200101, 2));
-        Transform pops = GameObject.Find("RewardPops").transform;
-        Assert.Equal(new[] { "ActorGold+20", "Cargo+2" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<Transform>(pops), p => p.GetComponent<TMPro.TextMeshPro>().text)));
-        Transform pop = pops.GetChild(0);
+        Assert.Equal(new[] { "ActorGold+20", "Cargo+2" }, Pops());
+        Transform pop = GameObject.Find("RewardPops").transform.GetChild(0);
         Vector3 at = pop.position;
         Assert.Equal(actor.Position + new Vector3(0, 0.3f, 0), at);
         PlayerHost.Frames(15);
         Assert.True(pop.position.y > at.y);
         PlayerHost.Frames(30);
         Assert.False(pop.gameObject.activeSelf);
+    }
+
+    // 居民在建筑里时奖励先记下，出来时才弹出
+    [Fact]
+    public void AResidentsRewardsInsideABuildingPopWhenTheyComeOut()
+    {
+        BuildFirstHut();
+        RiskerActor actor = Recruit();
+        Assert.True(actor.Home > 0);
+        actor.Energy = 20;
+        for (int i = 0; i < 60 && actor.EntryBuildId != actor.Home; i++)
+        {
+            PlayerHost.Frames(30);
+        }
+        Assert.Equal(actor.Home, actor.EntryBuildId);
+        int gold = actor.Gold;
+
+        PayResident(actor, new jsonDataLo.RewardLo { Type = RewardType.ActorGold, Amount = 20 });
+        PayResident(actor, new jsonDataLo.RewardLo { Type = RewardType.ActorGold, Amount = 5 });
+        Assert.Equal(gold + 25, actor.Gold);
+        Assert.Empty(Pops());
+
+        for (int i = 0; i < 400 && Pops().Length == 0; i++)
+        {
+            PlayerHost.Frames(5);
+        }
+        Assert.Equal(new[] { "ActorGold+25" }, Pops());
+        Assert.Equal(0, actor.EntryBuildId);
     }
 }
