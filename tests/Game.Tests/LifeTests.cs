@@ -212,4 +212,22 @@ public class LifeTests
         Assert.Equal(new object[] { 3002, 3006, 3002 }, buffEvents);
         Assert.Equal(speed, actor.MoveSpeed, 3);
     }
+    // 没有家的居民倒地后无人抱走，原地恢复后起身
+    [Fact]
+    public void AFaintedResidentWithoutAHomeComesToWhereHeLies()
+    {
+        RiskerActor friend = TownWithResidents();
+        RiskerActor actor = Singleton<MapManager>.Instance.GetActor<RiskerActor>(Riskers.GetRsidentList().Find(id => id != friend.Id));
+        Assert.True(actor.Home <= 0);
+        actor.FixHp(-actor.ProVo.HpMax);
+        Vector3 at = actor.Position;
+        for (int i = 0; i < 60 && actor.IsDead; i++)
+        {
+            Assert.Equal(at, actor.Position);
+            PlayerHost.Frames(30);
+            Assert.NotEqual("AidFriend", friend.IdeaHandler.Idea);
+        }
+        Assert.False(actor.IsDead);
+        Assert.Equal(0, actor.EntryBuildId);
+    }
 }
