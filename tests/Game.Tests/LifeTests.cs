@@ -220,4 +220,66 @@ public class LifeTests
         Assert.Equal(3, Riskers.GetImmigrantList().Count);
         Assert.DoesNotContain(first, Riskers.GetImmigrantList());
     }
+
+    // 健康低于30时得到减速的buff，到时消失；生命耗尽时倒地，同伴把他抱回家，在家养好后起身
+    [Fact]
+    public void AnIllResidentSlowsForAWhileAndAFaintedOneIsCarriedHomeByAFriend()
+    {
+        RiskerActor actor = TownWithResidents();
+        RiskerActor friend = Singleton<MapManager>.Instance.GetActor<RiskerActor>(Riskers.GetRsidentList().Find(id => id != actor.Id));
+        var buffEvents = new System.Collections.Generic.List<object>();
+        actor.AddEventListener(ActorProType.BuffUpdate, (target, args) => buffEvents.Add(args));
+        float speed = actor.MoveSpeed;
+
+        actor.Health = 20;
+        Assert.True(actor.HasBuffBaseId(3002));
+        Assert.Equal(new object[] { 3002 }, buffEvents);
+        Assert.Equal(speed * 0.7f, actor.MoveSpeed, 3);
+
+        actor.FixHp(-actor.ProVo.HpMax);
+        Assert.Equal(IdeaStateType.FallDown, actor.IdeaStateType);
+        Assert.True(friend.HasBuffBaseId(3006));
+        bool aided = false;
+        for (int i = 0; i < 60 && actor.EntryBuildId != actor.Home; i++)
+        {
+            PlayerHost.Frames(15);
+            aided |= friend.IdeaHandler.Idea == "AidFriend";
+        }
+        Assert.True(aided);
+        Assert.Equal(actor.Home, actor.EntryBuildId);
+
+        for (int i = 0; i < 200 && actor.IsDead; i++)
+        {
+            PlayerHost.Frames(15);
+        }
+        Assert.False(actor.IsDead);
+        Assert.Equal(actor.ProVo.HpMax, actor.ProVo.Hp);
+        // 60秒后buff到期
+        for (int i = 0; i < 100 && actor.HasBuffBaseId(3002); i++)
+        {
+            PlayerHost.Frames(30);
+        }
+        Assert.False(actor.HasBuffBaseId(3002));
+        // 加上、(同伴倒地时自己也收到的)伤心、到期
+        Assert.Equal(new object[] { 3002, 3006, 3002 }, buffEvents);
+        Assert.Equal(speed, actor.MoveSpeed, 3);
+    }
+    // 没有家的居民倒地后无人抱走，原地恢复后起身
+    [Fact]
+    public void AFaintedResidentWithoutAHomeComesToWhereHeLies()
+    {
+        RiskerActor friend = TownWithResidents();
+        RiskerActor actor = Singleton<MapManager>.Instance.GetActor<RiskerActor>(Riskers.GetRsidentList().Find(id => id != friend.Id));
+        Assert.True(actor.Home <= 0);
+        actor.FixHp(-actor.ProVo.HpMax);
+        Vector3 at = actor.Position;
+        for (int i = 0; i < 60 && actor.IsDead; i++)
+        {
+            Assert.Equal(at, actor.Position);
+            PlayerHost.Frames(30);
+            Assert.NotEqual("AidFriend", friend.IdeaHandler.Idea);
+        }
+        Assert.False(actor.IsDead);
+        Assert.Equal(0, actor.EntryBuildId);
+    }
 }
