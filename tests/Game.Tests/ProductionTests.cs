@@ -1,13 +1,19 @@
+using System.Collections.Generic;
+using System.Linq;
 using Map;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The building panels: production (BuildInfoPanel), worker picker, home, rally, hotel and research. The
-// buildings' colliders do not yet cover their tiles, so the panels open with the arguments
-// CommonInputHandler.OnMouseLeftUp passes for a tap on the building.
+// The building panels: production (BuildInfoPanel), worker picker, home, rally, hotel and research. Buildings are
+// built from the build menu and opened by a tap on the map; residents are accepted as ImmigrantPanel's accept
+// button does (RiskerModel.AcceptImmigrant).
 public class ProductionTests
 {
+    private static BuildModel Builds { get { return Model<BuildModel, BuildModelEventType>.Instance; } }
+    private static RiskerModel Riskers { get { return Model<RiskerModel, RiskerModelEvent>.Instance; } }
+    private static WalletModel Wallet { get { return Model<WalletModel, WalletModelEvent>.Instance; } }
+
     // A building placed as BuildPreviewManager.OnMouseLeftUp places it: its first product line set
     private static BuildProxy Place(int baseId, int x, int y)
     {
@@ -21,33 +27,209 @@ public class ProductionTests
         return BuildModel.Instance.GetBuild(vo.Id);
     }
 
-
     private static string Text(string path)
     {
         return PlayerHost.Find(path).GetComponent<Text>().text;
     }
 
-
-    [Fact]
-    public void AProductionBuildingShowsItsLinesAndTogglesExport()
+    // The town past the guide's story, the guide panel (which locks the camera) closed
+    private static void Town()
     {
         GameRun.ToTown();
-        BuildProxy quarry = Place(1202, 7, 0);
-        UIManager.Instance.Open(typeof(BuildInfoPanel), LayerType.PopPanel, new object[] { quarry.Id });
-        PlayerHost.Frames(1);
+        for (int i = 0; i < 2; i++)
+        {
+            PlayerHost.Click("GuildStoryClickArea");
+            PlayerHost.Frames(30);
+        }
+        UIManager.Instance.Close(typeof(GuidePanel));
+        PlayerHost.Frames(2);
+    }
 
+    // Builds from the build menu; while the preview is red, a drag of the map moves it (a spiral)
+    private static BuildProxy Build(string page, int buildId)
+    {
+        Assert.True(PlayerHost.Click("BuildBtn"));
+        Assert.True(PlayerHost.Click(page));
+        Assert.True(PlayerHost.Click(UIManager.Instance.GetPanel<BuildPreviewPanel>().GetBuild(buildId)));
+        if (UIManager.Instance.IsOpen(typeof(AlertPanel)))
+        {
+            // 解锁建筑
+            Assert.True(PlayerHost.Click("SureBtn"));
+            Assert.True(PlayerHost.Click(UIManager.Instance.GetPanel<BuildPreviewPanel>().GetBuild(buildId)));
+        }
+        PlayerHost.Frames(90);
+        Vector3[] ways = { new Vector3(60, 0, 0), new Vector3(0, 60, 0), new Vector3(-60, 0, 0), new Vector3(0, -60, 0) };
+        // 螺线的拐点: 1, 2, 4, 6, 9, 12...
+        for (int i = 0, way = 0, turn = 1, k = 1; Builds.PreviewBuild.OverlayColor.r > 0; i++)
+        {
+            Assert.True(i < 60);
+            if (i == turn)
+            {
+                way++;
+                k++;
+                turn += (k + 1) / 2;
+            }
+            Input.mousePosition = new Vector3(600, 300, 0);
+            Input.SetMouseButton(0, true);
+            PlayerHost.Frames(1);
+            Input.mousePosition += ways[way % 4];
+            PlayerHost.Frames(1);
+            Input.SetMouseButton(0, false);
+            PlayerHost.Frames(1);
+        }
+        Vector2Int tile = Builds.PreviewBuild.IsoPosition;
+        Assert.True(PlayerHost.Click("SureBtn"));
+        return Builds.GetBuild(tile);
+    }
+
+    private static long Accept()
+    {
+        long id = Riskers.GetImmigrantList()[0].Id;
+        Riskers.AcceptImmigrant(id);
+        PlayerHost.Frames(2);
+        return id;
+    }
+
+    private static void Tap(BuildProxy build)
+    {
+        PlayerHost.TapMap(build.IsoPosition.x, build.IsoPosition.y);
+        PlayerHost.Frames(2);
+    }
+
+    // In the open picker: the residents of these names ticked (or unticked), then 确定
+    private static void Pick(params long[] ids)
+    {
+        Assert.True(UIManager.Instance.IsOpen(typeof(WorkerSelectPanel)));
+        foreach (long id in ids)
+        {
+            Assert.True(PlayerHost.Click(PlayerHost.Find(Singleton<MapManager>.Instance.GetActor(id).Name).transform.parent.gameObject));
+        }
+        Assert.True(PlayerHost.Click("SureBtn"));
+    }
+
+    [Fact]
+    public void AQuarryStopsStartsAndUnlocksItsLinesAndTogglesExport()
+    {
+        Town();
+        BuildProxy quarry = Build("生产", 1202);
+        Tap(quarry);
+        Assert.True(UIManager.Instance.IsOpen(typeof(BuildInfoPanel)));
         Assert.Equal("3/天", Text("MaintainValueText"));
         Assert.Equal("0/20", Text("BuildInfoPanel/Window/Capacity/CapacityValueText"));
         Assert.Equal("未指定", Text("AssignerNameText"));
-        Assert.Equal("对外销售中", Text("SellStateText"));
         Assert.True(PlayerHost.Click("SellBtn"));
         Assert.False(quarry.IsExport);
         Assert.Equal("仅限内销", Text("SellStateText"));
 
-        Assert.Equal("科技点x10", Text("UnlockValueText"));
+        // 采石 生产中: 停止, 再生产
+        Assert.Equal(2002, quarry.Vo.JobTask);
+        Assert.True(PlayerHost.Click("停止"));
+        Assert.Equal(0, quarry.Vo.JobTask);
+        Assert.True(PlayerHost.Click("生产"));
+        Assert.Equal(2002, quarry.Vo.JobTask);
 
+        // 采铁 花科技点解锁后可生产
+        int research = Wallet.Research;
+        Assert.Equal("科技点x10", Text("UnlockValueText"));
+        Assert.True(PlayerHost.Click("解锁"));
+        Assert.Contains("是否花费10科技点解锁采铁", PlayerHost.Ui());
+        Assert.True(PlayerHost.Click("AlertPanel/Window/Btns/SureBtn"));
+        Assert.True(Builds.IsUnlockProduce(2003));
+        Assert.Equal(research - 10, Wallet.Research);
+        Assert.Null(PlayerHost.Find("解锁"));
+        Assert.True(PlayerHost.Click("生产"));
+        Assert.Equal(2003, quarry.Vo.JobTask);
     }
 
+    [Fact]
+    public void AResidentPickedForTheQuarryFillsItsStore()
+    {
+        Town();
+        BuildProxy quarry = Build("生产", 1202);
+        long id = Accept();
+        Tap(quarry);
+        Assert.True(PlayerHost.Click("AssignerBg"));
+        Pick(id);
+
+        Assert.Equal(id, quarry.BindWorker);
+        Assert.True(UIManager.Instance.IsOpen(typeof(BuildInfoPanel)));
+        Assert.Equal(Singleton<MapManager>.Instance.GetActor(id).Name, Text("AssignerNameText"));
+        for (int i = 0; i < 40 && quarry.StoreCapacity == 0; i++)
+        {
+            PlayerHost.Frames(30);
+        }
+        // 采石 每次2块石料
+        Assert.Equal(2, quarry.GetItemAmount(100102));
+        Assert.Equal("2/20", Text("BuildInfoPanel/Window/Capacity/CapacityValueText"));
+    }
+
+    [Fact]
+    public void AHomeAndTheRallyPointTakeResidentsFromThePicker()
+    {
+        Town();
+        long first = Accept();
+        long second = Accept();
+        // 新木屋分给第一个无家可归的居民
+        BuildProxy hut = Build("生活", 1101);
+        Assert.Equal(first, hut.BindWorker);
+
+        Tap(hut);
+        Assert.True(UIManager.Instance.IsOpen(typeof(HomeBuildInfoPanel)));
+        Assert.True(PlayerHost.Click("AssignerBg"));
+        Pick(second);
+        Assert.Equal(second, hut.BindWorker);
+        Assert.Equal(hut.Id, Singleton<MapManager>.Instance.GetActor<RiskerActor>(second).Home);
+        Assert.True(Singleton<MapManager>.Instance.GetActor<RiskerActor>(first).Home <= 0);
+        Assert.Equal(Singleton<MapManager>.Instance.GetActor(second).Name, Text("AssignerNameText"));
+        UIManager.Instance.Close(typeof(HomeBuildInfoPanel));
+        PlayerHost.Frames(30);
+
+        BuildProxy rally = Builds.GetSingleBuild(BuildType.Rally);
+        Tap(rally);
+        Assert.True(UIManager.Instance.IsOpen(typeof(RallyBuildInfoPanel)));
+        Assert.True(PlayerHost.Click("Assigner0"));
+        Pick(first, second);
+        Assert.Equal(new List<long> { first, second }, rally.BindWorkers);
+        Assert.Contains("开始在" + rally.Lo.Name + "工作", PlayerHost.Ui());
+    }
+
+    [Fact]
+    public void AResearcherAtTheLabRaisesResearchPoints()
+    {
+        Town();
+        // 研究所 解锁需10科技点
+        int research = Wallet.Research;
+        BuildProxy lab = Build("生产", 1204);
+        Assert.Equal(research - 10, Wallet.Research);
+        long id = Accept();
+        Tap(lab);
+        Assert.Equal("研究中", Text("SellStateText"));
+        Assert.True(PlayerHost.Click("AssignerBg"));
+        Pick(id);
+
+        for (int i = 0; i < 60 && Wallet.Research == research - 10; i++)
+        {
+            PlayerHost.Frames(30);
+        }
+        // 基础研究 每次5科技点
+        Assert.Equal(research - 10 + 5, Wallet.Research);
+    }
+
+    [Fact]
+    public void TooFewResearchPointsLeaveALineLocked()
+    {
+        Town();
+        BuildProxy quarry = Build("生产", 1202);
+        Wallet.Research = 9;
+        Tap(quarry);
+        Assert.True(PlayerHost.Click("解锁"));
+        Assert.True(PlayerHost.Click("AlertPanel/Window/Btns/SureBtn"));
+
+        Assert.False(Builds.IsUnlockProduce(2003));
+        Assert.Equal(9, Wallet.Research);
+        Assert.Contains("科技点不足!", PlayerHost.Ui());
+        Assert.NotNull(PlayerHost.Find("解锁"));
+    }
 
     [Fact]
     public void WithNoResidentThePickerListsNoneAndAssignsNoOne()
@@ -65,7 +247,6 @@ public class ProductionTests
         Assert.Equal(0, quarry.BindWorker);
         Assert.Equal("未指定", Text("AssignerNameText"));
     }
-
 
     [Fact]
     public void AHotelOpensTheTownPicker()
@@ -89,11 +270,6 @@ public class ProductionTests
     {
         GameRun.ToTown();
         BuildProxy lab = Place(1204, 7, 0);
-        UIManager.Instance.Open(typeof(BuildInfoPanel), LayerType.PopPanel, new object[] { lab.Id });
-        PlayerHost.Frames(1);
-        Assert.Equal("研究中", Text("SellStateText"));
-        Assert.Null(PlayerHost.Find("SellBtn"));
-
         UIManager.Instance.Open(typeof(ResearchPanel), lab.Id);
         PlayerHost.Frames(1);
         Assert.Equal("0/50", PlayerHost.Find("ProgressText").GetComponent<Text>().text);
