@@ -96,7 +96,7 @@ public class ProductionTests
         PlayerHost.Frames(2);
     }
 
-    // In the open picker: the residents of these names ticked (or unticked), then 确定
+    // In the open picker: these residents' rows clicked (ticked or unticked), then 确定
     private static void Pick(params long[] ids)
     {
         Assert.True(UIManager.Instance.IsOpen(typeof(WorkerSelectPanel)));
@@ -147,11 +147,14 @@ public class ProductionTests
         Town();
         BuildProxy quarry = Build("生产", 1202);
         long id = Accept();
+        long other = Accept();
         Tap(quarry);
         Assert.True(PlayerHost.Click("AssignerBg"));
         Pick(id);
 
         Assert.Equal(id, quarry.BindWorker);
+        // 指派了工人的工作不再对别的居民公开
+        Assert.False(quarry.HasAnyValidJob(other));
         Assert.True(UIManager.Instance.IsOpen(typeof(BuildInfoPanel)));
         Assert.Equal(Singleton<MapManager>.Instance.GetActor(id).Name, Text("AssignerNameText"));
         for (int i = 0; i < 40 && quarry.StoreCapacity == 0; i++)
