@@ -1,5 +1,5 @@
 // The host's part: the boot scene's named objects, the objects of the scenes the game loads, the frame loop
-// at a fixed step, and typed commands to play: frames N, ui, click PATH, type PATH TEXT, map X Y, open PANEL [ID], quit.
+// at a fixed step, and typed commands to play: frames N, ui, click PATH, type PATH TEXT, map X Y, drag DX DY, open PANEL [ID], quit.
 using System;
 using System.Text;
 using UnityEngine;
@@ -116,6 +116,18 @@ MapRoot: MapEntry(enabled=false)
         Frames(1);
     }
 
+    // A drag on the map by (dx, dy) screen pixels: pressed, moved a frame later, released
+    public static void Drag(float dx, float dy)
+    {
+        Input.mousePosition = new Vector3(600f, 300f, 0f);
+        Input.SetMouseButton(0, true);
+        Frames(1);
+        Input.mousePosition += new Vector3(dx, dy, 0f);
+        Frames(1);
+        Input.SetMouseButton(0, false);
+        Frames(1);
+    }
+
     // The open panels and the active objects under them, with their texts
     public static string Ui()
     {
@@ -177,6 +189,9 @@ MapRoot: MapEntry(enabled=false)
                 case "map":
                     TapMap(int.Parse(words[1]), int.Parse(words[2]));
                     break;
+                case "drag":
+                    Drag(float.Parse(words[1]), float.Parse(words[2]));
+                    break;
                 case "open":
                     // a screen nothing in the game opens, as the game would open it
                     Type panel = typeof(MainEntry).Assembly.GetType(words[1]);
@@ -185,7 +200,7 @@ MapRoot: MapEntry(enabled=false)
                 case "quit":
                     return;
                 default:
-                    Console.WriteLine("commands: frames N, ui, click PATH, type PATH TEXT, map X Y, open PANEL [ID], quit");
+                    Console.WriteLine("commands: frames N, ui, click PATH, type PATH TEXT, map X Y, drag DX DY, open PANEL [ID], quit");
                     break;
             }
         }

@@ -44,4 +44,37 @@ internal static class GameRun
         Assert.True(PlayerHost.Click("NewGameBtn"));
         PlayerHost.Frames(300);
     }
+
+    // Builds from the build menu (unlocking the building if it asks); while the preview is red, or not where
+    // `near` wants it, a drag of the map moves it, in a spiral
+    public static BuildProxy Build(string page, int buildId, Func<BuildProxy, bool> near = null)
+    {
+        BuildModel builds = Model<BuildModel, BuildModelEventType>.Instance;
+        Assert.True(PlayerHost.Click("BuildBtn"));
+        Assert.True(PlayerHost.Click(page));
+        Assert.True(PlayerHost.Click(UIManager.Instance.GetPanel<BuildPreviewPanel>().GetBuild(buildId)));
+        if (UIManager.Instance.IsOpen(typeof(AlertPanel)))
+        {
+            // 解锁建筑
+            Assert.True(PlayerHost.Click("SureBtn"));
+            Assert.True(PlayerHost.Click(UIManager.Instance.GetPanel<BuildPreviewPanel>().GetBuild(buildId)));
+        }
+        PlayerHost.Frames(90);
+        Vector2[] ways = { new Vector2(60, 0), new Vector2(0, 60), new Vector2(-60, 0), new Vector2(0, -60) };
+        // 螺线的拐点: 1, 2, 4, 6, 9, 12...
+        for (int i = 0, way = 0, turn = 1, k = 1; builds.PreviewBuild.OverlayColor.r > 0 || near != null && !near(builds.PreviewBuild); i++)
+        {
+            Assert.True(i < 60);
+            if (i == turn)
+            {
+                way++;
+                k++;
+                turn += (k + 1) / 2;
+            }
+            PlayerHost.Drag(ways[way % 4].x, ways[way % 4].y);
+        }
+        Vector2Int tile = builds.PreviewBuild.IsoPosition;
+        Assert.True(PlayerHost.Click("SureBtn"));
+        return builds.GetBuild(tile);
+    }
 }

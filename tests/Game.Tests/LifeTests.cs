@@ -71,7 +71,7 @@ public class LifeTests
             PlayerHost.Click("GuildStoryClickArea");
             PlayerHost.Frames(30);
         }
-        Build("生活", 1101, b => true);
+        GameRun.Build("生活", 1101, b => true);
         long id = Riskers.GetImmigrantList()[0].Id;
         Riskers.AcceptImmigrant(id);
         Riskers.AcceptImmigrant(Riskers.GetImmigrantList()[0].Id);
@@ -99,58 +99,12 @@ public class LifeTests
         Assert.NotEqual("GoHomeRest", actor.IdeaHandler.Idea);
     }
 
-    // Builds from the build menu; while the preview is red or not where it should be, a drag of the map moves it (a spiral)
-    private static BuildProxy Build(string page, int buildId, System.Func<BuildProxy, bool> near)
-    {
-        Assert.True(PlayerHost.Click("BuildBtn"));
-        Assert.True(PlayerHost.Click(page));
-        Assert.True(PlayerHost.Click(UIManager.Instance.GetPanel<BuildPreviewPanel>().GetBuild(buildId)));
-        PlayerHost.Frames(90);
-        Vector3[] ways = { new Vector3(60, 0, 0), new Vector3(0, 60, 0), new Vector3(-60, 0, 0), new Vector3(0, -60, 0) };
-        for (int i = 0, way = 0; Builds.PreviewBuild.OverlayColor.r > 0 || !near(Builds.PreviewBuild); i++)
-        {
-            Assert.True(i < 60);
-            if (IsTurn(i))
-            {
-                way++;
-            }
-            Drag(ways[way % 4]);
-        }
-        Vector2Int tile = Builds.PreviewBuild.IsoPosition;
-        Assert.True(PlayerHost.Click("SureBtn"));
-        return Builds.GetBuild(tile);
-    }
-
-    // 螺线的拐点: 1, 2, 4, 6, 9, 12, 16...
-    private static bool IsTurn(int i)
-    {
-        for (int k = 1, at = 1; at <= i; k++, at += (k + 1) / 2)
-        {
-            if (at == i)
-            {
-                return true;
-            }
-        }
-        return false;
-    }
-
-    private static void Drag(Vector3 by)
-    {
-        Input.mousePosition = new Vector3(600, 300, 0);
-        Input.SetMouseButton(0, true);
-        PlayerHost.Frames(1);
-        Input.mousePosition += by;
-        PlayerHost.Frames(1);
-        Input.SetMouseButton(0, false);
-        PlayerHost.Frames(1);
-    }
-
     // Goods reach a shop's store as its production does (BuildProxy.AddItemToStore)
     [Fact]
     public void AHungryResidentBuysFoodAndABetterHatNearHome()
     {
         RiskerActor actor = TownWithResidents();
-        BuildProxy bakery = Build("商店", 1301, b => actor.IsValidWorkRect(b));
+        BuildProxy bakery = GameRun.Build("商店", 1301, b => actor.IsValidWorkRect(b));
         Assert.Equal(1301, bakery.Vo.BaseId);
         bakery.AddItemToStore(Model<ItemModel, BaseModelEvent>.Instance.GetNewItemVoDate(200101, 1));
         bakery.AddItemToStore(Model<ItemModel, BaseModelEvent>.Instance.GetNewItemVoDate(310101, 1));
@@ -177,9 +131,9 @@ public class LifeTests
     public void AVisitorBusBringsVisitorsWhoShopRestAndLeave()
     {
         TownWithResidents();
-        BuildProxy hotel = Build("生活", 1103, b => true);
+        BuildProxy hotel = GameRun.Build("生活", 1103, b => true);
         int size = Builds.GetHomeAffectSize();
-        BuildProxy bakery = Build("商店", 1301, b => Mathf.Abs(b.IsoPosition.x - hotel.IsoPosition.x) < size && Mathf.Abs(b.IsoPosition.y - hotel.IsoPosition.y) < size);
+        BuildProxy bakery = GameRun.Build("商店", 1301, b => Mathf.Abs(b.IsoPosition.x - hotel.IsoPosition.x) < size && Mathf.Abs(b.IsoPosition.y - hotel.IsoPosition.y) < size);
         for (int i = 0; i < 6; i++)
         {
             bakery.AddItemToStore(Model<ItemModel, BaseModelEvent>.Instance.GetNewItemVoDate(200101, 1));

@@ -45,43 +45,6 @@ public class ProductionTests
         PlayerHost.Frames(2);
     }
 
-    // Builds from the build menu; while the preview is red, a drag of the map moves it (a spiral)
-    private static BuildProxy Build(string page, int buildId)
-    {
-        Assert.True(PlayerHost.Click("BuildBtn"));
-        Assert.True(PlayerHost.Click(page));
-        Assert.True(PlayerHost.Click(UIManager.Instance.GetPanel<BuildPreviewPanel>().GetBuild(buildId)));
-        if (UIManager.Instance.IsOpen(typeof(AlertPanel)))
-        {
-            // 解锁建筑
-            Assert.True(PlayerHost.Click("SureBtn"));
-            Assert.True(PlayerHost.Click(UIManager.Instance.GetPanel<BuildPreviewPanel>().GetBuild(buildId)));
-        }
-        PlayerHost.Frames(90);
-        Vector3[] ways = { new Vector3(60, 0, 0), new Vector3(0, 60, 0), new Vector3(-60, 0, 0), new Vector3(0, -60, 0) };
-        // 螺线的拐点: 1, 2, 4, 6, 9, 12...
-        for (int i = 0, way = 0, turn = 1, k = 1; Builds.PreviewBuild.OverlayColor.r > 0; i++)
-        {
-            Assert.True(i < 60);
-            if (i == turn)
-            {
-                way++;
-                k++;
-                turn += (k + 1) / 2;
-            }
-            Input.mousePosition = new Vector3(600, 300, 0);
-            Input.SetMouseButton(0, true);
-            PlayerHost.Frames(1);
-            Input.mousePosition += ways[way % 4];
-            PlayerHost.Frames(1);
-            Input.SetMouseButton(0, false);
-            PlayerHost.Frames(1);
-        }
-        Vector2Int tile = Builds.PreviewBuild.IsoPosition;
-        Assert.True(PlayerHost.Click("SureBtn"));
-        return Builds.GetBuild(tile);
-    }
-
     private static long Accept()
     {
         long id = Riskers.GetImmigrantList()[0].Id;
@@ -111,7 +74,7 @@ public class ProductionTests
     public void AQuarryStopsStartsAndUnlocksItsLinesAndTogglesExport()
     {
         Town();
-        BuildProxy quarry = Build("生产", 1202);
+        BuildProxy quarry = GameRun.Build("生产", 1202);
         Tap(quarry);
         Assert.True(UIManager.Instance.IsOpen(typeof(BuildInfoPanel)));
         Assert.Equal("3/天", Text("MaintainValueText"));
@@ -145,7 +108,7 @@ public class ProductionTests
     public void AResidentPickedForTheQuarryFillsItsStore()
     {
         Town();
-        BuildProxy quarry = Build("生产", 1202);
+        BuildProxy quarry = GameRun.Build("生产", 1202);
         long id = Accept();
         long other = Accept();
         Tap(quarry);
@@ -173,7 +136,7 @@ public class ProductionTests
         long first = Accept();
         long second = Accept();
         // 新木屋分给第一个无家可归的居民
-        BuildProxy hut = Build("生活", 1101);
+        BuildProxy hut = GameRun.Build("生活", 1101);
         Assert.Equal(first, hut.BindWorker);
 
         Tap(hut);
@@ -202,7 +165,7 @@ public class ProductionTests
         Town();
         // 研究所 解锁需10科技点
         int research = Wallet.Research;
-        BuildProxy lab = Build("生产", 1204);
+        BuildProxy lab = GameRun.Build("生产", 1204);
         Assert.Equal(research - 10, Wallet.Research);
         long id = Accept();
         Tap(lab);
@@ -222,7 +185,7 @@ public class ProductionTests
     public void TooFewResearchPointsLeaveALineLocked()
     {
         Town();
-        BuildProxy quarry = Build("生产", 1202);
+        BuildProxy quarry = GameRun.Build("生产", 1202);
         Wallet.Research = 9;
         Tap(quarry);
         Assert.True(PlayerHost.Click("解锁"));

@@ -22,17 +22,6 @@ public class TownMapTests
         PlayerHost.Frames(2);
     }
 
-    private static void Drag(float fromX, float toX)
-    {
-        Input.mousePosition = new Vector3(fromX, 300, 0);
-        Input.SetMouseButton(0, true);
-        PlayerHost.Frames(1);
-        Input.mousePosition = new Vector3(toX, 300, 0);
-        PlayerHost.Frames(1);
-        Input.SetMouseButton(0, false);
-        PlayerHost.Frames(1);
-    }
-
     [Fact]
     public void TheHudShowsTheTownAndMovesWithTime()
     {
@@ -103,7 +92,7 @@ public class TownMapTests
         float size = camera.orthographicSize;
 
         // 引导剧情锁住镜头
-        Drag(600, 700);
+        PlayerHost.Drag(100, 0);
         Assert.Equal(start, camera.transform.position);
 
         for (int i = 0; i < 2; i++)
@@ -112,11 +101,11 @@ public class TownMapTests
             PlayerHost.Frames(30);
         }
         // 引导手指也锁住点击，没有引导面板时镜头才能拖动
-        Drag(600, 700);
+        PlayerHost.Drag(100, 0);
         Assert.Equal(start, camera.transform.position);
         UIManager.Instance.Close(typeof(GuidePanel));
         PlayerHost.Frames(2);
-        Drag(600, 700);
+        PlayerHost.Drag(100, 0);
         Assert.Equal(start.x - 100 * size * 2 / Screen.height, camera.transform.position.x, 3);
         Assert.Equal(start.y, camera.transform.position.y, 3);
 
