@@ -9,11 +9,7 @@ public class BuildingTests
     // The town, past the guide's welcome story, with the build menu open
     private static void OpenBuildMenu()
     {
-        GameRun.ToTown();
-        PlayerHost.Click("GuildStoryClickArea");
-        PlayerHost.Frames(30);
-        PlayerHost.Click("GuildStoryClickArea");
-        PlayerHost.Frames(30);
+        GameRun.ToTownPastStory();
         Assert.True(PlayerHost.Click("BuildBtn"));
         Assert.True(UIManager.Instance.IsOpen(typeof(BuildPreviewPanel)));
     }

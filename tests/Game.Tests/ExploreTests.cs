@@ -11,12 +11,7 @@ public class ExploreTests
     // The town with two huts and two residents (task 2 done, so exploring is open), and a locked part tapped
     private static MapPartVo TapALockedPartWithTwoResidents()
     {
-        GameRun.ToTown();
-        for (int i = 0; i < 2; i++)
-        {
-            PlayerHost.Click("GuildStoryClickArea");
-            PlayerHost.Frames(30);
-        }
+        GameRun.ToTownPastStory();
         for (int i = 0; i < 2; i++)
         {
             Assert.True(PlayerHost.Click("BuildBtn"));

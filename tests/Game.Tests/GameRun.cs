@@ -45,6 +45,22 @@ internal static class GameRun
         PlayerHost.Frames(300);
     }
 
+    // The town, the guide's welcome story told to its end
+    public static void ToTownPastStory()
+    {
+        ToTown();
+        for (int i = 0; i < 2; i++)
+        {
+            PlayerHost.Click("GuildStoryClickArea");
+            PlayerHost.Frames(30);
+        }
+    }
+
+    public static string TextOf(string path)
+    {
+        return PlayerHost.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+    }
+
     // Builds from the build menu (unlocking the building if it asks); while the preview is red, or not where
     // `near` wants it, a drag of the map moves it, in a spiral
     public static BuildProxy Build(string page, int buildId, Func<BuildProxy, bool> near = null)

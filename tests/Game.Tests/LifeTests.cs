@@ -65,12 +65,7 @@ public class LifeTests
     // does (RiskerModel.AcceptImmigrant); the first lives in the hut. The guide then leaves the camera free.
     private static RiskerActor TownWithResidents()
     {
-        GameRun.ToTown();
-        for (int i = 0; i < 2; i++)
-        {
-            PlayerHost.Click("GuildStoryClickArea");
-            PlayerHost.Frames(30);
-        }
+        GameRun.ToTownPastStory();
         GameRun.Build("生活", 1101, b => true);
         long id = Riskers.GetImmigrantList()[0].Id;
         Riskers.AcceptImmigrant(id);

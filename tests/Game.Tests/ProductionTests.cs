@@ -27,20 +27,10 @@ public class ProductionTests
         return BuildModel.Instance.GetBuild(vo.Id);
     }
 
-    private static string Text(string path)
-    {
-        return PlayerHost.Find(path).GetComponent<Text>().text;
-    }
-
     // The town past the guide's story, the guide panel (which locks the camera) closed
     private static void Town()
     {
-        GameRun.ToTown();
-        for (int i = 0; i < 2; i++)
-        {
-            PlayerHost.Click("GuildStoryClickArea");
-            PlayerHost.Frames(30);
-        }
+        GameRun.ToTownPastStory();
         UIManager.Instance.Close(typeof(GuidePanel));
         PlayerHost.Frames(2);
     }
@@ -77,12 +67,12 @@ public class ProductionTests
         BuildProxy quarry = GameRun.Build("生产", 1202);
         Tap(quarry);
         Assert.True(UIManager.Instance.IsOpen(typeof(BuildInfoPanel)));
-        Assert.Equal("3/天", Text("MaintainValueText"));
-        Assert.Equal("0/20", Text("BuildInfoPanel/Window/Capacity/CapacityValueText"));
-        Assert.Equal("未指定", Text("AssignerNameText"));
+        Assert.Equal("3/天", GameRun.TextOf("MaintainValueText"));
+        Assert.Equal("0/20", GameRun.TextOf("BuildInfoPanel/Window/Capacity/CapacityValueText"));
+        Assert.Equal("未指定", GameRun.TextOf("AssignerNameText"));
         Assert.True(PlayerHost.Click("SellBtn"));
         Assert.False(quarry.IsExport);
-        Assert.Equal("仅限内销", Text("SellStateText"));
+        Assert.Equal("仅限内销", GameRun.TextOf("SellStateText"));
 
         // 采石 生产中: 停止, 再生产
         Assert.Equal(2002, quarry.Vo.JobTask);
@@ -93,7 +83,7 @@ public class ProductionTests
 
         // 采铁 花科技点解锁后可生产
         int research = Wallet.Research;
-        Assert.Equal("科技点x10", Text("UnlockValueText"));
+        Assert.Equal("科技点x10", GameRun.TextOf("UnlockValueText"));
         Assert.True(PlayerHost.Click("解锁"));
         Assert.Contains("是否花费10科技点解锁采铁", PlayerHost.Ui());
         Assert.True(PlayerHost.Click("AlertPanel/Window/Btns/SureBtn"));
@@ -119,14 +109,14 @@ public class ProductionTests
         // 指派了工人的工作不再对别的居民公开
         Assert.False(quarry.HasAnyValidJob(other));
         Assert.True(UIManager.Instance.IsOpen(typeof(BuildInfoPanel)));
-        Assert.Equal(Singleton<MapManager>.Instance.GetActor(id).Name, Text("AssignerNameText"));
+        Assert.Equal(Singleton<MapManager>.Instance.GetActor(id).Name, GameRun.TextOf("AssignerNameText"));
         for (int i = 0; i < 40 && quarry.StoreCapacity == 0; i++)
         {
             PlayerHost.Frames(30);
         }
         // 采石 每次2块石料
         Assert.Equal(2, quarry.GetItemAmount(100102));
-        Assert.Equal("2/20", Text("BuildInfoPanel/Window/Capacity/CapacityValueText"));
+        Assert.Equal("2/20", GameRun.TextOf("BuildInfoPanel/Window/Capacity/CapacityValueText"));
     }
 
     [Fact]
@@ -146,7 +136,7 @@ public class ProductionTests
         Assert.Equal(second, hut.BindWorker);
         Assert.Equal(hut.Id, Singleton<MapManager>.Instance.GetActor<RiskerActor>(second).Home);
         Assert.True(Singleton<MapManager>.Instance.GetActor<RiskerActor>(first).Home <= 0);
-        Assert.Equal(Singleton<MapManager>.Instance.GetActor(second).Name, Text("AssignerNameText"));
+        Assert.Equal(Singleton<MapManager>.Instance.GetActor(second).Name, GameRun.TextOf("AssignerNameText"));
         UIManager.Instance.Close(typeof(HomeBuildInfoPanel));
         PlayerHost.Frames(30);
 
@@ -169,7 +159,7 @@ public class ProductionTests
         Assert.Equal(research - 10, Wallet.Research);
         long id = Accept();
         Tap(lab);
-        Assert.Equal("研究中", Text("SellStateText"));
+        Assert.Equal("研究中", GameRun.TextOf("SellStateText"));
         Assert.True(PlayerHost.Click("AssignerBg"));
         Pick(id);
 
@@ -211,7 +201,7 @@ public class ProductionTests
         Assert.True(PlayerHost.Click("SureBtn"));
 
         Assert.Equal(0, quarry.BindWorker);
-        Assert.Equal("未指定", Text("AssignerNameText"));
+        Assert.Equal("未指定", GameRun.TextOf("AssignerNameText"));
     }
 
     [Fact]
@@ -221,7 +211,7 @@ public class ProductionTests
         BuildProxy inn = Place(1103, 7, 0);
         UIManager.Instance.Open(typeof(HotelBuildInfoPanel), LayerType.StatePanel, new object[] { inn.Id });
         PlayerHost.Frames(1);
-        Assert.Equal("未指定", Text("HotelBuildInfoPanel/Window/TownImage/NameText"));
+        Assert.Equal("未指定", GameRun.TextOf("HotelBuildInfoPanel/Window/TownImage/NameText"));
 
         Assert.True(PlayerHost.Click("TownImage"));
         Assert.True(UIManager.Instance.IsOpen(typeof(TownSelectPanel)));

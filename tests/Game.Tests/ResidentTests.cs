@@ -10,11 +10,6 @@ public class ResidentTests
 
     private static WalletModel Wallet => Model<WalletModel, WalletModelEvent>.Instance;
 
-    private static string TextOf(string name)
-    {
-        return PlayerHost.Find(name).GetComponent<Text>().text;
-    }
-
     // 点击招募建筑打开移民面板；居民走在建筑前时点中的是居民(先于建筑)，关掉其卡片再点
     private static void OpenImmigrants()
     {
@@ -47,14 +42,14 @@ public class ResidentTests
         GameRun.ToTown();
         OpenImmigrants();
         RiskerVo first = Riskers.GetImmigrantList()[0];
-        Assert.Equal(first.Name, TextOf("ImmigrantPanel/Window/ScrollView/Viewport/Content/ActorItem(Clone)/NameText"));
+        Assert.Equal(first.Name, GameRun.TextOf("ImmigrantPanel/Window/ScrollView/Viewport/Content/ActorItem(Clone)/NameText"));
         int gold = Wallet.Gold;
 
         Assert.True(PlayerHost.Click("AcceptBtn"));
 
         Assert.Equal(new List<long> { first.Id }, Riskers.GetRsidentList());
         Assert.Equal(gold - Actor.RecruitCostConfigLO.Get(1).Cost, Wallet.Gold);
-        Assert.Equal("1/" + Riskers.ResidentMax, TextOf("ResidentValueText"));
+        Assert.Equal("1/" + Riskers.ResidentMax, GameRun.TextOf("ResidentValueText"));
         RiskerActor actor = Singleton<MapManager>.Instance.GetActor<RiskerActor>(first.Id);
         Assert.NotNull(actor.DisplyObject.transform.Find("RiskerSkin(Clone)"));
         // 新的一批候选人
@@ -111,13 +106,13 @@ public class ResidentTests
         Assert.True(PlayerHost.Click("ResidentBtn"));
         Assert.True(PlayerHost.Click("SeeSign"));
         Assert.True(UIManager.Instance.IsOpen(typeof(ActorPanel)));
-        Assert.Equal(actor.Name, TextOf("ActorNameText"));
-        Assert.Equal(Actor.NatureConfigLO.Get(actor.Natures[0]).Name, TextOf("TraitsText_1"));
-        Assert.Equal(actor.ProVo.BattleAbility + "(" + actor.BaseProVo.BaseBattleAbility + ")", TextOf("BattleAbilityValue"));
-        Assert.Equal("100", TextOf("EnergyValue"));
-        Assert.Equal(actor.GetUsingEquip(ItemType.Weapon).Lo.Name, TextOf("WeaponValue"));
-        Assert.Equal("无", TextOf("HatValue"));
-        Assert.NotEmpty(TextOf("BehaviorDesc"));
+        Assert.Equal(actor.Name, GameRun.TextOf("ActorNameText"));
+        Assert.Equal(Actor.NatureConfigLO.Get(actor.Natures[0]).Name, GameRun.TextOf("TraitsText_1"));
+        Assert.Equal(actor.ProVo.BattleAbility + "(" + actor.BaseProVo.BaseBattleAbility + ")", GameRun.TextOf("BattleAbilityValue"));
+        Assert.Equal("100", GameRun.TextOf("EnergyValue"));
+        Assert.Equal(actor.GetUsingEquip(ItemType.Weapon).Lo.Name, GameRun.TextOf("WeaponValue"));
+        Assert.Equal("无", GameRun.TextOf("HatValue"));
+        Assert.NotEmpty(GameRun.TextOf("BehaviorDesc"));
 
         long id = actor.Id;
         Assert.True(PlayerHost.Click("ExpelBtn"));
@@ -142,7 +137,7 @@ public class ResidentTests
         Input.SetMouseButton(0, false);
         PlayerHost.Frames(2);
         Assert.True(UIManager.Instance.IsOpen(typeof(ActorPanel)));
-        Assert.Equal(actor.Name, TextOf("ActorNameText"));
+        Assert.Equal(actor.Name, GameRun.TextOf("ActorNameText"));
     }
 
     [Fact]

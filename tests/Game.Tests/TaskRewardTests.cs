@@ -7,11 +7,6 @@ public class TaskRewardTests
     private static WalletModel Wallet { get { return Model<WalletModel, WalletModelEvent>.Instance; } }
     private static TaskModel Tasks { get { return Model<TaskModel, TaskModelEvent>.Instance; } }
 
-    private static string TextOf(string name)
-    {
-        return PlayerHost.Find(name).GetComponent<Text>().text;
-    }
-
     private static string TextOf(string panel, string path)
     {
         return PlayerHost.Find(panel).transform.Find(path).GetComponent<Text>().text;
@@ -20,11 +15,7 @@ public class TaskRewardTests
     // The welcome story told to its end, then a hut built as the guide's finger leads (task 1)
     private static void BuildFirstHut()
     {
-        GameRun.ToTown();
-        PlayerHost.Click("GuildStoryClickArea");
-        PlayerHost.Frames(30);
-        PlayerHost.Click("GuildStoryClickArea");
-        PlayerHost.Frames(30);
+        GameRun.ToTownPastStory();
         Assert.True(PlayerHost.Click("BuildBtn"));
         Assert.True(PlayerHost.Click("木屋"));
         PlayerHost.Frames(90);
@@ -38,12 +29,12 @@ public class TaskRewardTests
         GameRun.ToTown();
         GameObject story = PlayerHost.Find("GuildStory");
         Assert.True(story.activeInHierarchy);
-        Assert.Equal("欢迎来到幸存者小镇！我是你的向导。", TextOf("ContentText"));
+        Assert.Equal("欢迎来到幸存者小镇！我是你的向导。", GameRun.TextOf("ContentText"));
         // a click goes on to the next line, typed out word by word
         Assert.True(PlayerHost.Click("GuildStoryClickArea"));
-        Assert.Equal("", TextOf("ContentText"));
+        Assert.Equal("", GameRun.TextOf("ContentText"));
         PlayerHost.Frames(30);
-        Assert.Equal("先为居民建造一座住所吧。", TextOf("ContentText"));
+        Assert.Equal("先为居民建造一座住所吧。", GameRun.TextOf("ContentText"));
         Assert.True(PlayerHost.Click("GuildStoryClickArea"));
 
         Assert.False(story.activeInHierarchy);
@@ -60,7 +51,7 @@ public class TaskRewardTests
     public void BuildingTheHutCompletesTheFirstTaskAndPaysItsReward()
     {
         GameRun.ToTown();
-        Assert.Equal("建造住所", TextOf("NameText"));
+        Assert.Equal("建造住所", GameRun.TextOf("NameText"));
         BuildFirstHut();
 
         Assert.Equal("达成目标<color=#33CC33>[建造住所]</color>\n获得：金币+200", TextOf("PopMsgPanel", "LayoutRect/Root(Clone)/MsgInfo/Rect/Text"));
@@ -73,7 +64,7 @@ public class TaskRewardTests
         Assert.Equal("在移民局接纳两名居民。(<color=#00FF00>0/2</color>)", TextOf("TaskPopPanel", "BackgroundImage/Text"));
         // and the guide tells the next story
         PlayerHost.Frames(30);
-        Assert.Equal("有了住所，就去移民局接纳新居民。", TextOf("ContentText"));
+        Assert.Equal("有了住所，就去移民局接纳新居民。", GameRun.TextOf("ContentText"));
     }
 
     [Fact]
@@ -95,7 +86,7 @@ public class TaskRewardTests
         // the one-time gift comes 120 s after the first task
         PlayerHost.Frames(3700);
         Assert.True(PlayerHost.Click("PushItem"));
-        Assert.StartsWith("观看影片获得以下奖励：\n", TextOf("InfoText"));
+        Assert.StartsWith("观看影片获得以下奖励：\n", GameRun.TextOf("InfoText"));
         Together.TGSDK.SetRewardForTest(true);
         try
         {
@@ -131,7 +122,7 @@ public class TaskRewardTests
         GameRun.ToTown();
         UIManager.Instance.Open(typeof(DailySupplyPanel), 5);
         PlayerHost.Frames(2);
-        Assert.Equal("+100", TextOf("NormalGoldText"));
+        Assert.Equal("+100", GameRun.TextOf("NormalGoldText"));
         Assert.True(PlayerHost.Click("SureBtn"));
         Assert.Equal(1000 + 100, Wallet.Gold);
         Assert.Equal("领取了每日补给：<color=#FFEB04>+100</color>", TextOf("PopMsgPanel", "LayoutRect/Root(Clone)/MsgInfo/Rect/Text"));
@@ -140,7 +131,7 @@ public class TaskRewardTests
         // the three-fold video reward only while the day's offer stands: drawn today, it pays nothing
         UIManager.Instance.Open(typeof(DailySupplyPanel), 5);
         PlayerHost.Frames(2);
-        Assert.Equal("+300", TextOf("VideoGoldText"));
+        Assert.Equal("+300", GameRun.TextOf("VideoGoldText"));
         Assert.True(PlayerHost.Click("VideoBtn"));
         Assert.Equal(1000 + 100, Wallet.Gold);
         Assert.True(UIManager.Instance.IsOpen(typeof(DailySupplyPanel)));

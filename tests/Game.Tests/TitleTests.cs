@@ -8,11 +8,6 @@ public class TitleTests
     private static UserModel User => Model<UserModel, UserModelEventType>.Instance;
     private static WalletModel Wallet => Model<WalletModel, WalletModelEvent>.Instance;
 
-    private static string TextOf(string path)
-    {
-        return PlayerHost.Find(path).GetComponent<Text>().text;
-    }
-
     private static void BackToTitle()
     {
         Assert.True(PlayerHost.Click("SystemBtn"));
@@ -28,7 +23,7 @@ public class TitleTests
         GameRun.ToTown();
 
         Assert.Equal("幸存者小镇", User.UserName);
-        Assert.Equal(Common.GameSettingLO.Get("User_InitResearch").Content, TextOf("ResearchValueText"));
+        Assert.Equal(Common.GameSettingLO.Get("User_InitResearch").Content, GameRun.TextOf("ResearchValueText"));
         Assert.Equal(int.Parse(Common.GameSettingLO.Get("User_InitResearch").Content), Wallet.Research);
     }
 
@@ -39,20 +34,20 @@ public class TitleTests
         Assert.True(PlayerHost.Click("SystemBtn"));
         Assert.True(PlayerHost.Click("SaveBtn"));
         Assert.False(UIManager.Instance.IsOpen(typeof(SettingPanel)));
-        Assert.Equal("进度保存成功", TextOf("PopMsgPanel/LayoutRect/Root(Clone)/MsgInfo/Rect/Text"));
+        Assert.Equal("进度保存成功", GameRun.TextOf("PopMsgPanel/LayoutRect/Root(Clone)/MsgInfo/Rect/Text"));
         string date = User.GetDate();
         BackToTitle();
 
         Assert.True(PlayerHost.Click("LoadGameBtn"));
-        Assert.Equal("自动存档", TextOf("FileIndexText"));
+        Assert.Equal("自动存档", GameRun.TextOf("FileIndexText"));
         Assert.NotNull(PlayerHost.Find("Empty"));
         Assert.Equal("手动存档1", PlayerHost.Find("LoadBtn").transform.parent.parent.Find("FileIndexText").GetComponent<Text>().text);
-        Assert.Equal("幸存者小镇", TextOf("NameInfoText"));
-        Assert.Equal(date, TextOf("GameTimeText"));
-        Assert.StartsWith(System.DateTime.Now.Year + "/", TextOf("SaveTimeText"));
-        Assert.Equal("1000", TextOf("GoldText"));
-        Assert.Equal("20", TextOf("ResearchText"));
-        Assert.Equal("0/6", TextOf("PeopleText"));
+        Assert.Equal("幸存者小镇", GameRun.TextOf("NameInfoText"));
+        Assert.Equal(date, GameRun.TextOf("GameTimeText"));
+        Assert.StartsWith(System.DateTime.Now.Year + "/", GameRun.TextOf("SaveTimeText"));
+        Assert.Equal("1000", GameRun.TextOf("GoldText"));
+        Assert.Equal("20", GameRun.TextOf("ResearchText"));
+        Assert.Equal("0/6", GameRun.TextOf("PeopleText"));
         Assert.True(PlayerHost.Click("LoadBtn"));
         PlayerHost.Frames(300);
 
@@ -60,7 +55,7 @@ public class TitleTests
         Assert.False(UIManager.Instance.IsOpen(typeof(UserFilePanel)));
         Assert.True(UIManager.Instance.IsOpen(typeof(BottomMenuPanel)));
         Assert.Equal("幸存者小镇", User.UserName);
-        Assert.Equal("1000", TextOf("GoldValueText"));
+        Assert.Equal("1000", GameRun.TextOf("GoldValueText"));
     }
 
     [Fact]
@@ -76,9 +71,9 @@ public class TitleTests
         BackToTitle();
 
         Assert.True(PlayerHost.Click("LoadGameBtn"));
-        Assert.Equal("自动存档", TextOf("FileIndexText"));
-        Assert.StartsWith("2050年3月2日", TextOf("GameTimeText"));
-        Assert.Equal("1234", TextOf("GoldText"));
+        Assert.Equal("自动存档", GameRun.TextOf("FileIndexText"));
+        Assert.StartsWith("2050年3月2日", GameRun.TextOf("GameTimeText"));
+        Assert.Equal("1234", GameRun.TextOf("GoldText"));
         Assert.True(PlayerHost.Click("LoadBtn"));
         PlayerHost.Frames(300);
 
@@ -105,8 +100,8 @@ public class TitleTests
         BackToTitle();
 
         Assert.True(PlayerHost.Click("LoadGameBtn"));
-        Assert.Equal("4321", TextOf("GoldText"));
-        Assert.Equal("77", TextOf("ResearchText"));
+        Assert.Equal("4321", GameRun.TextOf("GoldText"));
+        Assert.Equal("77", GameRun.TextOf("ResearchText"));
         Assert.True(PlayerHost.Click("LoadBtn"));
         PlayerHost.Frames(300);
 
@@ -114,7 +109,7 @@ public class TitleTests
         Assert.InRange(TimerHeap.Instance.Timestamp, timestamp, timestamp + 16f);
         Assert.Equal(4321, Wallet.Gold);
         Assert.Equal(77, Wallet.Research);
-        Assert.Equal("4321", TextOf("GoldValueText"));
+        Assert.Equal("4321", GameRun.TextOf("GoldValueText"));
         Assert.Equal(builds, Model<BuildModel, BuildModelEventType>.Instance.GetBuildAmount());
         Assert.Equal(tiles, GameObject.Find("MapRoot").transform.Find("BuildTransform").childCount);
     }

@@ -6,11 +6,6 @@ using Xunit;
 
 public class TownMapTests
 {
-    private static string TextOf(string name)
-    {
-        return PlayerHost.Find(name).GetComponent<Text>().text;
-    }
-
     private static BuildProxy Build(BuildType type)
     {
         return Model<BuildModel, BuildModelEventType>.Instance.GetSingleBuild(type);
@@ -26,16 +21,16 @@ public class TownMapTests
     public void TheHudShowsTheTownAndMovesWithTime()
     {
         GameRun.ToTown();
-        Assert.Equal("0/" + Model<RiskerModel, RiskerModelEvent>.Instance.ResidentMax, TextOf("ResidentValueText"));
-        Assert.Equal(Model<WalletModel, WalletModelEvent>.Instance.Research.ToString(), TextOf("ResearchValueText"));
-        string date = TextOf("DateText");
+        Assert.Equal("0/" + Model<RiskerModel, RiskerModelEvent>.Instance.ResidentMax, GameRun.TextOf("ResidentValueText"));
+        Assert.Equal(Model<WalletModel, WalletModelEvent>.Instance.Research.ToString(), GameRun.TextOf("ResearchValueText"));
+        string date = GameRun.TextOf("DateText");
 
         PlayerHost.Frames(600);
 
-        Assert.NotEqual(date, TextOf("DateText"));
-        Assert.Equal(Model<UserModel, UserModelEventType>.Instance.GetDate(), TextOf("DateText"));
+        Assert.NotEqual(date, GameRun.TextOf("DateText"));
+        Assert.Equal(Model<UserModel, UserModelEventType>.Instance.GetDate(), GameRun.TextOf("DateText"));
         Model<WalletModel, WalletModelEvent>.Instance.Gold += 234;
-        Assert.Equal(Model<WalletModel, WalletModelEvent>.Instance.Gold.ToString(), TextOf("GoldValueText"));
+        Assert.Equal(Model<WalletModel, WalletModelEvent>.Instance.Gold.ToString(), GameRun.TextOf("GoldValueText"));
         Model<PlayerBuffModel, PlayerBuffModelEventType>.Instance.AddBuff(1, false);
         PlayerHost.Frames(1);
         Assert.NotNull(PlayerHost.Find("DateMenuPanel/BuffScrollView/Viewport/Content/BuffItem(Clone)") ?? PlayerHost.Find("BuffItem"));
@@ -80,7 +75,7 @@ public class TownMapTests
         ((List<int>)vo.GetType().GetField("Finished").GetValue(vo)).Add(2);
         Tap(tile.x, tile.y);
         Assert.True(UIManager.Instance.IsOpen(typeof(ExplorePanel)));
-        Assert.Equal("探索新区域", TextOf("TitleText"));
+        Assert.Equal("探索新区域", GameRun.TextOf("TitleText"));
     }
 
     [Fact]
