@@ -23,21 +23,86 @@ public class EnemyTests
         return ((Dictionary<long, IActor>)store).Values.ToList();
     }
 
-    [Fact]
-    public void DiplomacyListsTheTownsAndSendsATeamToClearTheRoad()
+    private static VisitorModel Visitors => Model<VisitorModel, VisitorModelEventType>.Instance;
+
+    // the towns FriendshipPanel lists, each with whether its friendship shows
+    private static string Towns => string.Join(",", PlayerHost.Find("FriendshipPanel/Window/ScrollView/Viewport/Content").transform.Cast<UnityEngine.Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.Find("NameText").GetComponent<Text>().text + ":" + t.Find("FriendshipValueText").gameObject.activeSelf));
+
+    // task 5 done and a resident with a home (a hut placed as BuildPreviewManager.OnMouseLeftUp places it, the
+    // immigrant accepted as ImmigrantPanel's accept does), sent from FriendshipPanel to clear the road to the first town
+    private static TownVo SendAResidentToClearTheRoad()
     {
         GameRun.ToTown();
         FinishTask5();
+        BuildModel.Instance.CreateBuild(BuildModel.Instance.GetBuildVoFromLo(Map.BuildConfigLO.Get(1101), new Vector2Int(7, 0)));
+        RiskerModel risker = Model<RiskerModel, RiskerModelEvent>.Instance;
+        risker.AcceptImmigrant(risker.GetImmigrantList()[0].Id);
+        PlayerHost.Frames(2);
         Assert.True(PlayerHost.Click("DiplomacyBtn"));
         Assert.True(UIManager.Instance.IsOpen(typeof(FriendshipPanel)));
         // only the towns that need no other town
-        Assert.Equal("晨曦镇", PlayerHost.Find("FriendshipPanel/Window/ScrollView/Viewport/Content/TownItem(Clone)/NameText").GetComponent<Text>().text);
-        Assert.Single(PlayerHost.Find("FriendshipPanel/Window/ScrollView/Viewport/Content").transform.Cast<UnityEngine.Transform>().Where(t => t.gameObject.activeSelf));
+        Assert.Equal("晨曦镇:False", Towns);
 
         Assert.True(PlayerHost.Click("ExploreBtn"));
         Assert.False(UIManager.Instance.IsOpen(typeof(FriendshipPanel)));
         Assert.True(UIManager.Instance.IsOpen(typeof(ExplorePanel)));
         Assert.Equal("疏通道路", PlayerHost.Find("ExplorePanel/Window/TitleText").GetComponent<Text>().text);
+        Assert.True(PlayerHost.Click("ActorInfo(Clone)"));
+        Assert.True(PlayerHost.Click("StartBtn"));
+        TownVo town = Visitors.GetTownVo(1);
+        Assert.NotNull(town.ConfigVo);
+        Assert.True(PlayerHost.Click("DiplomacyBtn"));
+        Assert.Null(PlayerHost.Find("ExploreBtn"));
+        Assert.NotNull(PlayerHost.Find("SeeBattleBtn"));
+        return town;
+    }
+
+    [Fact]
+    public void DiplomacyListsTheTownsAndSendsATeamToClearTheRoad()
+    {
+        TownVo town = SendAResidentToClearTheRoad();
+        IActor fighter = Singleton<MapManager>.Instance.GetActor(town.Fighters[0]);
+        fighter.ProVo.Atk = 100; // 身强力壮，胜负不靠运气
+        // task 5 also brought a wave of wild enemies: one seen on the way does not hold her in the road battle
+        for (int i = 0; i < 60 && !town.IsUnlock; i++)
+        {
+            PlayerHost.Frames(100);
+        }
+
+        Assert.True(town.IsUnlock);
+        Assert.Null(town.ConfigVo);
+        Assert.Equal(0, fighter.BattleIndex);
+        // the open panel lists the next town; the cleared town shows its friendship
+        Assert.Equal("晨曦镇:True,河湾城:False", Towns);
+        Assert.Equal("0/" + Visitors.GetFriendshipTotal(0), PlayerHost.Find("FriendshipValueText").GetComponent<Text>().text);
+        Assert.True(PlayerHost.Click("FriendshipPanel/Window/CloseBtn"));
+
+        // a new hotel takes its visitors from the unlocked town (VisitorJobParser); its town picker lists it
+        BuildVo inn = BuildModel.Instance.GetBuildVoFromLo(Map.BuildConfigLO.Get(1103), new Vector2Int(9, 0));
+        BuildModel.Instance.CreateBuild(inn);
+        Assert.Equal(1, inn.JobTask);
+        UIManager.Instance.Open(typeof(HotelBuildInfoPanel), LayerType.StatePanel, new object[] { inn.Id });
+        PlayerHost.Frames(1);
+        Assert.Equal("晨曦镇", PlayerHost.Find("HotelBuildInfoPanel/Window/TownImage/NameText").GetComponent<Text>().text);
+        Assert.True(PlayerHost.Click("TownImage"));
+        Assert.Equal("晨曦镇", PlayerHost.Find("TownSelectPanel/Window/ScrollView/Viewport/Content/TownItem(Clone)/NameText").GetComponent<Text>().text);
+        Assert.NotNull(PlayerHost.Find("TownItem(Clone)/ContactingBtn"));
+    }
+
+    [Fact]
+    public void ARecalledRoadTeamLeavesTheRoadToClearAgain()
+    {
+        TownVo town = SendAResidentToClearTheRoad();
+        IActor fighter = Singleton<MapManager>.Instance.GetActor(town.Fighters[0]);
+        Assert.True(PlayerHost.Click("SeeBattleBtn"));
+        Assert.True(PlayerHost.Click("RepatriateBtn"));
+        PlayerHost.Frames(2);
+
+        Assert.Null(town.ConfigVo);
+        Assert.False(town.IsUnlock);
+        Assert.Equal(0, fighter.BattleIndex);
+        Assert.True(PlayerHost.Click("DiplomacyBtn"));
+        Assert.NotNull(PlayerHost.Find("ExploreBtn"));
     }
 
     [Fact]

@@ -353,6 +353,7 @@ public class VisitorModel : Model<VisitorModel, VisitorModelEventType>
                 break;
             case BattleResultType.TimeOver:
             case BattleResultType.Defeat:
+            case BattleResultType.Cancel:
                 RemoveBattleConfig(id);
                 break;
         }

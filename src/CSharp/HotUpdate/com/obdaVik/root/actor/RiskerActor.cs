@@ -52,7 +52,7 @@ public class RiskerActor : ResidentActor
 
             case IdeaStateType.BattleActor:
                 m_AttackRangeHandler.Enabled = true;
-                m_ViewRangeHandler.Enabled = false;
+                m_ViewRangeHandler.Clear();
 
                 // 建立攻击范围
                 m_AttackRangeHandler.ClearEventListener();
