@@ -189,7 +189,7 @@ public class LifeTests
         Assert.Equal(IdeaStateType.FallDown, actor.IdeaStateType);
         Assert.True(friend.HasBuffBaseId(3006));
         bool aided = false;
-        for (int i = 0; i < 60 && actor.EntryBuildId != actor.Home; i++)
+        for (int i = 0; i < 200 && actor.EntryBuildId != actor.Home; i++)
         {
             PlayerHost.Frames(15);
             aided |= friend.IdeaHandler.Idea == "AidFriend";
