@@ -1,5 +1,5 @@
 // The host's part: the boot scene's named objects, the objects of the scenes the game loads, the frame loop
-// at a fixed step, and typed commands to play: frames N, ui, click PATH, type PATH TEXT, map X Y, drag DX DY, open PANEL [ID], quit.
+// at a fixed step, and typed commands to play: frames N, ui, click PATH, type PATH TEXT, map, map X Y, drag DX DY, open PANEL [ID], quit.
 using System;
 using System.Text;
 using UnityEngine;
@@ -128,6 +128,37 @@ MapRoot: MapEntry(enabled=false)
         Frames(1);
     }
 
+    // What the map shows in the camera: each building and actor with its iso tile (roads and decorations left out)
+    public static string Look()
+    {
+        StringBuilder text = new StringBuilder();
+        Camera camera = Singleton<MapManager>.Instance.Camera;
+        Transform map = GameObject.Find("MapRoot").transform;
+        foreach (Transform t in map.Find("BuildTransform"))
+        {
+            BuildProxy build = t.GetComponent<BuildProxy>();
+            if (build != null && build.Lo.Type != BuildType.Road && build.Lo.Type != BuildType.Decorate && OnScreen(camera, t.position))
+            {
+                text.AppendLine(build.Lo.Name + " " + build.IsoPosition.x + " " + build.IsoPosition.y);
+            }
+        }
+        foreach (Transform t in map.Find("ActorTransform"))
+        {
+            if (t.gameObject.activeInHierarchy && OnScreen(camera, t.position))
+            {
+                Vector2Int iso = Singleton<MapManager>.Instance.GetIsoPosition(t.position);
+                text.AppendLine(t.name + " " + iso.x + " " + iso.y);
+            }
+        }
+        return text.ToString();
+    }
+
+    private static bool OnScreen(Camera camera, Vector3 position)
+    {
+        Vector3 screen = camera.WorldToScreenPoint(position);
+        return screen.x >= 0 && screen.x <= Screen.width && screen.y >= 0 && screen.y <= Screen.height;
+    }
+
     // The open panels and the active objects under them, with their texts
     public static string Ui()
     {
@@ -187,7 +218,14 @@ MapRoot: MapEntry(enabled=false)
                     Console.WriteLine(Type(words[1], words.Length > 2 ? words[2] : "") ? "typed" : "no input field " + words[1]);
                     break;
                 case "map":
-                    TapMap(int.Parse(words[1]), int.Parse(words[2]));
+                    if (words.Length > 2)
+                    {
+                        TapMap(int.Parse(words[1]), int.Parse(words[2]));
+                    }
+                    else
+                    {
+                        Console.Write(Look());
+                    }
                     break;
                 case "drag":
                     Drag(float.Parse(words[1]), float.Parse(words[2]));
@@ -200,7 +238,7 @@ MapRoot: MapEntry(enabled=false)
                 case "quit":
                     return;
                 default:
-                    Console.WriteLine("commands: frames N, ui, click PATH, type PATH TEXT, map X Y, drag DX DY, open PANEL [ID], quit");
+                    Console.WriteLine("commands: frames N, ui, click PATH, type PATH TEXT, map, map X Y, drag DX DY, open PANEL [ID], quit");
                     break;
             }
         }
