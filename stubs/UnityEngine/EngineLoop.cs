@@ -21,7 +21,8 @@ namespace UnityEngine
 
             // the behaviours of the frame's start: one added later starts next frame, as in Unity
             List<Animator> animators = new List<Animator>();
-            List<MonoBehaviour> behaviours = ActiveBehaviours(animators);
+            List<Collider> colliders = new List<Collider>();
+            List<MonoBehaviour> behaviours = ActiveBehaviours(animators, colliders);
             foreach (MonoBehaviour behaviour in behaviours)
             {
                 if (!behaviour.Started && behaviour.isActiveAndEnabled)
@@ -44,7 +45,7 @@ namespace UnityEngine
             }
             Send(behaviours, "LateUpdate");
             DG.Tweening.DOTween.Update(Time.deltaTime);
-            Triggers();
+            Triggers(colliders);
             foreach (MonoBehaviour behaviour in behaviours)
             {
                 StepCoroutines(behaviour, true);
@@ -67,7 +68,7 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        private static List<MonoBehaviour> ActiveBehaviours(List<Animator> animators)
+        private static List<MonoBehaviour> ActiveBehaviours(List<Animator> animators, List<Collider> colliders)
         {
             List<MonoBehaviour> result = new List<MonoBehaviour>();
             foreach (GameObject go in GameObject.AllObjects.ToArray())
@@ -76,6 +77,7 @@ namespace UnityEngine
                 {
                     result.AddRange(go.GetComponents<MonoBehaviour>());
                     animators.AddRange(go.GetComponents<Animator>());
+                    colliders.AddRange(go.GetComponents<Collider>());
                 }
             }
             return result;
@@ -142,17 +144,9 @@ namespace UnityEngine
         }
 
         // Trigger colliders that overlap (bounds in world space) get OnTriggerEnter once, and OnTriggerExit once when apart
-        private static void Triggers()
+        private static void Triggers(List<Collider> colliders)
         {
-            List<Collider> colliders = new List<Collider>();
-            foreach (GameObject go in GameObject.AllObjects)
-            {
-                if (go.activeInHierarchy)
-                {
-                    colliders.AddRange(go.GetComponents<Collider>());
-                }
-            }
-            colliders.RemoveAll(c => !c.enabled);
+            colliders.RemoveAll(c => c == null || !c.enabled || !c.gameObject.activeInHierarchy);
             Bounds[] bounds = colliders.ConvertAll(Physics.WorldBounds).ToArray();
             HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
