@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Tilemaps;
 using Xunit;
 
 // Starts the game as the player does (PlayerHost.Boot), in a fresh world: the stand-in's objects and the
@@ -62,7 +63,7 @@ internal static class GameRun
     }
 
     // Builds from the build menu (unlocking the building if it asks); while the preview is red, or not where
-    // `near` wants it, a drag of the map moves it, in a spiral
+    // `near` wants it, a drag of the map by one tile moves it, in a spiral over every tile around the start
     public static BuildProxy Build(string page, int buildId, Func<BuildProxy, bool> near = null)
     {
         BuildModel builds = Model<BuildModel, BuildModelEventType>.Instance;
@@ -76,11 +77,17 @@ internal static class GameRun
             Assert.True(PlayerHost.Click(UIManager.Instance.GetPanel<BuildPreviewPanel>().GetBuild(buildId)));
         }
         PlayerHost.Frames(90);
-        Vector2[] ways = { new Vector2(60, 0), new Vector2(0, 60), new Vector2(-60, 0), new Vector2(0, -60) };
+        // 一格地块在屏幕上的位移, 沿两条轴
+        Tilemap grid = GameObject.Find("GameTilemap").transform.Find("Tilemap").GetComponent<Tilemap>();
+        Camera camera = GameObject.Find("GameCamera").GetComponent<Camera>();
+        Vector3 origin = camera.WorldToScreenPoint(grid.CellToWorld(new Vector3Int(0, 0, 0)));
+        Vector3 alongX = camera.WorldToScreenPoint(grid.CellToWorld(new Vector3Int(1, 0, 0))) - origin;
+        Vector3 alongY = camera.WorldToScreenPoint(grid.CellToWorld(new Vector3Int(0, 1, 0))) - origin;
+        Vector3[] ways = { alongX, alongY, -alongX, -alongY };
         // 螺线的拐点: 1, 2, 4, 6, 9, 12...
         for (int i = 0, way = 0, turn = 1, k = 1; builds.PreviewBuild.OverlayColor.r > 0 || near != null && !near(builds.PreviewBuild); i++)
         {
-            Assert.True(i < 60);
+            Assert.True(i < 200);
             if (i == turn)
             {
                 way++;
