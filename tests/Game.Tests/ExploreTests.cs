@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -128,12 +129,17 @@ public class ExploreTests
     {
         TapALockedPartWithTwoResidents();
         Assert.True(PlayerHost.Click("CloseBtn"));
-        // 洞穴所在的区域已探索
+        // 洞穴所在的区域, 和从城镇过去一路的区域, 已一块块探索 (洞穴随机放在未开放的区域里; 未知区域不可走)
         BuildProxy cave = Model<BuildModel, BuildModelEventType>.Instance.GetBuild(BuildType.Cave)[0];
-        Vector2Int parentPart = Model<MapModel, MapModelEventType>.Instance.GetTile(cave.IsoPosition).TileVo.ParentPart;
-        MapPartVo part = Model<MapModel, MapModelEventType>.Instance.GetMapPart(parentPart.x, parentPart.y);
-        part.Type = MapPartType.Enabled;
-        Singleton<MapManager>.Instance.RefreshPart(part);
+        MapModel map = Model<MapModel, MapModelEventType>.Instance;
+        Vector2Int parentPart = map.GetTile(cave.IsoPosition).TileVo.ParentPart;
+        MapPartVo part = map.GetMapParts(MapPartType.Enabled)[0];
+        while (part.x != parentPart.x || part.y != parentPart.y)
+        {
+            part = part.x != parentPart.x ? map.GetMapPart(part.x + Math.Sign(parentPart.x - part.x), part.y) : map.GetMapPart(part.x, part.y + Math.Sign(parentPart.y - part.y));
+            part.Type = MapPartType.Enabled;
+            Singleton<MapManager>.Instance.RefreshPart(part);
+        }
         PlayerHost.TapMap(cave.IsoPosition.x, cave.IsoPosition.y);
         PlayerHost.Frames(2);
         Assert.Equal("探索洞穴", PlayerHost.Find("ExplorePanel/Window/TitleText").GetComponent<Text>().text);

@@ -185,6 +185,11 @@ public class LifeTests
         Assert.Equal(new object[] { 3002 }, buffEvents);
         Assert.Equal(speed * 0.7f, actor.MoveSpeed, 3);
 
+        // 在外面, 倒在可走的地块上 (走路的随机偏移会让人落在路边建筑的格子上, 同伴寻路到不了那里)
+        for (int i = 0; i < 600 && (actor.EntryBuildId > 0 || !Singleton<MapManager>.Instance.GetNode(actor.IsoPosition.x, actor.IsoPosition.y).Walkable); i++)
+        {
+            PlayerHost.Frames(1);
+        }
         actor.FixHp(-actor.ProVo.HpMax);
         Assert.Equal(IdeaStateType.FallDown, actor.IdeaStateType);
         Assert.True(friend.HasBuffBaseId(3006));

@@ -57,7 +57,7 @@ public class AStar
 			return null;
 		}
 
-		if (Vector2Int.Distance(bp, ep) <= 0) {
+		if (Vector2Int.Distance(startNode.IsoPosition, ep) <= 0) {
 			var tempPath = new List<ANode>();
 			tempPath.Add(endNode);
 			return tempPath;
@@ -75,7 +75,7 @@ public class AStar
 		for (int i = 0; i < length; i++) {
 			Vector2Int nPos = position + MapType.FourDirection[i];
 			var node = GetNode(nPos.x, nPos.y);
-			if (node != null) {
+			if (node != null && node.Walkable) {
 				return node;
 			}
 		}
