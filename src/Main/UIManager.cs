@@ -609,14 +609,6 @@ public class UIManager : SingletonEventListener<UIEventType, UIManager>, ICamera
     }
 
     /// <summary>
-    /// 某一层打开的界面数
-    /// </summary>
-    public int GetLayerCount(LayerType layerType)
-    {
-        return InstanceDict.Values.Count(data => data.LayerType == layerType);
-    }
-
-    /// <summary>
     /// 是否锁相机锁屏幕点击
     /// </summary>
     /// <value><c>true</c> if this instance is lock camera; otherwise, <c>false</c>.</value>

@@ -33,6 +33,10 @@ public class EnemyTests
     private static TownVo SendAResidentToClearTheRoad()
     {
         GameRun.ToTown();
+        // 外交在任务5完成后开启
+        Assert.True(PlayerHost.Click("DiplomacyBtn"));
+        Assert.False(UIManager.Instance.IsOpen(typeof(FriendshipPanel)));
+        Assert.Contains("功能尚未开启", PlayerHost.Ui());
         FinishTask5();
         BuildModel.Instance.CreateBuild(BuildModel.Instance.GetBuildVoFromLo(Map.BuildConfigLO.Get(1101), new Vector2Int(7, 0)));
         RiskerModel risker = Model<RiskerModel, RiskerModelEvent>.Instance;

@@ -22,9 +22,23 @@ public class TitleTests
     {
         GameRun.ToTown();
 
+        Assert.Equal(StageType.Game, Singleton<StageManager>.Instance.CurStageType);
+        Assert.False(UIManager.Instance.IsOpen(typeof(LoginPanel)));
+        Transform map = GameObject.Find("MapRoot").transform;
+        Assert.True(map.GetComponent<MapEntry>().enabled);
+        Assert.True(map.Find("GroundTransform").childCount > 0);
+        Assert.True(map.Find("BuildTransform").childCount > 0);
+        foreach (System.Type panel in new[] { typeof(BottomMenuPanel), typeof(DateMenuPanel), typeof(TaskMenuPanel), typeof(GuidePanel), typeof(PushRewardPanel), typeof(PopMsgPanel), typeof(TooltipPanel) })
+        {
+            Assert.True(UIManager.Instance.IsOpen(panel), panel.Name);
+        }
         Assert.Equal("幸存者小镇", User.UserName);
+        string gold = Common.GameSettingLO.Get("User_InitGold").Content;
+        Assert.Equal(int.Parse(gold), Wallet.Gold);
+        Assert.Equal(gold, GameRun.TextOf("GoldValueText"));
         Assert.Equal(Common.GameSettingLO.Get("User_InitResearch").Content, GameRun.TextOf("ResearchValueText"));
         Assert.Equal(int.Parse(Common.GameSettingLO.Get("User_InitResearch").Content), Wallet.Research);
+        Assert.StartsWith("2050年3月1日", GameRun.TextOf("DateText"));
     }
 
     [Fact]

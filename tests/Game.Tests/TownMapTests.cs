@@ -37,15 +37,6 @@ public class TownMapTests
     }
 
     [Fact]
-    public void TheMenuButtonsOpenTheirScreens()
-    {
-        GameRun.ToTown();
-        Assert.True(PlayerHost.Click("DiplomacyBtn"));
-        Assert.False(UIManager.Instance.IsOpen(typeof(FriendshipPanel)));
-        Assert.Contains("功能尚未开启", PlayerHost.Ui());
-    }
-
-    [Fact]
     public void ATapOnABuildingOpensItsPanel()
     {
         GameRun.ToTown();

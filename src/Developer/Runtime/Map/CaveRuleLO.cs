@@ -24,10 +24,6 @@ namespace Map
         public int BoxReward { get; private set; }
         public List<RewardLo> PassReward { get; private set; }
         public String Map { get; private set; }
-        public float EnemySpawnCD { get; private set; }
-        public int EnemySpawnAmount { get; private set; }
-        public List<int> EnemyTemplates { get; private set; }
-        public List<RewardLo> SpawnEnemyRewards { get; private set; }
 
         public static CaveRuleLO ParseData(BinaryReader br)
         {
@@ -90,30 +86,6 @@ namespace Map
             {
                 ret.Map = null;
             }
-            ret.EnemySpawnCD = br.ReadSingle();
-            ret.EnemySpawnAmount = br.ReadInt32();
-            List<int> EnemyTemplatesTemp = null;
-            int EnemyTemplatesLength = br.ReadInt32();
-            if (EnemyTemplatesLength > 0)
-            {
-                EnemyTemplatesTemp = new List<int>();
-                for (int idx = 0; idx < EnemyTemplatesLength; ++idx)
-                {
-                    EnemyTemplatesTemp.Add(br.ReadInt32());
-                }
-            }
-            ret.EnemyTemplates = EnemyTemplatesTemp;
-            List<RewardLo> SpawnEnemyRewardsTemp = null;
-            int SpawnEnemyRewardsLength = br.ReadInt32();
-            if (SpawnEnemyRewardsLength > 0)
-            {
-                SpawnEnemyRewardsTemp = new List<RewardLo>();
-                for (int idx = 0; idx < SpawnEnemyRewardsLength; ++idx)
-                {
-                    SpawnEnemyRewardsTemp.Add(RewardLo.ParseData(br));
-                }
-            }
-            ret.SpawnEnemyRewards = SpawnEnemyRewardsTemp;
             return ret;
         }
 

@@ -418,12 +418,6 @@ public class UserModel : Model<UserModel, UserModelEventType>, ILateUpdate, IMon
         DispatchEvent(UserModelEventType.ReportLogUpdate);
     }
 
-    public void AddKillEnemyLog(int amount)
-    {
-        m_ModelVo.RecordVo.KillEnemy += amount;
-        DispatchEvent(UserModelEventType.KillCountLogUpdate);
-    }
-
     void AddGoldLog(int gold)
     {
         GetDayReportVo().Result += gold;

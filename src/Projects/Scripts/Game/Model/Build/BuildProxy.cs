@@ -32,8 +32,6 @@ public class BuildProxy : MonoBehaviourEventListener<BuildUpdateType>, IUnit, IP
     // 冷却
     private float m_StartTime;
     private float m_EndTime;
-    private uint m_CoolTimeId;
-    private BuildCoolTimeHandler m_CoolTimeHandler;
     // 攻击范围
     private RangePainter m_RangePainter;
     #endregion
@@ -434,50 +432,6 @@ public class BuildProxy : MonoBehaviourEventListener<BuildUpdateType>, IUnit, IP
 
     public float StartTime { get { return m_StartTime; } }
     public float EndTime { get { return m_EndTime; } }
-
-    public void SetCoolTime(float startTime, float endTime)
-    {
-        m_StartTime = startTime;
-        m_EndTime = endTime;
-        StartCoolTime();
-    }
-
-    /// <summary>
-    /// 冷却到 EndTime 后刷新工作状态
-    /// </summary>
-    public void StartCoolTime()
-    {
-        ClearCoolTimer();
-        float now = Singleton<TimerHeap>.Instance.Timestamp;
-        if (m_EndTime > now)
-        {
-            m_CoolTimeId = Singleton<TimerHeap>.Instance.CallLater(m_EndTime - now, CoolTimeCompleteHandler);
-        }
-        if (m_CoolTimeHandler == null)
-        {
-            m_CoolTimeHandler = Singleton<PoolManager>.Instance.Impl<BuildCoolTimeHandler>();
-            m_CoolTimeHandler.Init(this, transform);
-        }
-        DispatchEvent(BuildUpdateType.CoolTimeStart);
-    }
-
-    private void CoolTimeCompleteHandler()
-    {
-        m_CoolTimeId = 0;
-        if (m_JobParser != null)
-        {
-            m_JobParser.UpdateJobState();
-        }
-    }
-
-    private void ClearCoolTimer()
-    {
-        if (m_CoolTimeId > 0)
-        {
-            Singleton<TimerHeap>.Instance.RemoveTimer(m_CoolTimeId);
-            m_CoolTimeId = 0;
-        }
-    }
     #endregion
 
     #region  Store
@@ -616,12 +570,6 @@ public class BuildProxy : MonoBehaviourEventListener<BuildUpdateType>, IUnit, IP
             Model<ItemModel, BaseModelEvent>.Instance.RemoveItemCache(item.Value, this);
         }
         m_Store.Clear();
-        ClearCoolTimer();
-        if (m_CoolTimeHandler != null)
-        {
-            Singleton<PoolManager>.Instance.Recover(m_CoolTimeHandler);
-            m_CoolTimeHandler = null;
-        }
         if (m_WorkHandler != null)
         {
             m_WorkHandler.Clear();
