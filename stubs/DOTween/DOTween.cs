@@ -103,7 +103,8 @@ namespace DG.Tweening
     {
         private readonly List<(float At, Tween Tween, TweenCallback Callback)> m_Items = new List<(float, Tween, TweenCallback)>();
         private float m_LastStart;
-        private float m_Done;
+        // Where the last Goto ended: a callback runs once, when the sequence passes or reaches it
+        private float m_Done = -1f;
 
         internal Sequence() { DOTween.Add(this); }
 
@@ -134,12 +135,12 @@ namespace DG.Tweening
                 {
                     tween.Goto(Math.Min(position - at, tween.Duration));
                 }
-                else if (at >= m_Done && (at < position || position >= Duration))
+                else if (at > m_Done)
                 {
                     callback?.Invoke();
                 }
             }
-            m_Done = position + 1e-6f;
+            m_Done = position;
         }
     }
 

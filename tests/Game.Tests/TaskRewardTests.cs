@@ -65,6 +65,9 @@ public class TaskRewardTests
         // and the guide tells the next story
         PlayerHost.Frames(30);
         Assert.Equal("有了住所，就去移民局接纳新居民。", GameRun.TextOf("ContentText"));
+        // the message scrolls away after its time
+        PlayerHost.Frames(60);
+        Assert.False(PlayerHost.Find("PopMsgPanel").transform.Find("LayoutRect/Root(Clone)").gameObject.activeSelf);
     }
 
     [Fact]
