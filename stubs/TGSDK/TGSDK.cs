@@ -39,6 +39,8 @@ namespace Together
             s_Loaded = false;
             AdShowSuccessCallback?.Invoke(scene, "");
             AdCloseCallback?.Invoke(scene, "", s_RewardForTest);
+            // the SDK loads the next ad by itself once one closed
+            s_Loaded = true;
         }
     }
 }
