@@ -1,16 +1,18 @@
 // The host's part: the boot scene's named objects, the objects of the scenes the game loads, the frame loop
-// at a fixed step, and typed commands to play: frames N, ui, click PATH, type PATH TEXT, map, map X Y, drag DX DY, open PANEL [ID], quit.
+// at a fixed step, and typed commands to play (Usage below).
 using System;
 using System.Text;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
-using UnityEngine.Tilemaps;
 using UnityEngine.UI;
 
 public static class PlayerHost
 {
     public const float FrameTime = 1f / 30f;
+
+    // Each command with its arguments; those in brackets may be left out
+    private static readonly string[] Usage = { "frames N", "ui", "click PATH", "press PATH", "release", "type PATH [TEXT]", "map [X Y]", "drag DX DY", "open PANEL [ID]", "quit" };
 
     private const string BootScene = @"
 Main
@@ -67,7 +69,8 @@ MapRoot: MapEntry(enabled=false)
         string name = path.Substring(path.LastIndexOf('/') + 1);
         foreach (Transform t in UIManager.Instance.UIRoot.GetComponentsInChildren<Transform>())
         {
-            if ((t.name == name || t.GetComponent<Text>() != null && t.GetComponent<Text>().text == name) && t.gameObject.activeInHierarchy)
+            string text = t.GetComponent<Text>() != null ? t.GetComponent<Text>().text : null;
+            if ((t.name == name || text == name || text == path) && t.gameObject.activeInHierarchy)
             {
                 return t.gameObject;
             }
@@ -92,6 +95,26 @@ MapRoot: MapEntry(enabled=false)
         return true;
     }
 
+    // A press held on the UI object at that path until Release
+    public static bool Press(string path)
+    {
+        GameObject target = Find(path);
+        if (target == null)
+        {
+            return false;
+        }
+        EventSystem.current.PointerDown(target);
+        Frames(1);
+        return true;
+    }
+
+    public static void Release()
+    {
+        EventSystem.current.PointerUp();
+        EventSystem.current.pointerTarget = null;
+        Frames(1);
+    }
+
     public static bool Type(string path, string text)
     {
         GameObject target = Find(path);
@@ -104,11 +127,11 @@ MapRoot: MapEntry(enabled=false)
         return true;
     }
 
-    // A tap on the map at iso tile (x, y): the pointer over the tile's centre, pressed one frame and released
-    public static void TapMap(int x, int y)
+    // A tap on the map at iso tile (x, y), whole numbers at a tile's centre, in the game's own iso grid:
+    // the pointer over that point, pressed one frame and released
+    public static void TapMap(float x, float y)
     {
-        Tilemap grid = GameObject.Find("GameTilemap").transform.Find("Tilemap").GetComponent<Tilemap>();
-        Vector3 world = grid.CellToWorld(new Vector3Int(x, y, 0)) + new Vector3(0f, grid.cellSize.y / 2f, 0f);
+        Vector3 world = new Vector3((x - y) * IsometricUtils.GridSize.x, (x + y) * IsometricUtils.GridSize.y, 0f);
         Input.mousePosition = GameObject.Find("GameCamera").GetComponent<Camera>().WorldToScreenPoint(world);
         Input.SetMouseButton(0, true);
         Frames(1);
@@ -128,7 +151,8 @@ MapRoot: MapEntry(enabled=false)
         Frames(1);
     }
 
-    // What the map shows in the camera: each building and actor with its iso tile (roads and decorations left out)
+    // What the map shows in the camera: each building with its id and iso tile (roads, decorations and the
+    // building being placed left out), and each actor with the iso position where he is seen, to the tenth of a tile
     public static string Look()
     {
         StringBuilder text = new StringBuilder();
@@ -137,17 +161,20 @@ MapRoot: MapEntry(enabled=false)
         foreach (Transform t in map.Find("BuildTransform"))
         {
             BuildProxy build = t.GetComponent<BuildProxy>();
-            if (build != null && build.Lo.Type != BuildType.Road && build.Lo.Type != BuildType.Decorate && OnScreen(camera, t.position))
+            if (build != null && !build.Vo.IsPreview && build.Lo.Type != BuildType.Road && build.Lo.Type != BuildType.Decorate && OnScreen(camera, t.position))
             {
-                text.AppendLine(build.Lo.Name + " " + build.IsoPosition.x + " " + build.IsoPosition.y);
+                text.AppendLine(build.Lo.Name + " " + build.Id + " " + build.IsoPosition.x + " " + build.IsoPosition.y);
             }
         }
         foreach (Transform t in map.Find("ActorTransform"))
         {
             if (t.gameObject.activeInHierarchy && OnScreen(camera, t.position))
             {
-                Vector2Int iso = Singleton<MapManager>.Instance.GetIsoPosition(t.position);
-                text.AppendLine(t.name + " " + iso.x + " " + iso.y);
+                // where he is seen, the middle of his collider (above his feet), in TapMap's grid the other way round
+                BoxCollider body = t.GetComponentInChildren<BoxCollider>();
+                Vector3 seen = body != null ? body.transform.TransformPoint(body.center) : t.position;
+                float a = seen.x / IsometricUtils.GridSize.x, b = seen.y / IsometricUtils.GridSize.y;
+                text.AppendLine(t.name + " " + ((a + b) / 2f).ToString("0.0") + " " + ((b - a) / 2f).ToString("0.0"));
             }
         }
         return text.ToString();
@@ -203,6 +230,12 @@ MapRoot: MapEntry(enabled=false)
             {
                 continue;
             }
+            string usage = Array.Find(Usage, u => u.Split(' ')[0] == words[0]);
+            if (usage != null && words.Length < usage.Split('[')[0].Trim().Split(' ').Length)
+            {
+                Console.WriteLine("usage: " + usage);
+                continue;
+            }
             switch (words[0])
             {
                 case "frames":
@@ -214,13 +247,19 @@ MapRoot: MapEntry(enabled=false)
                 case "click":
                     Console.WriteLine(Click(words[1]) ? "clicked " + words[1] : "no object " + words[1]);
                     break;
+                case "press":
+                    Console.WriteLine(Press(words[1]) ? "pressed " + words[1] : "no object " + words[1]);
+                    break;
+                case "release":
+                    Release();
+                    break;
                 case "type":
                     Console.WriteLine(Type(words[1], words.Length > 2 ? words[2] : "") ? "typed" : "no input field " + words[1]);
                     break;
                 case "map":
                     if (words.Length > 2)
                     {
-                        TapMap(int.Parse(words[1]), int.Parse(words[2]));
+                        TapMap(float.Parse(words[1]), float.Parse(words[2]));
                     }
                     else
                     {
@@ -231,16 +270,21 @@ MapRoot: MapEntry(enabled=false)
                     Drag(float.Parse(words[1]), float.Parse(words[2]));
                     break;
                 case "open":
-                    // a screen nothing in the game opens, as the game would open it
+                    // a screen nothing in the game opens, as the game would open it, its number as the type it reads
                     Type panel = typeof(MainEntry).Assembly.GetType(words[1]);
-                    Console.WriteLine(panel != null && (words.Length > 2 ? UIManager.Instance.Open(panel, int.Parse(words[2])) : UIManager.Instance.Open(panel)) != null ? "opened " + words[1] : "no panel " + words[1]);
+                    object arg = words.Length < 3 ? null : words[1] == "ReLoginRewardPanel" ? float.Parse(words[2])
+                        : Array.IndexOf(new[] { "RenamePanel", "ResearchPanel", "SelectBuildMenuPanel", "DismantleTimePanel" }, words[1]) >= 0 ? long.Parse(words[2]) : (object)int.Parse(words[2]);
+                    Console.WriteLine(panel != null && (arg != null ? UIManager.Instance.Open(panel, arg) : UIManager.Instance.Open(panel)) != null ? "opened " + words[1] : "no panel " + words[1]);
                     break;
                 case "quit":
+                    // as Unity does on quitting
+                    PlayerPrefs.Save();
                     return;
                 default:
-                    Console.WriteLine("commands: frames N, ui, click PATH, type PATH TEXT, map, map X Y, drag DX DY, open PANEL [ID], quit");
+                    Console.WriteLine("commands: " + string.Join(", ", Usage));
                     break;
             }
         }
+        PlayerPrefs.Save();
     }
 }
