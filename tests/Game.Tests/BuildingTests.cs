@@ -134,4 +134,37 @@ public class BuildingTests
         Assert.Equal(0, Wallet.Research);
         Assert.Equal("砖房", Item(1102).transform.Find("BuildNameText").GetComponent<UnityEngine.UI.Text>().text);
     }
+
+    // The building's menu, opened on a placed hut with its id as the game opens it: Move lifts the hut to the
+    // screen's centre, a drag of the map carries it to a free tile, BuildOperatePanel's Sure puts it there
+    [Fact]
+    public void APlacedHutIsMovedThroughItsMenu()
+    {
+        GameRun.ToTownPastStory();
+        BuildProxy hut = GameRun.Build("生活", 1101);
+        Vector2Int from = hut.IsoPosition;
+        // 引导剧情锁住镜头
+        UIManager.Instance.Close(typeof(GuidePanel));
+        UIManager.Instance.Open(typeof(SelectBuildMenuPanel), hut.Id);
+        PlayerHost.Frames(1);
+        Assert.Equal(Builds.GetMoveBuildCost().ToString(), GameRun.TextOf("MoveCostText"));
+        Assert.True(PlayerHost.Click("MoveBtn"));
+        Assert.False(UIManager.Instance.IsOpen(typeof(SelectBuildMenuPanel)));
+        UIManager.Instance.Open(typeof(BuildOperatePanel), LayerType.Menu);
+        PlayerHost.Frames(1);
+        Assert.Equal("木屋", GameRun.TextOf("BuildOperatePanel/StateNameText"));
+        Vector2Int to = from;
+        GameRun.DragMap(() =>
+        {
+            to = Singleton<MapManager>.Instance.GetIsoPositionFromMousePosition(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f));
+            return to == from || Singleton<MapManager>.Instance.GetNode(to).Type != AStarNodeState.Buildable;
+        });
+        int gold = Wallet.Gold;
+        Assert.True(PlayerHost.Click("BuildOperatePanel/SureBtn"));
+
+        Assert.Null(Builds.GetBuild(from));
+        Assert.Equal(1101, Builds.GetBuild(to).Vo.BaseId);
+        Assert.Equal(gold - Builds.GetMoveBuildCost(), Wallet.Gold);
+        Assert.Equal(InputType.Common, Singleton<InputManager>.Instance.Type);
+    }
 }

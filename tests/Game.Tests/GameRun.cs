@@ -63,7 +63,7 @@ internal static class GameRun
     }
 
     // Builds from the build menu (unlocking the building if it asks); while the preview is red, or not where
-    // `near` wants it, a drag of the map by one tile moves it, in a spiral over every tile around the start
+    // `near` wants it, a drag of the map by one tile moves it (DragMap)
     public static BuildProxy Build(string page, int buildId, Func<BuildProxy, bool> near = null)
     {
         BuildModel builds = Model<BuildModel, BuildModelEventType>.Instance;
@@ -77,6 +77,15 @@ internal static class GameRun
             Assert.True(PlayerHost.Click(UIManager.Instance.GetPanel<BuildPreviewPanel>().GetBuild(buildId)));
         }
         PlayerHost.Frames(90);
+        DragMap(() => builds.PreviewBuild.OverlayColor.r > 0 || near != null && !near(builds.PreviewBuild));
+        Vector2Int tile = builds.PreviewBuild.IsoPosition;
+        Assert.True(PlayerHost.Click("SureBtn"));
+        return builds.GetBuild(tile);
+    }
+
+    // Drags the map by one tile at a time, in a spiral over every tile around the start, while `moveOn`
+    public static void DragMap(Func<bool> moveOn)
+    {
         // 一格地块在屏幕上的位移, 沿两条轴
         Tilemap grid = GameObject.Find("GameTilemap").transform.Find("Tilemap").GetComponent<Tilemap>();
         Camera camera = GameObject.Find("GameCamera").GetComponent<Camera>();
@@ -85,7 +94,7 @@ internal static class GameRun
         Vector3 alongY = camera.WorldToScreenPoint(grid.CellToWorld(new Vector3Int(0, 1, 0))) - origin;
         Vector3[] ways = { alongX, alongY, -alongX, -alongY };
         // 螺线的拐点: 1, 2, 4, 6, 9, 12...
-        for (int i = 0, way = 0, turn = 1, k = 1; builds.PreviewBuild.OverlayColor.r > 0 || near != null && !near(builds.PreviewBuild); i++)
+        for (int i = 0, way = 0, turn = 1, k = 1; moveOn(); i++)
         {
             Assert.True(i < 200);
             if (i == turn)
@@ -96,8 +105,5 @@ internal static class GameRun
             }
             PlayerHost.Drag(ways[way % 4].x, ways[way % 4].y);
         }
-        Vector2Int tile = builds.PreviewBuild.IsoPosition;
-        Assert.True(PlayerHost.Click("SureBtn"));
-        return builds.GetBuild(tile);
     }
 }

@@ -265,7 +265,7 @@ public class BuildMoveManager : Singleton<BuildMoveManager>, IInputHandler
             oldVo.Direction = m_DraggingProxy.Direction;
 
 
-            oldVo.Id = Model<SystemModel, BaseModelEvent>.Instance.GetId(Model<MapModel, MapModelEventType>.Instance.ModelName);
+            oldVo.Id = Model<SystemModel, BaseModelEvent>.Instance.GetId(Model<BuildModel, BuildModelEventType>.Instance.ModelName);
 
             //创建新建筑对象
             Model<BuildModel, BuildModelEventType>.Instance.CreateBuild(oldVo);
