@@ -75,6 +75,7 @@ public class EnemyTests
         // the open panel lists the next town; the cleared town shows its friendship
         Assert.Equal("晨曦镇:True,河湾城:False", Towns);
         Assert.Equal("0/" + Visitors.GetFriendshipTotal(0), PlayerHost.Find("FriendshipValueText").GetComponent<Text>().text);
+        Assert.Equal("陌生", PlayerHost.Find("FriendshipDescText").GetComponent<Text>().text);
         Assert.True(PlayerHost.Click("FriendshipPanel/Window/CloseBtn"));
 
         // a new hotel takes its visitors from the unlocked town (VisitorJobParser); its town picker lists it

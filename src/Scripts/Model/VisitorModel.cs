@@ -417,7 +417,7 @@ public class VisitorModel : Model<VisitorModel, VisitorModelEventType>
             for (int i = 0; i < m_FriendshipDesc.Count; i++)
             {
                 var vo = m_FriendshipDesc[i];
-                if (value >= vo.CompareValue)
+                if (value <= vo.CompareValue)
                 {
                     return vo.Desc;
                 }
