@@ -98,11 +98,13 @@ public class ExploreTests
         Assert.Equal(MapPartType.Enabled, part.Type);
         Assert.Null(Model<ExploreModel, ExploreModelEventType>.Instance.GetExploreVo(part));
         Assert.Contains("2倍奖励", PlayerHost.Find("BattleResultPanel/Window/DescText").GetComponent<Text>().text);
-        int research = WalletModel.Instance.Research;
+        Assert.StartsWith("居民金币+100", PlayerHost.Find("BattleResultPanel/Window/Gold/GoldValueText").GetComponent<AdvancedText>().text);
+        int research = WalletModel.Instance.Research, gold = fighter.Gold;
         Assert.True(PlayerHost.Click("BattleResultPanel/Window/CloseBtn"));
 
         Assert.False(UIManager.Instance.IsOpen(typeof(BattleResultPanel)));
         Assert.Equal(research + 5, WalletModel.Instance.Research);
+        Assert.True(fighter.Gold > gold);
     }
 
     [Fact]
