@@ -57,6 +57,14 @@ public class DailySupplyPushParser : BasePushRewardParser
     }
 
     /// <summary>
+    /// 奖励描述: 补给的金币
+    /// </summary>
+    public override string GetDesc()
+    {
+        return Reward.RewardNameLO.Get(RewardType.Gold.ToString()).Name + StringUtils.GetSimpleValue(Model<ExploreModel, ExploreModelEventType>.Instance.GetExploreRuleLo().DailySupplyGold, true, false);
+    }
+
+    /// <summary>
     /// 写入奖励
     /// </summary>
     /// <param name="factor">系数</param>
