@@ -33,8 +33,6 @@ public class StoreAdsTests
     private static void OpenStore()
     {
         GameRun.ToTown();
-        // PayModel.Init has no caller in the game: the store SDK starts it
-        Model<PayModel, BaseModelEvent>.Instance.Init(null);
         Assert.False(UIManager.Instance.IsOpen(typeof(LoadingMaskPanel)));
         UIManager.Instance.Open(typeof(PayStorePanel), LayerType.PopPanel);
         PlayerHost.Frames(2);

@@ -37,6 +37,7 @@ public class GameManager : Singleton<GameManager>
         Model<TaskModel, TaskModelEvent>.Instance.InitModelCacheData();
         Model<PlayerBuffModel, PlayerBuffModelEventType>.Instance.InitModelCacheData();
         Model<PushRewardModel, PushRewardModelEventType>.Instance.InitModelCacheData();
+        Model<PayModel, BaseModelEvent>.Instance.Init(null);
     }
 
     public void InitGameMap(Transform root)
