@@ -215,6 +215,11 @@ public class EnemyTests
     public void DefenseUpgradeRaisesTheLevelForItsCost()
     {
         GameRun.ToTown();
+        // 已探索4块区域: 2级可再升
+        while (Singleton<MapManager>.Instance.MapPartEnableAmount < 4)
+        {
+            Model<MapModel, MapModelEventType>.Instance.GetMapParts(MapPartType.Locked)[0].Type = MapPartType.Enabled;
+        }
         UIManager.Instance.Open(typeof(DefenseUpgradePanel), LayerType.PopPanel);
         PlayerHost.Frames(2);
         Assert.Equal("建筑加固 Lv.1", PlayerHost.Find("TechItem(Clone)/BuildInfo/TechNameText").GetComponent<Text>().text);
@@ -223,6 +228,9 @@ public class EnemyTests
         Assert.Equal("建筑加固 Lv.2", PlayerHost.Find("TechItem(Clone)/BuildInfo/TechNameText").GetComponent<Text>().text);
         Assert.Equal(800, Model<WalletModel, WalletModelEvent>.Instance.Gold);
         Assert.Equal(10, Model<WalletModel, WalletModelEvent>.Instance.Research);
+        // the cost shown is the next level's
+        Assert.Equal("400", PlayerHost.Find("UpgradeGoldText").GetComponent<Text>().text);
+        Assert.Equal("20", PlayerHost.Find("UpgradeResearchText").GetComponent<Text>().text);
 
         // not enough gold: refused
         Model<WalletModel, WalletModelEvent>.Instance.Gold = 0;

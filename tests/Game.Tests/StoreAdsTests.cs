@@ -136,6 +136,10 @@ public class StoreAdsTests
         Assert.Equal(gold + 200, Wallet.Gold);
         Assert.Equal(research + 10, Wallet.Research);
         Assert.Null(User.GetReLoginRewards());
+        // opened again after the reward was taken: nothing to take
+        UIManager.Instance.Open(typeof(ReLoginRewardPanel), LayerType.PopPanel, 3 * 3600f);
+        PlayerHost.Frames(2);
+        Assert.Equal("0", Shown("ReLoginRewardPanel/Window/Gold/VideoGoldValueText"));
     }
 
     [Fact]

@@ -197,6 +197,7 @@ public class DefenseUpgradeSubPanel : SubPanel
             int curLevel = Model<DefenseModel, DefenseModelEventType>.Instance.GetLevel(m_Lo.id);
             bool isMaxLevel = curLevel >= Model<DefenseModel, DefenseModelEventType>.Instance.GetMaxLevel();
             int nextLevel = isMaxLevel ? curLevel : curLevel + 1;
+            this.CurrencyUpdateHandler(null, null);
 
             m_NameText.text = m_Lo.Name + " Lv." + curLevel;
 

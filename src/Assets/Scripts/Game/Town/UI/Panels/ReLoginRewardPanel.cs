@@ -180,6 +180,8 @@ public class ReLoginRewardPanel : Panel
         {
             m_GoldValueText.text = "0";
             m_ResearchValueText.text = "0";
+            m_VideoGoldValueText.text = "0";
+            m_VideoResearchValueText.text = "0";
         }
     }
     
