@@ -35,6 +35,6 @@ public class StartTests
         string gold = Common.GameSettingLO.Get("User_InitGold").Content;
         Assert.Equal(int.Parse(gold), Model<WalletModel, WalletModelEvent>.Instance.Gold);
         Assert.Equal(gold, PlayerHost.Find("GoldValueText").GetComponent<Text>().text);
-        Assert.StartsWith("2050年3月1日", PlayerHost.Find("DateText").GetComponent<Text>().text);
+        Assert.StartsWith("1年3月1日", PlayerHost.Find("DateText").GetComponent<Text>().text);
     }
 }

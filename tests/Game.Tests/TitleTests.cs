@@ -66,18 +66,18 @@ public class TitleTests
         TimerHeap.Instance.FixTime((Mathf.Floor(TimerHeap.Instance.Timestamp / day) + 1) * day - 1f);
         Wallet.Gold = 1234;
         PlayerHost.Frames(60);
-        Assert.StartsWith("2050年3月2日", User.GetDate());
+        Assert.StartsWith("1年3月2日", User.GetDate());
         Wallet.Gold = 555;
         BackToTitle();
 
         Assert.True(PlayerHost.Click("LoadGameBtn"));
         Assert.Equal("自动存档", GameRun.TextOf("FileIndexText"));
-        Assert.StartsWith("2050年3月2日", GameRun.TextOf("GameTimeText"));
+        Assert.StartsWith("1年3月2日", GameRun.TextOf("GameTimeText"));
         Assert.Equal("1234", GameRun.TextOf("GoldText"));
         Assert.True(PlayerHost.Click("LoadBtn"));
         PlayerHost.Frames(300);
 
-        Assert.StartsWith("2050年3月2日", User.GetDate());
+        Assert.StartsWith("1年3月2日", User.GetDate());
         Assert.Equal(1234, Wallet.Gold);
     }
 
@@ -90,7 +90,7 @@ public class TitleTests
         PlayerHost.Frames(900);
         Assert.True(PlayerHost.Click("SystemBtn"));
         Assert.True(PlayerHost.Click("SaveBtn"));
-        float timestamp = TimerHeap.Instance.Timestamp;
+        float timestamp = User.Timestamp;
         int builds = Model<BuildModel, BuildModelEventType>.Instance.GetBuildAmount();
         int tiles = GameObject.Find("MapRoot").transform.Find("BuildTransform").childCount;
         BackToTitle();
