@@ -23,11 +23,14 @@ public class TownMapTests
         GameRun.ToTown();
         Assert.Equal("0/" + Model<RiskerModel, RiskerModelEvent>.Instance.ResidentMax, GameRun.TextOf("ResidentValueText"));
         Assert.Equal(Model<WalletModel, WalletModelEvent>.Instance.Research.ToString(), GameRun.TextOf("ResearchValueText"));
-        string date = GameRun.TextOf("DateText");
-
-        PlayerHost.Frames(600);
-
-        Assert.NotEqual(date, GameRun.TextOf("DateText"));
+        // 次日零点过5秒起, 每300帧(10秒)一小时, 一次走一格
+        float day = Model<UserModel, UserModelEventType>.Instance.OneDaySecond;
+        TimerHeap.Instance.FixTime((Mathf.Floor(TimerHeap.Instance.Timestamp / day) + 1) * day + 5f);
+        for (int hour = 0; hour <= 24; hour++)
+        {
+            PlayerHost.Frames(hour == 0 ? 1 : 300);
+            Assert.EndsWith("日" + hour % 24 + "时", GameRun.TextOf("DateText"));
+        }
         Assert.Equal(Model<UserModel, UserModelEventType>.Instance.GetDate(), GameRun.TextOf("DateText"));
         Model<WalletModel, WalletModelEvent>.Instance.Gold += 234;
         Assert.Equal(Model<WalletModel, WalletModelEvent>.Instance.Gold.ToString(), GameRun.TextOf("GoldValueText"));
