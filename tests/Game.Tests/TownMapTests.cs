@@ -62,6 +62,22 @@ public class TownMapTests
         BuildProxy recruit = Build(BuildType.Recruit);
         Tap(recruit.IsoPosition.x, recruit.IsoPosition.y + 1);
         Assert.True(UIManager.Instance.IsOpen(typeof(ImmigrantPanel)));
+
+        // 建筑面板借去的皮肤回到池里后, 再建的建筑仍在地图层上, 点得开
+        UIManager.Instance.Close(typeof(ImmigrantPanel));
+        UIManager.Instance.Close(typeof(GuidePanel));
+        PlayerHost.Frames(30);
+        BuildProxy quarry = GameRun.Build("生产", 1202);
+        UIManager.Instance.Close(typeof(GuidePanel));
+        Tap(quarry.IsoPosition.x, quarry.IsoPosition.y);
+        Assert.True(UIManager.Instance.IsOpen(typeof(BuildInfoPanel)));
+        UIManager.Instance.Close(typeof(BuildInfoPanel));
+        PlayerHost.Frames(30);
+        BuildProxy farm = GameRun.Build("生产", 1203);
+        UIManager.Instance.Close(typeof(GuidePanel));
+        Tap(farm.IsoPosition.x, farm.IsoPosition.y);
+        Assert.True(UIManager.Instance.IsOpen(typeof(BuildInfoPanel)));
+        Assert.Equal(farm.Lo.Name, GameRun.TextOf("BuildInfoPanel/Window/TitleText"));
     }
 
     [Fact]

@@ -232,6 +232,10 @@ public abstract class BaseSkin<T> where T : SkinVo
         m_InputEnabled = false;
         m_InputColliderHandler = null;
         m_IsGray = false;
+        // 回到地图的层(界面借用时改成了UI层)
+        m_Layer = 10;
+        m_SortLayerName = "GameMap";
+        m_SortingOrder = 0;
         Scale = 1f;
         m_Parent = null;
         m_SkinVo = null;
