@@ -79,6 +79,23 @@ public class TaskRewardTests
         Assert.Equal(2, Tasks.GetAnyProgressTask().Id);
     }
 
+    // 木屋、两名居民、伐木场之后, 建成研究所即完成任务4
+    [Fact]
+    public void TheFirstTasksLeadToTheLab()
+    {
+        BuildFirstHut();
+        Recruit();
+        Recruit();
+        UIManager.Instance.Close(typeof(GuidePanel));
+        GameRun.Build("生产", 1201);
+        Assert.True(Tasks.IsFinished(3));
+        Assert.False(Tasks.IsFinished(4));
+        UIManager.Instance.Close(typeof(GuidePanel));
+        GameRun.Build("生产", 1204);
+
+        Assert.True(Tasks.IsFinished(4));
+    }
+
     [Fact]
     public void AWatchedOfferGivesABuffAndASkippedOneGoes()
     {
