@@ -117,6 +117,12 @@ public class ProductionTests
         // 采石 每次2块石料
         Assert.Equal(2, quarry.GetItemAmount(100102));
         Assert.Equal("2/20", GameRun.TextOf("BuildInfoPanel/Window/Capacity/CapacityValueText"));
+
+        // 换人: 被换下的居民不再指派
+        Assert.True(PlayerHost.Click("AssignerBg"));
+        Pick(other);
+        Assert.Equal(other, quarry.BindWorker);
+        Assert.Empty(Singleton<MapManager>.Instance.GetActor<RiskerActor>(id).AssignWorks);
     }
 
     [Fact]

@@ -172,6 +172,12 @@ public class BuildModel : Model<BuildModel,BuildModelEventType>
         }
         else
         {
+            if (!isMulti && proxy.BindWorker > 0 && !proxy.BindWorker.Equals(actorId))
+            {
+                RiskerActor cur = Singleton<MapManager>.Instance.GetActor<RiskerActor>(proxy.BindWorker);
+                cur.RemoveAssignWork(proxy);
+                cur.UpdateAi();
+            }
             actor.AddAssignWork(proxy);
         }
 
