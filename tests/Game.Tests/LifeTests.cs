@@ -19,6 +19,8 @@ public class LifeTests
         {
             PlayerHost.Frames(30);
         }
+        // 新一天打开的界面在下一帧显示
+        PlayerHost.Frames(2);
         Assert.Equal(day + 1, User.GetTotalDay());
     }
 
