@@ -53,11 +53,14 @@ public class LifeTests
         Assert.Equal(User.UserName, PlayerHost.Find("TownNameText").GetComponent<Text>().text);
         Assert.Equal(Builds.GetBuildAmount().ToString(), PlayerHost.Find("TownInfo/BuildValueText").GetComponent<Text>().text);
 
+        // 新一天的维护费记入日报与周报
+        string upkeep = "-" + Builds.GetTotalMaintain();
         Assert.True(PlayerHost.Click("日报"));
-        Assert.Equal(StringUtils.GetSimpleValue(User.GetDayReportVo().Tax, true, true), PlayerHost.Find("DayReportInfo/TaxValueText").GetComponent<Text>().text);
+        Assert.Equal(upkeep, PlayerHost.Find("DayReportInfo/MaintainValueText").GetComponent<Text>().text);
+        Assert.Equal(upkeep, PlayerHost.Find("DayReportInfo/TotalGoldIncomeValueText").GetComponent<Text>().text);
         Assert.Null(PlayerHost.Find("TownInfo"));
         Assert.True(PlayerHost.Click("周报"));
-        Assert.NotNull(PlayerHost.Find("WeekReportInfo"));
+        Assert.Equal(upkeep, PlayerHost.Find("WeekReportInfo/MaintainValueText").GetComponent<Text>().text);
         Assert.True(PlayerHost.Click("CloseBtn"));
         PlayerHost.Frames(30);
         Assert.False(UIManager.Instance.IsOpen(typeof(TownInfoPanel)));
@@ -117,6 +120,7 @@ public class LifeTests
         Assert.Equal(310101, actor.GetUsingEquip(ItemType.Hat).Id);
         Assert.Equal(100 - 10 - 15, actor.Gold);
         Assert.Equal(gold + 10 + 15, Wallet.Gold);
+        Assert.Equal(10 + 15, User.GetRecordVo().RiskerConsumeGold);
         Assert.Equal(0, bakery.GetItemAmount(200101) + bakery.GetItemAmount(310101));
     }
 
@@ -156,6 +160,8 @@ public class LifeTests
         Assert.Null(Singleton<MapManager>.Instance.GetActor(group.Bus.Id));
         Assert.Equal(10, Visitors.GetTownVo(1).Friendship);
         Assert.Equal(gold + 6 * 10, Wallet.Gold);
+        Assert.Equal(6 * 10, User.GetRecordVo().VisitorConsumeGold);
+        Assert.Equal(1, User.GetRecordVo().VisitAmount);
         Assert.Equal(0, bakery.GetItemAmount(200101));
     }
 

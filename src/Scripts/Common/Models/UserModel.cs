@@ -404,6 +404,60 @@ public class UserModel : Model<UserModel, UserModelEventType>, ILateUpdate, IMon
         m_ModelVo.RecordVo.Gold += gold;
     }
 
+    /// <summary>
+    /// 维护花费(负数)
+    /// </summary>
+    public void AddMaintainCostLog(int gold)
+    {
+        GetDayReportVo().MaintainCost += gold;
+        AddGoldLog(gold);
+        m_ModelVo.RecordVo.Gold += gold;
+    }
+
+    /// <summary>
+    /// 税收
+    /// </summary>
+    public void AddTaxLog(int gold)
+    {
+        GetDayReportVo().Tax += gold;
+        AddGoldLog(gold);
+    }
+
+    /// <summary>
+    /// 居民消费
+    /// </summary>
+    public void AddRiskerConsumeLog(int gold)
+    {
+        GetDayReportVo().RiskerConsumeAmount++;
+        GetDayReportVo().RiskerConsumeGold += gold;
+        m_ModelVo.RecordVo.RiskerConsumeAmount++;
+        m_ModelVo.RecordVo.RiskerConsumeGold += gold;
+        AddGoldLog(gold);
+        DispatchEvent(UserModelEventType.RiskerConsumeLogUpdate);
+    }
+
+    /// <summary>
+    /// 游客消费
+    /// </summary>
+    public void AddVisitorConsumeLog(int gold)
+    {
+        GetDayReportVo().VisitorConsumeAmount++;
+        GetDayReportVo().VisitorConsumeGold += gold;
+        m_ModelVo.RecordVo.VisitorConsumeGold += gold;
+        AddGoldLog(gold);
+        DispatchEvent(UserModelEventType.VisitorConsumeLogUpdate);
+    }
+
+    /// <summary>
+    /// 游客来访
+    /// </summary>
+    public void AddVisitLog()
+    {
+        GetDayReportVo().VisitCount++;
+        m_ModelVo.RecordVo.VisitAmount++;
+        DispatchEvent(UserModelEventType.VisitorConsumeLogUpdate);
+    }
+
     public void AddOtherIncomeLog(int gold)
     {
         GetDayReportVo().OtherIncome += gold;

@@ -66,6 +66,7 @@ public class BuyAndUseItemBehaviourParser : TimeProgressBehaviourParser {
                     build.RemoveItemFromStore(m_Vo.BuyItem, 1);
                     m_Actor.Gold -= item.Lo.Price;
                     Model<WalletModel, WalletModelEvent>.Instance.Gold += item.Lo.Price;
+                    Model<UserModel, UserModelEventType>.Instance.AddRiskerConsumeLog(item.Lo.Price);
                     build.PopReward(RewardType.Gold, item.Lo.Price);
 
                     if (item.Lo.UseRewards!=null&&item.Lo.UseRewards.Count>0)

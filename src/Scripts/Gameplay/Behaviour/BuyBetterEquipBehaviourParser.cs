@@ -70,6 +70,7 @@ public class BuyBetterEquipBehaviourParser : TimeProgressBehaviourParser
                     m_Actor.EquipItem(item);
                     m_Actor.Gold -= item.Lo.Price;
                     Model<WalletModel, WalletModelEvent>.Instance.Gold += item.Lo.Price;
+                    Model<UserModel, UserModelEventType>.Instance.AddRiskerConsumeLog(item.Lo.Price);
                     build.PopReward(RewardType.Gold, item.Lo.Price);
                 }
 

@@ -107,6 +107,7 @@ public class BuildRoadManager : Singleton<BuildRoadManager>, IInputHandler
                     return;
                 }
                 Model<WalletModel, WalletModelEvent>.Instance.Gold -= m_RoadIcon.Lo.BuildCost;
+                Model<UserModel, UserModelEventType>.Instance.AddBuildCostLog(-m_RoadIcon.Lo.BuildCost);
                 Singleton<MapManager>.Instance.FillMapTile(position, TileRuleType.Road, AStarNodeState.Walkable);
             }
         }

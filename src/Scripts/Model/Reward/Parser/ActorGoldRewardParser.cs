@@ -24,6 +24,7 @@ public class ActorGoldRewardParser : BaseRewardParser
             {
                 var taxRate = Mathf.FloorToInt(value * Model<UserModel, UserModelEventType>.Instance.TaxRate);
                 Model<WalletModel, WalletModelEvent>.Instance.Gold += taxRate;
+                Model<UserModel, UserModelEventType>.Instance.AddTaxLog(taxRate);
             }
         }
         return true;

@@ -121,6 +121,7 @@ public class BuildPreviewManager : Singleton<BuildPreviewManager>,IInputHandler
         {
             if(Model<WalletModel, WalletModelEvent>.Instance.Gold >= m_SelectBuild.Lo.BuildCost ){
                 Model<WalletModel, WalletModelEvent>.Instance.Gold -= m_SelectBuild.Lo.BuildCost;
+                Model<UserModel, UserModelEventType>.Instance.AddBuildCostLog(-m_SelectBuild.Lo.BuildCost);
                 BuildVo vo = m_SelectBuild.Vo.Clone<BuildVo>();
                 BuildConfigLO lo = BuildConfigLO.Get(vo.BaseId);
                 if (lo.Produces is not null && lo.Produces.Count > 0)

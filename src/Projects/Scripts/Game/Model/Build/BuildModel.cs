@@ -113,6 +113,7 @@ public class BuildModel : Model<BuildModel,BuildModelEventType>
             gold -= pair.Value.Lo.MaintainCost;
         }
         Model<WalletModel,WalletModelEvent>.Instance.Gold += gold;
+        Model<UserModel,UserModelEventType>.Instance.AddMaintainCostLog(gold);
         Singleton<PopMgr>.Instance.Show("新的一天开始了,支出维护费用共计:" + gold+"金币");
     }
 

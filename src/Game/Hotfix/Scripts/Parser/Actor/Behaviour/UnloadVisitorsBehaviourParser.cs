@@ -34,6 +34,7 @@ public class UnloadVisitorsBehaviourParser : BaseActorBehaviourParser
         {
             VisitorGroupVo groupVo = Model<VisitorModel, VisitorModelEventType>.Instance.GetVisitorGroupVo(actor.BusVo.Hotel);
             Model<VisitorModel, VisitorModelEventType>.Instance.AddFriendship(groupVo.FromTown, Model<VisitorModel, VisitorModelEventType>.Instance.AddFriendshipPerVisit);
+            Model<UserModel, UserModelEventType>.Instance.AddVisitLog();
             BuildProxy buildProxy = Model<BuildModel, BuildModelEventType>.Instance.GetBuild(groupVo.Id);
             if (groupVo.Visitors.Count > 0)
             {

@@ -27,6 +27,7 @@ public class VisitorShoppingBehaviourParser : TimeProgressBehaviourParser
             var data = build.GetItem(m_Vo.BuyItem);
             build.RemoveItemFromStore(m_Vo.BuyItem,1);
             Model<WalletModel, WalletModelEvent>.Instance.Gold += data.Lo.Price;
+            Model<UserModel, UserModelEventType>.Instance.AddVisitorConsumeLog(data.Lo.Price);
             m_AddGold = data.Lo.Price;
             (m_Actor as VisitorActor).VisitorShoppingCount++;
             float time = data.Lo.Time / Mathf.Clamp(1f + m_Actor.ShoppingSpeed, 0.1f, int.MaxValue);
