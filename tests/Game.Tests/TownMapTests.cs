@@ -23,11 +23,14 @@ public class TownMapTests
         GameRun.ToTown();
         Assert.Equal("0/" + Model<RiskerModel, RiskerModelEvent>.Instance.ResidentMax, GameRun.TextOf("ResidentValueText"));
         Assert.Equal(Model<WalletModel, WalletModelEvent>.Instance.Research.ToString(), GameRun.TextOf("ResearchValueText"));
-        string date = GameRun.TextOf("DateText");
-
-        PlayerHost.Frames(600);
-
-        Assert.NotEqual(date, GameRun.TextOf("DateText"));
+        // 次日零点过5秒起, 每300帧(10秒)一小时, 一次走一格
+        float day = Model<UserModel, UserModelEventType>.Instance.OneDaySecond;
+        TimerHeap.Instance.FixTime((Mathf.Floor(TimerHeap.Instance.Timestamp / day) + 1) * day + 5f);
+        for (int hour = 0; hour <= 24; hour++)
+        {
+            PlayerHost.Frames(hour == 0 ? 1 : 300);
+            Assert.EndsWith("日" + hour % 24 + "时", GameRun.TextOf("DateText"));
+        }
         Assert.Equal(Model<UserModel, UserModelEventType>.Instance.GetDate(), GameRun.TextOf("DateText"));
         Model<WalletModel, WalletModelEvent>.Instance.Gold += 234;
         Assert.Equal(Model<WalletModel, WalletModelEvent>.Instance.Gold.ToString(), GameRun.TextOf("GoldValueText"));
@@ -50,6 +53,22 @@ public class TownMapTests
         BuildProxy recruit = Build(BuildType.Recruit);
         Tap(recruit.IsoPosition.x, recruit.IsoPosition.y + 1);
         Assert.True(UIManager.Instance.IsOpen(typeof(ImmigrantPanel)));
+
+        // 建筑面板借去的皮肤回到池里后, 再建的建筑仍在地图层上, 点得开
+        UIManager.Instance.Close(typeof(ImmigrantPanel));
+        UIManager.Instance.Close(typeof(GuidePanel));
+        PlayerHost.Frames(30);
+        BuildProxy quarry = GameRun.Build("生产", 1202);
+        UIManager.Instance.Close(typeof(GuidePanel));
+        Tap(quarry.IsoPosition.x, quarry.IsoPosition.y);
+        Assert.True(UIManager.Instance.IsOpen(typeof(BuildInfoPanel)));
+        UIManager.Instance.Close(typeof(BuildInfoPanel));
+        PlayerHost.Frames(30);
+        BuildProxy farm = GameRun.Build("生产", 1203);
+        UIManager.Instance.Close(typeof(GuidePanel));
+        Tap(farm.IsoPosition.x, farm.IsoPosition.y);
+        Assert.True(UIManager.Instance.IsOpen(typeof(BuildInfoPanel)));
+        Assert.Equal(farm.Lo.Name, GameRun.TextOf("BuildInfoPanel/Window/TitleText"));
     }
 
     [Fact]

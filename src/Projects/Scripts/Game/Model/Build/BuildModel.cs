@@ -113,6 +113,7 @@ public class BuildModel : Model<BuildModel,BuildModelEventType>
             gold -= pair.Value.Lo.MaintainCost;
         }
         Model<WalletModel,WalletModelEvent>.Instance.Gold += gold;
+        Model<UserModel,UserModelEventType>.Instance.AddMaintainCostLog(gold);
         Singleton<PopMgr>.Instance.Show("新的一天开始了,支出维护费用共计:" + gold+"金币");
     }
 
@@ -172,6 +173,12 @@ public class BuildModel : Model<BuildModel,BuildModelEventType>
         }
         else
         {
+            if (!isMulti && proxy.BindWorker > 0 && !proxy.BindWorker.Equals(actorId))
+            {
+                RiskerActor cur = Singleton<MapManager>.Instance.GetActor<RiskerActor>(proxy.BindWorker);
+                cur.RemoveAssignWork(proxy);
+                cur.UpdateAi();
+            }
             actor.AddAssignWork(proxy);
         }
 
