@@ -167,4 +167,24 @@ public class BuildingTests
         Assert.Equal(gold - Builds.GetMoveBuildCost(), Wallet.Gold);
         Assert.Equal(InputType.Common, Singleton<InputManager>.Instance.Type);
     }
+
+    [Fact]
+    public void RepairFromTheMenuFillsADamagedBuildingForItsCost()
+    {
+        GameRun.ToTown();
+        BuildProxy rally = Builds.GetBuild(2);
+        int cost = Builds.GetRepairCost(rally.Level);
+        rally.FixHp(-30);
+        int gold = Wallet.Gold;
+        UIManager.Instance.Open(typeof(SelectBuildMenuPanel), rally.Id);
+        PlayerHost.Frames(1);
+        Assert.True(PlayerHost.Click("RepairBtn"));
+        Assert.Equal(rally.ProVo.HpMax, rally.ProVo.Hp);
+        Assert.Equal(gold - cost, Wallet.Gold);
+
+        // 满血：无需修理，不收费
+        Assert.True(PlayerHost.Click("RepairBtn"));
+        Assert.Equal(gold - cost, Wallet.Gold);
+        Assert.Contains("这座建筑无需修理", PlayerHost.Ui());
+    }
 }

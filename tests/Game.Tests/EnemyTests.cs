@@ -227,9 +227,14 @@ public class EnemyTests
         UIManager.Instance.Open(typeof(DefenseUpgradePanel), LayerType.PopPanel);
         PlayerHost.Frames(2);
         Assert.Equal("建筑加固 Lv.1", PlayerHost.Find("TechItem(Clone)/BuildInfo/TechNameText").GetComponent<Text>().text);
+        ActorProVo rally = Model<BuildModel, BuildModelEventType>.Instance.GetBuild(2).ProVo;
+        int hpMax = rally.HpMax;
 
         Assert.True(PlayerHost.Click("UpgradeBtn"));
         Assert.Equal("建筑加固 Lv.2", PlayerHost.Find("TechItem(Clone)/BuildInfo/TechNameText").GetComponent<Text>().text);
+        // the town's buildings of the type gain the level's HP
+        Assert.True(rally.HpMax > hpMax);
+        Assert.Equal(rally.HpMax, rally.Hp);
         Assert.Equal(800, Model<WalletModel, WalletModelEvent>.Instance.Gold);
         Assert.Equal(10, Model<WalletModel, WalletModelEvent>.Instance.Research);
         // the cost shown is the next level's

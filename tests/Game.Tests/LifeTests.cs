@@ -51,7 +51,9 @@ public class LifeTests
         Assert.True(PlayerHost.Click("TownBtn"));
         Assert.True(UIManager.Instance.IsOpen(typeof(TownInfoPanel)));
         Assert.Equal(User.UserName, PlayerHost.Find("TownNameText").GetComponent<Text>().text);
-        Assert.Equal(Builds.GetBuildAmount().ToString(), PlayerHost.Find("TownInfo/BuildValueText").GetComponent<Text>().text);
+        // a new town's own buildings, not the trees and caves of the map
+        int builds = Resources.Load<DefaultMapSetting>("_12SerializData/DefaultMapSetting").DefaultBuilds.Count;
+        Assert.Equal(builds.ToString(), PlayerHost.Find("TownInfo/BuildValueText").GetComponent<Text>().text);
 
         // 新一天的维护费记入日报与周报
         string upkeep = "-" + Builds.GetTotalMaintain();

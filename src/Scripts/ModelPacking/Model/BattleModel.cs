@@ -257,21 +257,41 @@ public class BattleModel : Model<BattleModel, BaseModelEvent>
         foreach (var pair in Model<BuildModel, BuildModelEventType>.Instance.BuildStore)
         {
             BuildProxy build = pair.Value;
-            DefenseBuildType buildType;
-            if (!System.Enum.TryParse(build.Lo.Type.ToString(), out buildType))
-            {
-                buildType = DefenseBuildType.Common;
-            }
-            if (buildType != type || !build.Lo.IsRepair || build.ProVo == null)
+            if (GetDefenseBuildType(build.Lo.Type) != type || !build.Lo.IsRepair || build.ProVo == null)
             {
                 continue;
             }
-            int hpMax = Mathf.FloorToInt(GetBuildPro(type, DefenseBuildProType.Hp, level));
-            build.ProVo.Hp += hpMax - build.ProVo.HpMax;
-            build.ProVo.HpMax = hpMax;
-            build.ProVo.Atk = Mathf.FloorToInt(GetBuildPro(type, DefenseBuildProType.Atk, level));
-            build.ProVo.Def = Mathf.FloorToInt(GetBuildPro(type, DefenseBuildProType.Def, level));
+            SetBuildPro(build.ProVo, type, level);
         }
+    }
+
+    /// <summary>
+    /// 新建筑的属性(当前防御等级，满血)
+    /// </summary>
+    public ActorProVo GetBuildProVo(BuildType buildType)
+    {
+        ActorProVo vo = new ActorProVo();
+        SetBuildPro(vo, GetDefenseBuildType(buildType), Model<DefenseModel, DefenseModelEventType>.Instance.GetLevel(buildType));
+        return vo;
+    }
+
+    private DefenseBuildType GetDefenseBuildType(BuildType buildType)
+    {
+        DefenseBuildType type;
+        if (!System.Enum.TryParse(buildType.ToString(), out type))
+        {
+            type = DefenseBuildType.Common;
+        }
+        return type;
+    }
+
+    private void SetBuildPro(ActorProVo vo, DefenseBuildType type, int level)
+    {
+        int hpMax = Mathf.FloorToInt(GetBuildPro(type, DefenseBuildProType.Hp, level));
+        vo.Hp += hpMax - vo.HpMax;
+        vo.HpMax = hpMax;
+        vo.Atk = Mathf.FloorToInt(GetBuildPro(type, DefenseBuildProType.Atk, level));
+        vo.Def = Mathf.FloorToInt(GetBuildPro(type, DefenseBuildProType.Def, level));
     }
 
     public override void SaveCacheData()

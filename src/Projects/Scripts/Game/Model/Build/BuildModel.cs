@@ -226,6 +226,8 @@ public class BuildModel : Model<BuildModel,BuildModelEventType>
         {
             BuildProxy proxy = GetNewBuildProxy();
             proxy.UpdateInfo(vo);
+            if (vo.ProVo == null && proxy.Lo.IsRepair)
+                vo.ProVo = Model<BattleModel, BaseModelEvent>.Instance.GetBuildProVo(proxy.Lo.Type);
             proxy.IsShowName = false;
 
             RectInt rect = proxy.OccupationRect();
@@ -426,7 +428,13 @@ public class BuildModel : Model<BuildModel,BuildModelEventType>
     }
     public int GetBuildAmount()
     {
-        return m_BuildStore.Count;
+        int amount = 0;
+        foreach (var pair in m_BuildStore)
+        {
+            if (pair.Value.Lo.Type != BuildType.Decorate && pair.Value.Lo.Type != BuildType.Cave)
+                ++amount;
+        }
+        return amount;
     }
     /// <summary>
     /// 每天的维护费用总计
