@@ -34,7 +34,7 @@ public class ActorHpParser : IPoolInstance
             m_Actor.AddEventListener(ActorProType.HpRate, EventUpdateHandler);
         }
 
-        Visible = Visible;
+        Visible = m_Type == HpBarType.AlwaysShow;
         UpdateHandler(m_Actor,true);
     }
 
