@@ -130,7 +130,7 @@ public abstract class BaseActor : EventListener<ActorProType>, IActor
     }
     protected virtual void InitPackages()
     {
-        m_Vo.Packages.Clear();
+        m_Packages.Clear();
         if (m_Vo.Packages.Count <= 0)
         {
             return;
@@ -629,6 +629,8 @@ public abstract class BaseActor : EventListener<ActorProType>, IActor
         m_BuffStore.Clear();
         m_BuffTagStore.Clear();
         m_BuffBaseIdStore.Clear();
+        m_BuffFixProStore.Clear();
+        m_BuffFixProRateStore.Clear();
     }
     public int GetBuffFixPro(ActorProType type)
     {

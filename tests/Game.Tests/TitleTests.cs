@@ -102,6 +102,10 @@ public class TitleTests
         Wallet.Gold = 4321;
         Wallet.Research = 77;
         PlayerHost.Frames(900);
+        RiskerModel riskers = Model<RiskerModel, RiskerModelEvent>.Instance;
+        long id = riskers.GetImmigrantList()[0].Id;
+        riskers.AcceptImmigrant(id);
+        Singleton<MapManager>.Instance.GetActor<RiskerActor>(id).AddItemToPackage(new ItemVoData { Vo = new ItemVo { Id = 100101, Amount = 2 } });
         Assert.True(PlayerHost.Click("SystemBtn"));
         Assert.True(PlayerHost.Click("SaveBtn"));
         float timestamp = User.Timestamp;
@@ -117,7 +121,14 @@ public class TitleTests
         Assert.Equal("4321", GameRun.TextOf("GoldText"));
         Assert.Equal("77", GameRun.TextOf("ResearchText"));
         Assert.True(PlayerHost.Click("LoadBtn"));
-        PlayerHost.Frames(300);
+        int frames = 0;
+        for (; frames < 300 && Singleton<MapManager>.Instance.GetActor<RiskerActor>(id) == null; frames++)
+        {
+            PlayerHost.Frames(1);
+        }
+        // what the resident carried comes back with him
+        Assert.Equal(1, Singleton<MapManager>.Instance.GetActor<RiskerActor>(id).PackageItemAmount);
+        PlayerHost.Frames(300 - frames);
 
         Assert.Equal(timestamp, User.Timestamp);
         Assert.InRange(TimerHeap.Instance.Timestamp, timestamp, timestamp + 16f);
