@@ -59,11 +59,14 @@ public class ScrollView<T> where T : SubPanel, new() {
         }
 
         //移除分割线
-        if (m_SplitGo != null && index != Count - 1) {
+        if (m_SplitGo != null && index < m_SplitList.Count) {
             var splitGo = m_SplitList[index];
             m_SplitList.RemoveAt(index);
             splitGo.SetActive(false);
             m_SplitList.Add(splitGo);
+            if (index == 0) {
+                m_SplitList[0].SetActive(false);
+            }
         }
 
         //移除对象
