@@ -165,7 +165,7 @@ public class CameraRectTest : MonoBehaviour
         cameraCenterRange.yMax = ViewRect.yMax - toOffSetY;
 
         Singleton<LogMgr>.Instance.Log(m_Camera.pixelRect);
-        Vector3 toPosition = new Vector3(x, y);
+        Vector3 toPosition = new Vector3(x, y, m_Camera.transform.position.z);
         if (toPosition.x <= cameraCenterRange.xMin)//超出左边界
         {
             toPosition.x = cameraCenterRange.xMin;
