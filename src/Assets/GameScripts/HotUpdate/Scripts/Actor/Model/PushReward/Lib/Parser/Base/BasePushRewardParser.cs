@@ -1,3 +1,4 @@
+using System.Globalization;
 using Player;
 using UnityEngine;
 
@@ -176,6 +177,7 @@ public abstract class BasePushRewardParser : EventListener<PushRewardModelEventT
     public virtual void Recover()
     {
         ClearEventListener();
+        RemoveUnlockEventListeners();
         RemoveCareEventListeners();
         ClearTimer();
         m_IsValid = false;
@@ -229,7 +231,7 @@ public class ResidentSpeedPushParser : BasePushRewardParser
 
     protected override void Start()
     {
-        m_BuildCapacityLimit = float.Parse(m_Lo.Args);
+        m_BuildCapacityLimit = float.Parse(m_Lo.Args, CultureInfo.InvariantCulture);
         base.Start();
     }
 
@@ -390,7 +392,7 @@ public class VisitorSpeedPushParser : BasePushRewardParser
 
     protected override void Start()
     {
-        m_BuildCapacityLimit = float.Parse(m_Lo.Args);
+        m_BuildCapacityLimit = float.Parse(m_Lo.Args, CultureInfo.InvariantCulture);
         base.Start();
     }
 
