@@ -9,6 +9,7 @@ public class YomobPushRewardProxy : IPushRewardProxy
     private Action<bool, object> m_Callback;
     private object m_Args;
     private uint m_TimeoutId;
+    private uint m_RetryId;
     private const float LoadTimeout = 5;
     private const float PlayTimeout = 60;
 
@@ -33,8 +34,18 @@ public class YomobPushRewardProxy : IPushRewardProxy
 
     private void OnPreloadAdFailed(string error)
     {
-        TGSDK.PreloadAd();
+        if (m_RetryId > 0)
+        {
+            Singleton<TimerHeap>.Instance.RemoveTimer(m_RetryId);
+        }
+        m_RetryId = Singleton<TimerHeap>.Instance.CallLater(LoadTimeout, RetryPreload);
         Singleton<PopMgr>.Instance.Show("广告配置数据获取失败:" + error);
+    }
+
+    private void RetryPreload()
+    {
+        m_RetryId = 0;
+        TGSDK.PreloadAd();
     }
 
     private void OnAwardVideoLoadedCallback(string ret)
@@ -126,6 +137,11 @@ public class YomobPushRewardProxy : IPushRewardProxy
 
     public void Destroy()
     {
+        if (m_RetryId > 0)
+        {
+            Singleton<TimerHeap>.Instance.RemoveTimer(m_RetryId);
+            m_RetryId = 0;
+        }
         m_IsPlay = false;
         m_IsInit = false;
         TGSDK.PreloadAdSuccessCallback = null;
