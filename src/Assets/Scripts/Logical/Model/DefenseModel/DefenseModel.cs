@@ -21,11 +21,12 @@ public class DefenseModel : Model<DefenseModel, DefenseModelEventType>
         if (m_ModelVo == null)
         {
             m_ModelVo = new DefenseModelVo();
+        }
 
-            foreach (var item in DefenseTechConfigLO.Dictionary)
-            {
+        foreach (var item in DefenseTechConfigLO.Dictionary)
+        {
+            if (!m_ModelVo.LevelStore.ContainsKey(item.Value.id))
                 m_ModelVo.LevelStore.Add(item.Value.id, 1);
-            }
         }
 
         m_MaxLevel = DefenseLevelConfigLO.Dictionary.Count;
