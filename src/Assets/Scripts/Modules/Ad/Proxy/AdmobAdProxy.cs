@@ -178,7 +178,6 @@ public class AdmobAdProxy : BaseAdProxy
 
         if (m_IsPlaying)
         {
-            CallEvent(AdProxyEventType.Invalid);
             return;
         }
 
