@@ -8,6 +8,7 @@ public class PangolinAdProxy : BaseAdProxy, IRewardVideoAdListener, IRewardAdInt
 
     bool m_IsLoading;
     bool m_IsVideoCached;
+    bool m_IsRewardVerified;
 
     public override void Init(AdProxyConfigLO lo)
     {
@@ -93,7 +94,15 @@ public class PangolinAdProxy : BaseAdProxy, IRewardVideoAdListener, IRewardAdInt
 
     public void OnAdClose()
     {
-        CallEvent(AdProxyEventType.Complete);
+        if (m_IsRewardVerified)
+        {
+            CallEvent(AdProxyEventType.Complete);
+        }
+        else
+        {
+            CallEvent(AdProxyEventType.Cancel);
+        }
+        m_IsRewardVerified = false;
     }
 
     public void OnVideoComplete()
@@ -107,6 +116,7 @@ public class PangolinAdProxy : BaseAdProxy, IRewardVideoAdListener, IRewardAdInt
 
     public void OnRewardVerify(bool rewardVerify, int rewardAmount, string rewardName)
     {
+        m_IsRewardVerified = rewardVerify;
     }
 
     protected override void CallInvalid()
@@ -158,7 +168,6 @@ public class PangolinAdProxy : BaseAdProxy, IRewardVideoAdListener, IRewardAdInt
 
         if (m_IsPlaying)
         {
-            CallEvent(AdProxyEventType.Invalid); 
             return;
         }
 
@@ -179,6 +188,7 @@ public class PangolinAdProxy : BaseAdProxy, IRewardVideoAdListener, IRewardAdInt
         Singleton<AudioManager>.Instance.PauseBgm();
         Singleton<UIManager>.Instance.Open(typeof(LoadingMaskPanel), LayerType.Loading, LaMgr.GetLa("Loading_DefaultDesc"));
 
+        m_IsRewardVerified = false;
         m_RewardVideoAd.ShowRewardVideoAd();
     }
 
