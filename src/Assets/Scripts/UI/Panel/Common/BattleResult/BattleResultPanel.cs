@@ -183,6 +183,10 @@ public class BattleResultPanel : Panel
                 PopMgr.Instance.Show("观看广告失败.");
                 this.m_Rewards.PopRewards(1f);
                 this.m_Rewards.WriteIn(m_Actors, 1f, false, true);
+                this.m_Rewards = null;
+
+                // 关闭面板
+                UIManager.Instance.Close(this.GetType(), false);
             }
         }
     }
