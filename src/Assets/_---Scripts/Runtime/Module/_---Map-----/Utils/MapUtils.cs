@@ -54,8 +54,8 @@ public class MapUtils
         {
             x = partRect.x - partWidth * outside,
             y = partRect.y - partHeight * outside,
-            width = partRect.x + partWidth + partWidth * outside,
-            height = partRect.y + partHeight + partHeight * outside,
+            width = partWidth + partWidth * outside * 2,
+            height = partHeight + partHeight * outside * 2,
         };
     }
 
