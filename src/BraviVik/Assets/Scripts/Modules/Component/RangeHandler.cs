@@ -485,7 +485,7 @@ public class RangeHandler : MonoBehaviourEventListener<RangeEventType>
         }
         if (includeDead)
         {
-            return _targets;
+            return new List<IActor>(_targets);
         }
         else if (_targets.Count > 0)
         {
