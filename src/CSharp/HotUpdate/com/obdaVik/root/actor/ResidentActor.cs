@@ -294,7 +294,7 @@ public abstract class ResidentActor : BaseActor
     // 获取工作距离
     public override float GetWorkDistance(BuildProxy proxy)
     {
-        if (Home > 0)
+        if (Home > 0 && Model<BuildModel, BuildModelEventType>.Instance.HasBuild(Home))
         {
             return VectorUtils.Manhattan(Model<BuildModel, BuildModelEventType>.Instance.GetBuild(Home).IsoPosition, proxy.IsoPosition);
         }
