@@ -333,7 +333,7 @@ public class RiskerActor : ResidentActor
                 GetBuffFixRatePro(ActorProType.Def) +
                 Model<PlayerBuffModel, PlayerBuffModelEventType>.Instance.GetProFixRate(PlayerBuffType.ResidentDef);
             rate = Mathf.Clamp(rate, 0.1f, int.MaxValue);
-            return Mathf.FloorToInt((ProVo.Atk + GetBuffFixPro(ActorProType.Def)) * rate);
+            return Mathf.FloorToInt((ProVo.Def + GetBuffFixPro(ActorProType.Def)) * rate);
         }
     }
 
