@@ -29,6 +29,7 @@ public class AStarPlayer : MonoBehaviour
             if (m_Path != null)
             {
                 m_DrawPath = m_Path;
+                m_Progress = 0;
                 stopMove = false;
             }
         }
