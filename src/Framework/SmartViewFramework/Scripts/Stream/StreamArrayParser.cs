@@ -34,7 +34,7 @@ public class StreamArrayParser : IStreamParser {
     public object GetValue (BinaryReader reader, Type type) {
         bool notNull = reader.ReadBoolean ();
         if (notNull) {
-            Type elementType = Type.GetType (reader.ReadString ());
+            Type elementType = Type.GetType (reader.ReadString ()) ?? type.GetElementType ();
             int length = reader.ReadInt32 ();
             Array value = Array.CreateInstance (elementType, length);
             IStreamParser parser = StreamManager.Instance.GetParser (elementType);
