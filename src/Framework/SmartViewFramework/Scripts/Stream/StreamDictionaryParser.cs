@@ -39,8 +39,8 @@ public class StreamDictionaryParser : IStreamParser {
     public object GetValue (BinaryReader reader, Type type) {
         bool notNull = reader.ReadBoolean ();
         if (notNull) {
-            Type keyType = Type.GetType (reader.ReadString ());
-            Type valueType = Type.GetType (reader.ReadString ());
+            Type keyType = FindType (reader.ReadString ());
+            Type valueType = FindType (reader.ReadString ());
             IDictionary value = Activator.CreateInstance (typeof (Dictionary < , > ).MakeGenericType (keyType, valueType)) as IDictionary;
             int count = reader.ReadInt32 ();
             IStreamParser keyParser = StreamManager.Instance.GetParser (keyType);
@@ -50,6 +50,20 @@ public class StreamDictionaryParser : IStreamParser {
                 value[key] = valueParser.GetValue (reader, valueType);
             }
             return value;
+        }
+        return null;
+    }
+
+    private static Type FindType (string name) {
+        Type found = Type.GetType (name);
+        if (found != null) {
+            return found;
+        }
+        foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies ()) {
+            found = assembly.GetType (name);
+            if (found != null) {
+                return found;
+            }
         }
         return null;
     }
