@@ -96,7 +96,8 @@ public class StreamObjectParser : IStreamParser
                     IStreamParser parser = StreamManager.Instance.GetParser (fieldTypeCode);
                     //用类型反射当前变量的值
                     try {
-                        fieldInfo.SetValue (valueInstance, parser.GetValue (reader, fieldInfo.FieldType));
+                        object fieldValue = parser.GetValue (reader, fieldInfo != null ? fieldInfo.FieldType : null);
+                        fieldInfo.SetValue (valueInstance, fieldValue);
                     } catch {
                         LogMgr.Instance.LogError ("SetValue Error, ProName:", fieldName, "subType", valueType);
                     }
