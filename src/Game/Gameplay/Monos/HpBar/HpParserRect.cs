@@ -140,6 +140,12 @@ public class HpParserRect : IPoolInstance, ILateUpdate, IMonoHandler
             case HpBarType.AlwaysHide:
                 m_Root.SetActive(false);
                 break;
+            case HpBarType.Normal:
+                if (!m_Visible)
+                {
+                    m_Root.SetActive(false);
+                }
+                break;
             case HpBarType.UnFlush:
                 if (m_Unit.ProVo.Hp * 1.0f / m_Unit.ProVo.HpMax < 1.0f && m_Visible)
                 {
