@@ -64,7 +64,7 @@ public class RangePainter : MonoBehaviour
         m_LastRadius = 0;
         if (m_LineRender != null)
         {
-            UnityEngine.Object.Destroy(m_LineRender);
+            UnityEngine.Object.DestroyImmediate(m_LineRender);
             m_LineRender = null;
         }
     }
