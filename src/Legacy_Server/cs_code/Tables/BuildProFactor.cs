@@ -26,7 +26,7 @@ public class BuildProFactor
 
     private float GetValue(string key)
     {
-        return float.Parse(Common.GameSettingLO.Get(key).Content);
+        return float.Parse(Common.GameSettingLO.Get(key).Content, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public float GetBaseHp()
