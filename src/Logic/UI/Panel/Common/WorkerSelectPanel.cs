@@ -96,7 +96,7 @@ public class WorkerSelectPanel : Panel {
         if (residentList != null && residentList.Count > 0) {
             for (int i = 0, num = residentList.Count; i < num; i++) {
                 var riskerVo = Model<RiskerModel, RiskerModelEvent>.Instance.GetRiskerVo(residentList[i]);
-                if (riskerVo != null) {
+                if (riskerVo != null && (m_Args.ValidList == null || m_Args.ValidList.Count == 0 || m_Args.ValidList.Contains(riskerVo.Id))) {
                     list.Add(riskerVo);
                 }
             }
