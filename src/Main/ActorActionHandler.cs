@@ -17,10 +17,12 @@ public class ActorActionHandler : MonoBehaviour
         m_Animator = transform.GetComponent<Animator>();
         foreach (AnimationClip clip in m_Animator.runtimeAnimatorController.animationClips)
         {
-            foreach (AnimationEvent ae in clip.events)
+            AnimationEvent[] events = clip.events;
+            foreach (AnimationEvent ae in events)
             {
                 ae.functionName = "TriggerPoint";
             }
+            clip.events = events;
         }
         m_Animator.Rebind();
         ClearHandler();
