@@ -73,6 +73,10 @@ public class VisitorBusLeaveHotelProParser : IActorProParser
     public int GetValue(IActor actor)
     {
         var busActor = actor as VisitorBusActor;
+        if (busActor == null)
+        {
+            return 0;
+        }
         var visitorGroup = Model<VisitorModel, VisitorModelEventType>.Instance.GetVisitorGroupVo(busActor.BusVo.Hotel);
         if (busActor != null && busActor.EntryBuildId > 0 && busActor.BusVo.LeaveActors.Count >= visitorGroup.Visitors.Count)
         {
