@@ -83,16 +83,16 @@ public class HUDFollower : MonoBehaviour
         {
             return;
         }
-        if (m_LastPosition == m_Target.transform.position)
-        {
-            return;
-        }
-        m_LastPosition = m_Target.transform.position;
         //坐标转换
         Vector3 worldPos = this.Target.transform.position + this.Offset;
         Vector3 screenPos = m_TargetCamera.WorldToScreenPoint(worldPos);
         Vector3 uiPos = m_HUDCamera.ScreenToWorldPoint(screenPos);
         uiPos.z = 0.0f;
+        if (transform.position == uiPos)
+        {
+            return;
+        }
+        m_LastPosition = m_Target.transform.position;
         transform.position = uiPos;
     }
 }
