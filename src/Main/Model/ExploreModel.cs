@@ -251,7 +251,8 @@ public class ExploreModel : Model<ExploreModel, ExploreModelEventType>
             while (box > 0 && random.Count > 0)
             {
                 int randomPos = RandomUtils.GetRandom(0, random.Count-1);
-                eventList[randomPos] = ExplorePointEventType.Box;
+                eventList[random[randomPos]] = ExplorePointEventType.Box;
+                random.RemoveAt(randomPos);
                 box--;
             }
         }
