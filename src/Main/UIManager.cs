@@ -422,7 +422,7 @@ public class UIManager : SingletonEventListener<UIEventType, UIManager>, ICamera
         {
             foreach (KeyValuePair<Type, IPanel> kv in InstanceCacheDict)
             {
-                if (InstanceDict.ContainsKey(kv.Key))
+                if (InstanceDict.ContainsKey(kv.Key) && !closeExceptionList.Contains(kv.Key) && !list.Contains(kv.Key))
                 {
                     list.Add(kv.Key);
                 }
