@@ -95,12 +95,12 @@ public class ResidentEquipInfoPanel : SubPanel
         List<RiskerVo> sortList = null;
         switch (propertyType) {
         case TitlePropertyType.Id:
-            sortList = m_Residents.OrderBy(e => e.Id).ToList();
+            sortList = sortingType == TitleSortingType.Lower ? m_Residents.OrderByDescending(e => e.Id).ToList() : m_Residents.OrderBy(e => e.Id).ToList();
             m_Residents.Clear();
             m_Residents.AddRange(sortList);
             break;
         case TitlePropertyType.Level:
-            sortList = m_Residents.OrderBy(e => e.Level).ToList();
+            sortList = sortingType == TitleSortingType.Lower ? m_Residents.OrderByDescending(e => e.Level).ToList() : m_Residents.OrderBy(e => e.Level).ToList();
             m_Residents.Clear();
             m_Residents.AddRange(sortList);
             break;
