@@ -72,7 +72,9 @@ public class BuildingTests
     {
         PreviewHut();
         Vector2Int tile = Builds.PreviewBuild.IsoPosition;
+        BuildType type = Builds.PreviewBuild.Lo.Type;
         Assert.True(PlayerHost.Click("SureBtn"));
+        Assert.True(Builds.HasBuild(type));
         Assert.True(PlayerHost.Click("BuildBtn"));
         Assert.True(PlayerHost.Click("ToggleItem(Clone)"));
         Assert.True(PlayerHost.Click(Item(100004)));
@@ -83,6 +85,7 @@ public class BuildingTests
         Assert.Null(Builds.GetBuild(tile));
         Assert.Equal(AStarNodeState.Buildable, Singleton<MapManager>.Instance.GetNode(tile).Type);
         Assert.Equal(gold - Builds.GetDismantleBuildCost(), Wallet.Gold);
+        Assert.False(Builds.HasBuild(type));
     }
 
     [Fact]

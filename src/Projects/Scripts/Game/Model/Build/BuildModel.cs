@@ -410,7 +410,7 @@ public class BuildModel : Model<BuildModel,BuildModelEventType>
     }
     public bool HasBuild(BuildType type)
     {
-        return m_BuildTypeStore.ContainsKey(type);
+        return m_BuildTypeStore.ContainsKey(type) && m_BuildTypeStore[type] != null && m_BuildTypeStore[type].Count > 0;
     }
     public int GetBuildAmount(int baseId)
     {
