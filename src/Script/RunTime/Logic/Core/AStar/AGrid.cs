@@ -119,7 +119,7 @@ public class AGrid
                             }
                             else
                             {
-                                cost = m_DiagCost;
+                                cost = m_DiagCost + other.ExtraCost;
                             }
                         }
                         ALink link = ALink.GetLink();
