@@ -125,6 +125,23 @@ public class LaterTitleScreensTests
     }
 
     [Fact]
+    public void ACancelledResolutionIsNotAppliedByALaterConfirm()
+    {
+        OpenOnTitle(typeof(DisplaySettingPanel));
+        Vector2 size = UIManager.Instance.ResolutionSize;
+
+        Assert.True(PlayerHost.Click("1920x1080"));
+        Assert.True(PlayerHost.Click("DisplaySettingPanel/CancelBtn"));
+        PlayerHost.Frames(30);
+        UIManager.Instance.Open(typeof(DisplaySettingPanel));
+        PlayerHost.Frames(2);
+        Assert.True(PlayerHost.Click("DisplaySettingPanel/SureBtn"));
+        PlayerHost.Frames(120);
+
+        Assert.Equal(size, UIManager.Instance.ResolutionSize);
+    }
+
+    [Fact]
     public void PrivacyIsAgreedOnlyWithTheBoxTicked()
     {
         OpenOnTitle(typeof(PrivacyAlertPanel));

@@ -44,6 +44,16 @@ public class DisplaySettingPanel : Panel
     public override void Open(object[] args = null)
     {
         base.Open(args);
+        int width = (int)UIManager.Instance.ResolutionSize.x;
+        int height = (int)UIManager.Instance.ResolutionSize.y;
+        m_SelectLo = null;
+        foreach (var item in Common.ResolutionConfigLO.Dictionary)
+        {
+            if (width == item.Value.Width && height == item.Value.Height)
+            {
+                m_SelectLo = item.Value;
+            }
+        }
         Refresh();
     }
     private void Refresh()
