@@ -452,7 +452,7 @@ public class BuildMoveManager : Singleton<BuildMoveManager>, IInputHandler
             m_DraggingProxy.IsShowAffectArea = false;
             m_DraggingProxy.IsShowAttackArea = false;
             m_DraggingProxy.Recover();
-            GameObject.Destroy(m_DraggingProxy);
+            GameObject.Destroy(m_DraggingProxy.gameObject);
             m_DraggingProxy = null;
         }
 
