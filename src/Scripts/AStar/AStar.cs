@@ -138,6 +138,7 @@ public class AStar
 						currNode.g = g;
 						currNode.h = h;
 						currNode.Parent = node;
+						SiftUpOpen(currNode);
 					}
 				} else {
 					currNode.f = f;
@@ -158,6 +159,18 @@ public class AStar
 		}
 
 		return BuildPath(startNode, endNode);
+	}
+
+	private void SiftUpOpen(ANode value)
+	{
+		var nodes = m_Open.Nodes;
+		int index = nodes.IndexOf(value);
+		ANode temp;
+		for (int parent = index >> 1; index > 1 && nodes[index].f < nodes[parent].f; index = parent, parent = index >> 1) {
+			temp = nodes[index];
+			nodes[index] = nodes[parent];
+			nodes[parent] = temp;
+		}
 	}
 
 	private List<ANode> BuildPath(ANode startNode, ANode endNode)
