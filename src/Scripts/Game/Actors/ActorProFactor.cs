@@ -1,5 +1,6 @@
 using Common;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// 角色的属性因子
@@ -280,10 +281,10 @@ public class ActorProFactor
         m_ResearchSpeedGrowFatcor = GetFloatValue("Risker_ResearchSpeedGrowFatcor");
         m_ResearchSpeedFixFatcor = GetFloatValue("Risker_ResearchSpeedFixFatcor");
 
-        m_MoveSpeed = GetIntValue("Risker_MoveSpeed");
-        m_AtkSpeed = GetIntValue("Risker_AtkSpeed");
-        m_AtkRange = GetIntValue("Risker_AttackRange");
-        m_ViewRange = GetIntValue("Risker_ViewRange");
+        m_MoveSpeed = GetFloatValue("Risker_MoveSpeed");
+        m_AtkSpeed = GetFloatValue("Risker_AtkSpeed");
+        m_AtkRange = GetFloatValue("Risker_AttackRange");
+        m_ViewRange = GetFloatValue("Risker_ViewRange");
         m_NatureCount = GetIntValue("Risker_NatureCount");
     }
 
@@ -294,7 +295,7 @@ public class ActorProFactor
 
     private float GetFloatValue(string key)
     {
-        return Single.Parse(GameSettingLO.Get(key).Content);
+        return Single.Parse(GameSettingLO.Get(key).Content, CultureInfo.InvariantCulture);
     }
 
     public int BaseHappiness { get { return m_BaseHappiness; } }
