@@ -82,7 +82,7 @@ public class BattleGoForwardBehaviourParser : BaseActorBehaviourParser, IUpdate 
             var dis = VectorUtils.Distance(m_Actor.LocalPosition,  m_GoalPosition);
             if (dis > 0)
             {
-                m_Actor.LocalPosition = VectorUtils.MoveTowards(m_Actor.LocalPosition, m_GoalPosition, m_Actor.MoveSpeed * delta * m_FixFacotr);
+                m_Actor.LocalPosition = VectorUtils.MoveTowards(m_Actor.LocalPosition, m_GoalPosition, m_Actor.MoveSpeed * delta);
             }
             else
             {
