@@ -75,6 +75,7 @@ namespace UnityEngine
         public RigidbodyConstraints constraints { get; set; }
         public Vector3 angularVelocity { get; set; }
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
         public void MovePosition(Vector3 position) { transform.position = position; }
         public void MoveRotation(Quaternion rot) { transform.rotation = rot; }

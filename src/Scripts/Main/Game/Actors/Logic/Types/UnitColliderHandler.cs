@@ -153,7 +153,7 @@ public class UnitColliderHandler : MonoBehaviour
         {
             if (m_Enabled && m_Rigidbody != null)
             {
-                return m_Rigidbody.angularVelocity;
+                return m_Rigidbody.rotation.eulerAngles;
             }
             else
             {
