@@ -167,6 +167,7 @@ public abstract class BaseBattleParser : EventListener<BattleEventType>, IBattle
 		}
 		m_Config.Fighters.Clear();
 		m_Config.InBattleFighters.Clear();
+		m_Config.RallyFighters.Clear();
 	}
 
 	/// <summary>
