@@ -107,9 +107,9 @@ public class BuffParser : EventListener<BuffUpdateType>, IPoolInstance
     // 检查是否有属性影响
     public bool ContainsProAffect(ActorProType type)
     {
-        if (m_Lo.ProFix != null)
+        if (m_Lo.ProFix != null && m_Lo.ProFix.ContainsKey(type))
         {
-            return m_Lo.ProFix.ContainsKey(type);
+            return true;
         }
         if (m_Lo.ProFixRate != null)
         {
