@@ -186,15 +186,20 @@ public class TaskRewardTests
     public void ARewardPaidToAResidentGoesIntoThemAndPopsAboveThem()
     {
         GameRun.ToTown();
+        // 节俭(7005): 金币收入+20%
+        foreach (RiskerVo vo in Model<RiskerModel, RiskerModelEvent>.Instance.GetImmigrantList())
+        {
+            vo.Natures = new System.Collections.Generic.List<int> { 7001, 7005, 7007 };
+        }
         RiskerActor actor = Recruit();
         int gold = actor.Gold;
 
         PayResident(actor, new jsonDataLo.RewardLo { Type = RewardType.ActorGold, Amount = 20 },
             new jsonDataLo.RewardLo { Type = RewardType.ActorItem, Code = 200101, Amount = 2 });
 
-        Assert.Equal(gold + 20, actor.Gold);
+        Assert.Equal(gold + 24, actor.Gold);
         Assert.True(actor.HasItem(200101, 2));
-        Assert.Equal(new[] { "ActorGold+20", "Cargo+2" }, Pops());
+        Assert.Equal(new[] { "ActorGold+24", "Cargo+2" }, Pops());
         Transform pop = GameObject.Find("RewardPops").transform.GetChild(0);
         Vector3 at = pop.position;
         Assert.Equal(actor.Position + new Vector3(0, 0.3f, 0), at);
@@ -221,14 +226,16 @@ public class TaskRewardTests
 
         PayResident(actor, new jsonDataLo.RewardLo { Type = RewardType.ActorGold, Amount = 20 });
         PayResident(actor, new jsonDataLo.RewardLo { Type = RewardType.ActorGold, Amount = 5 });
-        Assert.Equal(gold + 25, actor.Gold);
+        float rate = 1 + actor.GetNatureFixRewardRate(RewardType.ActorGold);
+        int paid = Mathf.FloorToInt(20 * rate) + Mathf.FloorToInt(5 * rate);
+        Assert.Equal(gold + paid, actor.Gold);
         Assert.Empty(Pops());
 
         for (int i = 0; i < 400 && Pops().Length == 0; i++)
         {
             PlayerHost.Frames(5);
         }
-        Assert.Equal(new[] { "ActorGold+25" }, Pops());
+        Assert.Equal(new[] { "ActorGold+" + paid }, Pops());
         Assert.Equal(0, actor.EntryBuildId);
     }
 }

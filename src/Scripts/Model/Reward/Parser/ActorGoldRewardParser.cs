@@ -16,7 +16,7 @@ public class ActorGoldRewardParser : BaseRewardParser
         var actor = Singleton<MapManager>.Instance.GetActor(id);
         if (actor != null)
         {
-            var value = m_Amount * Mathf.FloorToInt(factor + actor.GetNatureFixRewardRate(Type) + Model<PlayerBuffModel, PlayerBuffModelEventType>.Instance.GetProFixRate(PlayerBuffType.ResidentGold));
+            var value = Mathf.FloorToInt(m_Amount * (factor + actor.GetNatureFixRewardRate(Type) + Model<PlayerBuffModel, PlayerBuffModelEventType>.Instance.GetProFixRate(PlayerBuffType.ResidentGold)));
             actor.Gold += value;
             actor.PopReward(Type, value, isCrit);
 
