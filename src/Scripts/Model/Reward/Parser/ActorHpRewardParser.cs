@@ -15,7 +15,7 @@ public class ActorHpRewardParser : BaseRewardParser
         var actor = Singleton<MapManager>.Instance.GetActor(id);
         if (actor != null)
         {
-            var value = m_Amount * Mathf.FloorToInt(factor + actor.GetNatureFixRewardRate(Type));
+            var value = Mathf.FloorToInt(m_Amount * (factor + actor.GetNatureFixRewardRate(Type)));
             actor.FixHp(value);
             actor.PopReward(Type, value, isCrit);
         }
