@@ -16,7 +16,7 @@ public class ActorSatiationRewardParser : BaseRewardParser
         var actor = Singleton<MapManager>.Instance.GetActor(id);
         if (actor != null)
         {
-            var value = m_Amount * Mathf.FloorToInt(factor + actor.GetNatureFixRewardRate(Type));
+            var value = Mathf.FloorToInt(m_Amount * (factor + actor.GetNatureFixRewardRate(Type)));
             actor.Satiation += value;
             actor.PopReward(Type, value, isCrit);
         }
