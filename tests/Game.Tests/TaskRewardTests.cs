@@ -121,6 +121,15 @@ public class TaskRewardTests
         Assert.Single(Model<PlayerBuffModel, PlayerBuffModelEventType>.Instance.GetValidBuffs());
         Assert.True(PlayerHost.Find("BuffItem(Clone)").activeInHierarchy);
         Assert.Null(PlayerHost.Find("OncePush(Clone)"));
+
+        // a new game from the title keeps no bonus of the last one
+        Assert.True(PlayerHost.Click("SystemBtn"));
+        Assert.True(PlayerHost.Click("BackToMainBtn"));
+        PlayerHost.Frames(120);
+        Assert.True(PlayerHost.Click("NewGameBtn"));
+        PlayerHost.Frames(300);
+        Assert.Equal(0f, Model<PlayerBuffModel, PlayerBuffModelEventType>.Instance.GetProFixRate(PlayerBuffType.PlayerGold));
+        Assert.Equal(0f, Model<PlayerBuffModel, PlayerBuffModelEventType>.Instance.GetProFixRate(PlayerBuffType.PlayerResearch));
     }
 
     [Fact]

@@ -243,6 +243,8 @@ public class PlayerBuffModel : Model<PlayerBuffModel, PlayerBuffModelEventType>
             enumerator.Dispose();
             m_ParserStore.Clear();
         }
+        m_ProfixValueStore.Clear();
+        m_ProfixRateValueStore.Clear();
         m_ModelVo = null;
         base.ClearCacheData();
     }
