@@ -40,6 +40,7 @@ public class HttpMgr : Singleton<HttpMgr>
             if(resultHandler != null)
             {
                 resultHandler(false, null);
+                m_HttpGetterPool.Add(getter);
                 
                 getter.Stop();
             }
@@ -59,6 +60,7 @@ public class HttpMgr : Singleton<HttpMgr>
                 resultHandler(true, getter.RequestInfo);
 
                 getter.Stop();
+                m_HttpGetterPool.Add(getter);
             }
         }
     }
