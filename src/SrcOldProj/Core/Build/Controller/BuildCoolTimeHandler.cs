@@ -20,7 +20,8 @@ public class BuildCoolTimeHandler : IPoolInstance, IForceLateUpdate, IMonoHandle
 
         var source = Singleton<GameResMgr>.Instance.GetPrefab(PrefabName, PrefabSubFolderName.Actors);
 
-        m_DisplayObject = (GameObject)GameObject.Instantiate(source);
+        if (m_DisplayObject == null)
+            m_DisplayObject = (GameObject)GameObject.Instantiate(source);
 
         m_Slider = m_DisplayObject.transform.Find("Slider").GetComponent<Slider>();
 
@@ -31,7 +32,7 @@ public class BuildCoolTimeHandler : IPoolInstance, IForceLateUpdate, IMonoHandle
 
         m_Proxy.AddEventListener(BuildUpdateType.CoolTimeStart, CoolTimeStartHandler);
 
-        UpdateVisible();
+        CoolTimeStartHandler(null, null);
     }
 
     /// <summary>
@@ -115,6 +116,9 @@ public class BuildCoolTimeHandler : IPoolInstance, IForceLateUpdate, IMonoHandle
             m_DisplayObject.transform.localPosition = Vector3.zero;
             m_DisplayObject.SetActive(false);
         }
+
+        if (m_Proxy != null)
+            m_Proxy.RemoveEventListener(BuildUpdateType.CoolTimeStart, CoolTimeStartHandler);
 
         m_Proxy = null;
         m_Parent = null;
