@@ -26,7 +26,7 @@ public class InitVisitorShoppingInfoBehaviourParser : BaseActorBehaviourParser
                 {
                     for (int y = detectionAreaRect.y; y <= detectionAreaRect.height; y++)
                     {
-                        if (x == detectionAreaRect.x || y == detectionAreaRect.y || x == detectionAreaRect.width - 1 || y == detectionAreaRect.height - 1)
+                        if (x == detectionAreaRect.x || y == detectionAreaRect.y || x == detectionAreaRect.width || y == detectionAreaRect.height)
                         {
                             BuildProxy build = Model<BuildModel, BuildModelEventType>.Instance.GetBuild(x, y);
                             if (build != null && build.IsValid && build.IsExport && m_Actor.IsValidWorkRect(build) && build.IsValidShopping(m_Actor.Id) && build.Store.Count > 0)
