@@ -37,7 +37,7 @@ public class MoveToMaterialBuildBehaviourParser : MoveToBehaviourParser
                 return;
             }
 
-            List<UnityEngine.Vector3> path = build.FindPath(m_Actor.Position, false, true);
+            List<UnityEngine.Vector3> path = build.FindPath(m_Actor.Position, true, m_Vo.IsPathOffset);
             if (path == null || path.Count <= 0)
             {
                 BreakOff();
