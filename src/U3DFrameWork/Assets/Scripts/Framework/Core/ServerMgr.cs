@@ -70,7 +70,10 @@ public class ServerMgr : Singleton<ServerMgr>
     /// <param name="vo">响应消息</param>
     public void ReceiveMessage(S2CVo vo)
     {
-        m_ReceiveStore.Add(vo);
+        lock (m_ReceiveStore)
+        {
+            m_ReceiveStore.Add(vo);
+        }
 
         //这里延迟触发是因为再Unity的某些系统函数不能调用 会有警告或直接卡死
         Singleton<TimerHeap>.Instance.CallLater(1, DelayReceiveHandler);
@@ -101,15 +104,22 @@ public class ServerMgr : Singleton<ServerMgr>
 
     private void DelayReceiveHandler()
     {
-        if (m_ReceiveStore.Count <= 0)
+        List<S2CVo> store;
+        lock (m_ReceiveStore)
         {
-            return;
+            if (m_ReceiveStore.Count <= 0)
+            {
+                return;
+            }
+
+            store = new List<S2CVo>(m_ReceiveStore);
+            m_ReceiveStore.Clear();
         }
 
-        var len = m_ReceiveStore.Count;
+        var len = store.Count;
         for (var i = 0; i < len; i++)
         {
-            var vo = m_ReceiveStore[i];
+            var vo = store[i];
             var handler = GetHandler(vo.ModuleCode, vo.CmdCode);
 
             object[] param = null;
@@ -130,6 +140,5 @@ public class ServerMgr : Singleton<ServerMgr>
             }
         }
 
-        m_ReceiveStore.Clear();
     }
 }
