@@ -45,6 +45,14 @@ public class SocketManager : Singleton<SocketManager>
     /// 短链接流程：连接->发消息->收消息->断开
     /// </summary>
     private bool m_IsShortConnect;
+    /// <summary>
+    /// 是否正在连接中
+    /// </summary>
+    private bool m_IsConnecting;
+    /// <summary>
+    /// 已接收的头部字节数
+    /// </summary>
+    private int m_HeadOffset;
 
     public SocketManager()
     {
@@ -70,8 +78,9 @@ public class SocketManager : Singleton<SocketManager>
     /// <param name="connectHandler">连接完成后的回调方法</param>
     public void Connect(Action connectHandler = null)
     {
-        if (m_Socket == null || !m_Socket.Connected)
+        if (!m_IsConnecting && (m_Socket == null || !m_Socket.Connected))
         {
+            m_IsConnecting = true;
             m_Socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             m_Socket.BeginConnect(m_NetAddress, new AsyncCallback(ConnectSuccessHandler), connectHandler);
         }
@@ -82,6 +91,7 @@ public class SocketManager : Singleton<SocketManager>
     /// <param name="async">AsyncCallback</param>
     private void ConnectSuccessHandler(IAsyncResult async)
     {
+        m_IsConnecting = false;
         Singleton<LogMgr>.Instance.Log("链接成功,", "ip:" + m_Socket.RemoteEndPoint, "prot:" + m_NetAddress.Port);
 
         try
@@ -93,6 +103,9 @@ public class SocketManager : Singleton<SocketManager>
             }
 
             m_Socket.EndConnect(async);
+
+            m_HeadOffset = 0;
+            m_FullBuffer.Clear();
 
             m_Socket.BeginReceive(m_Buffer, 0, HeadLen, SocketFlags.None, ReceiveCallback, 0); 
         }
@@ -116,10 +129,23 @@ public class SocketManager : Singleton<SocketManager>
         try
         {
             var receiveLen = (int)async.AsyncState;//0 头部 >0 消息体
+            var readLen = m_Socket.EndReceive(async);
+            if (readLen <= 0)
+            {
+                Singleton<LogMgr>.Instance.LogError("链接已断开！！");
+                return;
+            }
 
             var len = 0;
             if (receiveLen == 0)
             {
+                m_HeadOffset += readLen;
+                if (m_HeadOffset < HeadLen)
+                {
+                    m_Socket.BeginReceive(m_Buffer, m_HeadOffset, HeadLen - m_HeadOffset, SocketFlags.None, ReceiveCallback, 0);
+                    return;
+                }
+                m_HeadOffset = 0;
                 receiveLen = ByteUtils.GetInt32(m_Buffer, 0);
                 if (receiveLen == 0)
                 {
@@ -134,18 +160,16 @@ public class SocketManager : Singleton<SocketManager>
             }
             else
             {
-                len = receiveLen > BuffSize ? BuffSize : receiveLen;
-                if (receiveLen > BuffSize)
+                var tempBuffer = new byte[readLen];
+                Array.Copy(m_Buffer, 0, tempBuffer, 0, readLen);
+                m_FullBuffer.AddRange(tempBuffer);
+                receiveLen -= readLen;
+                if (receiveLen > 0)
                 {
-                    m_FullBuffer.AddRange(m_Buffer);
-                    receiveLen -= len;
+                    len = receiveLen > BuffSize ? BuffSize : receiveLen;
                 }
                 else
                 {
-                    var tempBuffer = new byte[len];
-                    Array.Copy(m_Buffer, 0, tempBuffer, 0, len);
-                    m_FullBuffer.AddRange(tempBuffer);
-
                     var buffer = m_FullBuffer.ToArray();
                     m_FullBuffer.Clear();
 
@@ -160,6 +184,7 @@ public class SocketManager : Singleton<SocketManager>
                     catch (Exception)
                     {
                         Singleton<LogMgr>.Instance.LogError("数据转换错误，【数据长度：" + buffer.Length + "】");
+                        m_Socket.BeginReceive(m_Buffer, 0, len, SocketFlags.None, ReceiveCallback, receiveLen);
                         return;
                     }
                     
