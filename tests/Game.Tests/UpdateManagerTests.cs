@@ -62,6 +62,8 @@ public class UpdateManagerTests
         manager.AddHandler(first);
         manager.AddHandler(second);
         manager.AddHandler(third);
+        var forced = new ForcedHandler();
+        manager.AddHandler(forced);
         // handlers run last added first: third removes second before it runs
         third.OnCalled = () => manager.RemoveHandler(second);
         first.OnCalled = () => manager.RemoveHandler(third);
@@ -69,6 +71,7 @@ public class UpdateManagerTests
         manager.OnUpdate(1f);
 
         Assert.Equal(new[] { "third:1", "first:1" }, calls);
+        Assert.Equal(1, forced.Count);
         calls.Clear();
         manager.OnUpdate(1f);
         Assert.Equal(new[] { "first:1" }, calls);

@@ -42,7 +42,8 @@ public class UpdateManager : Singleton<UpdateManager>
     /// <param name="deltaTime">每帧间隔时间</param>
     public void OnUpdate(float deltaTime)
     {
-        OnForceUpdate(deltaTime);
+        if (m_UpdateCalledList.Count == 0)
+            OnForceUpdate(deltaTime);
         if (!m_IsRunning)
         {
             return;
@@ -118,7 +119,8 @@ public class UpdateManager : Singleton<UpdateManager>
     /// <param name="deltaTime"></param>
     public void OnLateUpdate(float deltaTime)
     {
-        OnForceLateUpdate(deltaTime);
+        if (m_LateUpdateCalledList.Count == 0)
+            OnForceLateUpdate(deltaTime);
         if (!m_IsRunning)
         {
             return;
