@@ -136,7 +136,7 @@ public class GameResMgr : Singleton<GameResMgr>, IForceUpdate
     private T Load<T>(string path) where T : UObject
     {
         UObject res;
-        if (!m_ResCache.TryGetValue(path, out res) || res == null)
+        if (!m_ResCache.TryGetValue(path, out res) || res == null || !(res is T))
         {
             res = Resources.Load<T>(path);
             if (res != null)
