@@ -50,7 +50,7 @@ public class RiskerHeadSkin : IHeadSkin
 		m_Skin.transform.SetParent(m_Parent);
 		Scale = Scale;
 		m_Skin.transform.localPosition = Vector3.zero;
-		m_Skin.SetActive(true);
+		m_Skin.SetActive(m_Visible);
 		UpdateSkin();
 	}
 
