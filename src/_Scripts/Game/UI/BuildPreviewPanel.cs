@@ -439,10 +439,10 @@ public class BuildPreviewPanel : Panel
     {
         if (m_Toggle != null)
         {
-            int index = m_VaildPageTypes.IndexOf(type);
-            if (index >= 0 && index < m_Toggle.Count)
+            for (int index = 0; index < m_Toggle.Count; index++)
             {
-                return m_Toggle.GetElm(index).DisplayObject;
+                BuildPageTypeToggleItemSubPanel item = m_Toggle.GetElm(index);
+                if (item.PageType == type) return item.DisplayObject;
             }
         }
         return null;
