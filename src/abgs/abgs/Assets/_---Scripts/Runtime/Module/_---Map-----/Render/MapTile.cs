@@ -123,7 +123,7 @@ public class MapTile : MonoBehaviour
         }
         else
         {
-            m_GrayFx.gameObject.SetActive(false);
+            m_GrayFx.enabled = false;
         }
 
         if (PartType == MapPartType.Unknown)
@@ -139,7 +139,7 @@ public class MapTile : MonoBehaviour
         else
         {
             gameObject.SetActive(true);
-            m_GrayFx.enabled = true;
+            m_GrayFx.enabled = isShowFx;
         }
     }
 }
