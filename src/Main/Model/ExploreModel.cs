@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using SuperScrollView;
 using UnityEngine;
 
@@ -38,7 +39,7 @@ public class ExploreModel : Model<ExploreModel, ExploreModelEventType>
         Common.GameSettingLO conditionSetting = Common.GameSettingLO.Get("User_ExploreAdvertisingRewardUnlock");
         m_AdvertisingRewardCondition = conditionSetting.Content;
         Common.GameSettingLO factorSetting = Common.GameSettingLO.Get("User_ExploreAdvertisingRewardFactor");
-        m_AdvertisingRewardFactor = float.Parse(factorSetting.Content);
+        m_AdvertisingRewardFactor = float.Parse(factorSetting.Content, CultureInfo.InvariantCulture);
         Common.GameSettingLO sidSetting = Common.GameSettingLO.Get("Advertising_ExploreRewardSID");
         m_AdvertisingSid = sidSetting.Content;
     }

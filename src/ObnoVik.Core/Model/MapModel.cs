@@ -2,6 +2,7 @@ using DG.Tweening;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Tilemaps;
 
@@ -408,7 +409,7 @@ public partial class MapModel : Model<MapModel, MapModelEventType>, IMap
         //--洞穴   地图上可显示的类型比例（配置化）
         Map.BuildConfigLO caveConfig = dic[BuildType.Cave][0];
         Common.GameSettingLO caveRate = Common.GameSettingLO.Get("Map_InitCave");
-        for (int i = Mathf.FloorToInt(enableParts * float.Parse(caveRate.Content)); i > 0 && allPos.Count > 0; i--)
+        for (int i = Mathf.FloorToInt(enableParts * float.Parse(caveRate.Content, CultureInfo.InvariantCulture)); i > 0 && allPos.Count > 0; i--)
         {
             int index = RandomUtils.GetRandom(0, allPos.Count - 1);
             Vector2Int pos = allPos[index];
@@ -422,8 +423,8 @@ public partial class MapModel : Model<MapModel, MapModelEventType>, IMap
         //--初始化地图装饰
         Common.GameSettingLO decorateRateConfig = Common.GameSettingLO.Get("Map_DecorateRate");
         Common.GameSettingLO decorateDensityConfig = Common.GameSettingLO.Get("Map_DecorateDensity");
-        float decorateRate = float.Parse(decorateRateConfig.Content);
-        float decorateDensity = Mathf.Clamp(float.Parse(decorateDensityConfig.Content), 0.0f, 1.0f);
+        float decorateRate = float.Parse(decorateRateConfig.Content, CultureInfo.InvariantCulture);
+        float decorateDensity = Mathf.Clamp(float.Parse(decorateDensityConfig.Content, CultureInfo.InvariantCulture), 0.0f, 1.0f);
         int decorateCount = Mathf.RoundToInt(allPos.Count * decorateRate);
         //--初始化地图装饰生成方向数据
         List<Vector2Int> eightDirections = MapType.EightDirection.ToList();

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using System;
+using System.Globalization;
 using Common;
 using Newtonsoft.Json;
 using Visitor;
@@ -82,7 +83,7 @@ public class VisitorModel : Model<VisitorModel, VisitorModelEventType>
                 var vo = new FriendshipDescVo();
                 vo.CompareValue = int.Parse(cfg["Value"]);
                 vo.Desc = LaMgr.GetLa(cfg["La"]);
-                vo.CoolTime = float.Parse(cfg["Time"]);
+                vo.CoolTime = float.Parse(cfg["Time"], CultureInfo.InvariantCulture);
                 m_FriendshipDesc.Add(vo);
             }
         }
@@ -94,7 +95,7 @@ public class VisitorModel : Model<VisitorModel, VisitorModelEventType>
         m_AddFriendshipPerVisit = int.Parse(friendshipLo.Content);
 
         var visitorBusMoveSpeedLo = GameSettingLO.Get("Visitor_BusMoveSpeed");
-        m_VisitorBusMoveSpeed = float.Parse(visitorBusMoveSpeedLo.Content);
+        m_VisitorBusMoveSpeed = float.Parse(visitorBusMoveSpeedLo.Content, CultureInfo.InvariantCulture);
 
     }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Map;
 using UnityEngine;
 
@@ -25,7 +26,7 @@ public class CaveModel : Model<CaveModel, CaveModelEventType>
         Common.GameSettingLO lo = Common.GameSettingLO.Get("User_CaveAdvertisingRewardUnlock");
         m_AdvertisingRewardCondition = lo.Content;
         Common.GameSettingLO lo2 = Common.GameSettingLO.Get("User_CaveAdvertisingRewardFactor");
-        m_AdvertisingRewardFactor = float.Parse(lo2.Content);
+        m_AdvertisingRewardFactor = float.Parse(lo2.Content, CultureInfo.InvariantCulture);
         Common.GameSettingLO lo3 = Common.GameSettingLO.Get("Advertising_CaveRewardSID");
         m_AdvertisingSid= lo3.Content;
     }

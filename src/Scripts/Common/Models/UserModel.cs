@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -36,7 +37,7 @@ public class UserModel : Model<UserModel, UserModelEventType>, ILateUpdate, IMon
         m_ReLoginPassTime = m_ModelVo.ExitTime > 0 ? GetNowSecond() - m_ModelVo.ExitTime : 0;
 
         var taxRateConfig = Common.GameSettingLO.Get("User_TaxRate");
-        m_TaxRate = float.Parse(taxRateConfig.Content);
+        m_TaxRate = float.Parse(taxRateConfig.Content, CultureInfo.InvariantCulture);
 
 
         InitLastDate();
@@ -276,7 +277,7 @@ public class UserModel : Model<UserModel, UserModelEventType>, ILateUpdate, IMon
     /// </summary>
     public float GetReLoginFreeMaxTime()
     {
-        return float.Parse(Common.GameSettingLO.Get("User_ReLoginFreeMaxTime").Content);
+        return float.Parse(Common.GameSettingLO.Get("User_ReLoginFreeMaxTime").Content, CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -284,7 +285,7 @@ public class UserModel : Model<UserModel, UserModelEventType>, ILateUpdate, IMon
     /// </summary>
     public float GetReLoginPayMaxTime()
     {
-        return float.Parse(Common.GameSettingLO.Get("User_ReLoginPayMaxTime").Content);
+        return float.Parse(Common.GameSettingLO.Get("User_ReLoginPayMaxTime").Content, CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -300,7 +301,7 @@ public class UserModel : Model<UserModel, UserModelEventType>, ILateUpdate, IMon
     /// </summary>
     public float GetReLoginRewardPayFactor()
     {
-        return float.Parse(Common.GameSettingLO.Get("User_ReLoginRewardPayFactor").Content);
+        return float.Parse(Common.GameSettingLO.Get("User_ReLoginRewardPayFactor").Content, CultureInfo.InvariantCulture);
     }
 
     /// <summary>

@@ -2,6 +2,7 @@ using Actor;
 using jsonDataLo;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using UnityEngine;
 
 public class RiskerModel : Model<RiskerModel, RiskerModelEvent>
@@ -168,7 +169,7 @@ public class RiskerModel : Model<RiskerModel, RiskerModelEvent>
     public void OnceRefreshImmigrant()
     {
         var lo = Common.GameSettingLO.Get("Immigrant_ImmigrantRefreshTime");
-        m_ModelVo.OnceRefreshTime = Singleton<TimerHeap>.Instance.Timestamp + float.Parse(lo.Content);
+        m_ModelVo.OnceRefreshTime = Singleton<TimerHeap>.Instance.Timestamp + float.Parse(lo.Content, CultureInfo.InvariantCulture);
         RefreshImmigrant();
         Singleton<PopMgr>.Instance.Show("新一批的幸存者在移民局等待接纳");
     }
@@ -421,13 +422,13 @@ public class RiskerModel : Model<RiskerModel, RiskerModelEvent>
         {
             m_BaseProTimePassStore = new Dictionary<ActorProType, float>();
             var lo = Common.GameSettingLO.Get("Risker_EnergyTimeFix");
-            m_BaseProTimePassStore.Add(ActorProType.Energy, float.Parse(lo.Content));
+            m_BaseProTimePassStore.Add(ActorProType.Energy, float.Parse(lo.Content, CultureInfo.InvariantCulture));
             lo = Common.GameSettingLO.Get("Risker_HealthTimeFix");
-            m_BaseProTimePassStore.Add(ActorProType.Health, float.Parse(lo.Content));
+            m_BaseProTimePassStore.Add(ActorProType.Health, float.Parse(lo.Content, CultureInfo.InvariantCulture));
             lo = Common.GameSettingLO.Get("Risker_SatiationTimeFix");
-            m_BaseProTimePassStore.Add(ActorProType.Satiation, float.Parse(lo.Content));
+            m_BaseProTimePassStore.Add(ActorProType.Satiation, float.Parse(lo.Content, CultureInfo.InvariantCulture));
             lo = Common.GameSettingLO.Get("Risker_RecreationTimeFix");
-            m_BaseProTimePassStore.Add(ActorProType.Recreation, float.Parse(lo.Content));
+            m_BaseProTimePassStore.Add(ActorProType.Recreation, float.Parse(lo.Content, CultureInfo.InvariantCulture));
         }
     }
 

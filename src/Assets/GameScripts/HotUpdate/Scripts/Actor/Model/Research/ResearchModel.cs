@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Research;
 
 public class ResearchModel : Model<ResearchModel, ResearchModelEventType>
@@ -24,7 +25,7 @@ public class ResearchModel : Model<ResearchModel, ResearchModelEventType>
             m_ModelVo.ResearchingStore = new Dictionary<int, ResearchVo>();
         }
         Common.GameSettingLO lo = Common.GameSettingLO.Get("ResearchBaseTime");
-        m_CostTime = float.Parse(lo.Content);
+        m_CostTime = float.Parse(lo.Content, CultureInfo.InvariantCulture);
     }
 
     public bool CheckUnlockCondition(string condition)
