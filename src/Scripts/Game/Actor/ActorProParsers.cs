@@ -248,6 +248,10 @@ public class VisitorBusLeaveTownProParser : IActorProParser
     public int GetValue(IActor actor)
     {
         VisitorBusActor visitorBus = actor as VisitorBusActor;
+        if (visitorBus == null)
+        {
+            return 0;
+        }
         VisitorGroupVo groupVo = Model<VisitorModel, VisitorModelEventType>.Instance.GetVisitorGroupVo(visitorBus.BusVo.Hotel);
         if (visitorBus != null && visitorBus.EntryBuildId > 0 && visitorBus.BusVo.LeaveActors.Count >= groupVo.Visitors.Count)
         {
@@ -381,6 +385,10 @@ public class VisitorWaitBusProParser : IActorProParser
     public int GetValue(IActor actor)
     {
         VisitorActor visitor = actor as VisitorActor;
+        if (visitor == null)
+        {
+            return 0;
+        }
         VisitorGroupVo groupVo = Model<VisitorModel, VisitorModelEventType>.Instance.GetVisitorGroupVo(visitor.VisitorVo.Hotel);
 
         if (visitor != null)
