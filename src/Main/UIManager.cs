@@ -461,7 +461,7 @@ public class UIManager : SingletonEventListener<UIEventType, UIManager>, ICamera
             {
                 if (InstanceDict.ContainsKey(kv.Key))
                 {
-                    if (InstanceDict[kv.Key].LayerType == layerType)
+                    if (InstanceDict[kv.Key].LayerType == layerType && !list.Contains(kv.Key))
                     {
                         list.Add(kv.Key);
                     }
