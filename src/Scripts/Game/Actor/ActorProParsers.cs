@@ -354,7 +354,7 @@ public class VisitorShoppingValidProParser : IActorProParser
             {
                 for (int y = targetRect.y; y <= targetRect.height; y++)
                 {
-                    if (x == targetRect.x || y == targetRect.y || x == targetRect.width - 1 || y == targetRect.height - 1)
+                    if (x == targetRect.x || y == targetRect.y || x == targetRect.width || y == targetRect.height)
                     {
                         BuildProxy build = Model<BuildModel, BuildModelEventType>.Instance.GetBuild(x, y);
                         if (build != null && build.IsValid && build.IsExport && visitor.IsValidWorkRect(build) && build.IsValidShopping(visitor.Id) && build.Store.Count > 0)
