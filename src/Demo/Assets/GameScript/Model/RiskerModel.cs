@@ -296,8 +296,11 @@ public class RiskerModel : Model<RiskerModel, RiskerModelEvent>
             if (actor.Home > 0)
             {
                 var home = Model<BuildModel, BuildModelEventType>.Instance.GetBuild(actor.Home);
-                home.BindWorker = 0;
-                Model<BuildModel, BuildModelEventType>.Instance.AllotHome(home);
+                if (home != null)
+                {
+                    home.BindWorker = 0;
+                    Model<BuildModel, BuildModelEventType>.Instance.AllotHome(home);
+                }
             }
 
             DispatchEvent(RiskerModelEvent.ResidentAmountUpdate, null);
