@@ -33,7 +33,7 @@ public class StreamListParser : IStreamParser
     public void Read (BinaryReader reader, object vo, FieldInfo info) {
         bool notNull = reader.ReadBoolean ();
         if (notNull) {
-            Type elementType = Type.GetType (reader.ReadString ());
+            Type elementType = Type.GetType (reader.ReadString ()) ?? info.FieldType.GetGenericArguments () [0];
             IList newValue = Activator.CreateInstance (typeof (List < > ).MakeGenericType (elementType)) as IList;
             int count = reader.ReadInt32 ();
 
@@ -65,7 +65,7 @@ public class StreamListParser : IStreamParser
     public object GetValue (BinaryReader reader, Type type) {
         bool notNull = reader.ReadBoolean ();
         if (notNull) {
-            Type elementType = Type.GetType (reader.ReadString ());
+            Type elementType = Type.GetType (reader.ReadString ()) ?? type.GetGenericArguments () [0];
             IList newValue = Activator.CreateInstance (typeof (List < > ).MakeGenericType (elementType)) as IList;
             int count = reader.ReadInt32 ();
 
