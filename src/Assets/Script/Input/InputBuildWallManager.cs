@@ -356,7 +356,7 @@ public class BuildWallManager : Singleton<BuildWallManager>, IInputHandler
                 if (isDestroy)
                 {
                     roadProxy.Recover();
-                    Object.Destroy(roadProxy);
+                    Object.Destroy(roadProxy.gameObject);
                 }
                 else
                 {
