@@ -248,6 +248,10 @@ public class VisitorBusLeaveTownProParser : IActorProParser
     public int GetValue(IActor actor)
     {
         VisitorBusActor visitorBus = actor as VisitorBusActor;
+        if (visitorBus == null)
+        {
+            return 0;
+        }
         VisitorGroupVo groupVo = Model<VisitorModel, VisitorModelEventType>.Instance.GetVisitorGroupVo(visitorBus.BusVo.Hotel);
         if (visitorBus != null && visitorBus.EntryBuildId > 0 && visitorBus.BusVo.LeaveActors.Count >= groupVo.Visitors.Count)
         {
@@ -350,7 +354,7 @@ public class VisitorShoppingValidProParser : IActorProParser
             {
                 for (int y = targetRect.y; y <= targetRect.height; y++)
                 {
-                    if (x == targetRect.x || y == targetRect.y || x == targetRect.width - 1 || y == targetRect.height - 1)
+                    if (x == targetRect.x || y == targetRect.y || x == targetRect.width || y == targetRect.height)
                     {
                         BuildProxy build = Model<BuildModel, BuildModelEventType>.Instance.GetBuild(x, y);
                         if (build != null && build.IsValid && build.IsExport && visitor.IsValidWorkRect(build) && build.IsValidShopping(visitor.Id) && build.Store.Count > 0)
@@ -381,6 +385,10 @@ public class VisitorWaitBusProParser : IActorProParser
     public int GetValue(IActor actor)
     {
         VisitorActor visitor = actor as VisitorActor;
+        if (visitor == null)
+        {
+            return 0;
+        }
         VisitorGroupVo groupVo = Model<VisitorModel, VisitorModelEventType>.Instance.GetVisitorGroupVo(visitor.VisitorVo.Hotel);
 
         if (visitor != null)
