@@ -60,15 +60,9 @@ public class DisplaySettingPanel : Panel
     {
         if (m_ItemList.Count <= 0)
         {
-            int width = (int)UIManager.Instance.ResolutionSize.x;
-            int height = (int)UIManager.Instance.ResolutionSize.y;
             var infoDic = Common.ResolutionConfigLO.Dictionary;
             foreach (var item in infoDic)
             {
-                if (width == item.Value.Width && height == item.Value.Height)
-                {
-                    m_SelectLo = item.Value;
-                }
                 GameObject go = GameObject.Instantiate(m_ItemOriginalGo);
                 go.transform.SetParent(m_ItemContainer);
                 go.transform.localScale = Vector3.one;
