@@ -10,7 +10,6 @@ public class HUDFollower : MonoBehaviour
     private UnityEngine.Camera m_TargetCamera;                                    //场景摄像机
     [SerializeField]
     private Vector3 m_Offset = Vector3.zero;                               //目标偏移
-    private Vector3 m_LastPosition = Vector3.zero;                         //目标上次坐标
 
     public Transform Target
     {
@@ -92,7 +91,6 @@ public class HUDFollower : MonoBehaviour
         {
             return;
         }
-        m_LastPosition = m_Target.transform.position;
         transform.position = uiPos;
     }
 }

@@ -36,15 +36,6 @@ public class BattleGoForwardBehaviourParser : BaseActorBehaviourParser, IUpdate 
 
         if (m_BattleParser!=null&&m_BattleParser.IsFighting(m_Actor.Id))
         {
-            if (m_Actor.ForceType == ForceType.Friend)
-            {
-                m_FixFacotr = 1;
-                }
-                else
-                {
-                    m_FixFacotr = -1;
-            }
-
             if (m_BattleParser.RemainEventAmount > 0)
             {
                 if (m_Actor.LocalPosition.x < m_BattleParser.Distance)
@@ -73,7 +64,6 @@ public class BattleGoForwardBehaviourParser : BaseActorBehaviourParser, IUpdate 
     }
 
     private Vector3 m_GoalPosition = Vector3.zero;
-    private int m_FixFacotr = 1;
 
     public void OnUpdate(float delta)
     {
