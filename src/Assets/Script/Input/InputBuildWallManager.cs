@@ -407,7 +407,7 @@ public class BuildWallManager : Singleton<BuildWallManager>, IInputHandler
                 ANode node = m_FillPath[index]; //获取当前目标节点
                 if (node.Buildable)
                 {
-                    MapManager.Instance.FillMapTile(node.IsoPosition, TileRuleType.Road, AStarNodeState.Walkable);
+                    Model<BuildModel, BuildModelEventType>.Instance.CreateBuild(Model<BuildModel, BuildModelEventType>.Instance.GetBuildVoFromLo(m_WallLo, node.IsoPosition));
                 }
             }
 
@@ -441,7 +441,7 @@ public class BuildWallManager : Singleton<BuildWallManager>, IInputHandler
                     }
                     Model<WalletModel, WalletModelEvent>.Instance.Gold -= m_WallLo.BuildCost;
                     Model<UserModel, UserModelEventType>.Instance.AddBuildCostLog (-m_WallLo.BuildCost);
-                    MapManager.Instance.FillMapTile(node.IsoPosition, TileRuleType.Road, AStarNodeState.Walkable);
+                    Model<BuildModel, BuildModelEventType>.Instance.CreateBuild(Model<BuildModel, BuildModelEventType>.Instance.GetBuildVoFromLo(m_WallLo, node.IsoPosition));
                     m_FillPath = null;
                     m_IsFilling = false;
                     ClearTempRoads(false);
