@@ -829,6 +829,7 @@ public enum RewardPopType {
     EquipShoe,
     EquipNecklace,
     EquipRing,
+    BreakMelee,
     BreakGun,
     BreakBomb,
     BreakHat,

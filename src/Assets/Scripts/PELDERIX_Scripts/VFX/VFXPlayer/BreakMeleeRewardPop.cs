@@ -10,7 +10,7 @@ public class BreakMeleeRewardPop : BaseRewardPop
 
     protected override string GetPrefix()
     {
-        return RewardPopType.BreakNecklace.ToString();
+        return RewardPopType.BreakMelee.ToString();
     }
 
     protected override string GetValue()
