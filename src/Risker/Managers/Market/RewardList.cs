@@ -5,18 +5,19 @@ public class RewardList : IPoolInstance
 {
     private List<IRewardParser> m_Parsers = new List<IRewardParser>();
 
-    public void AddRewards(List<jsonDataLo.RewardLo> list)
+    public void AddRewards(List<jsonDataLo.RewardLo> list, float factor = 1f)
     {
         for (int i = 0, len = list.Count; i < len; i++)
         {
-            AddReward(list[i]);
+            AddReward(list[i], factor);
         }
     }
 
-    public void AddReward(jsonDataLo.RewardLo lo)
+    public void AddReward(jsonDataLo.RewardLo lo, float factor = 1f)
     {
         IRewardParser parser = Model<RewardModel, BaseModelEvent>.Instance.GetParser(lo.Type);
         parser.Init(lo);
+        parser.Amount = Mathf.FloorToInt(parser.Amount * factor);
         m_Parsers.Add(parser);
     }
 

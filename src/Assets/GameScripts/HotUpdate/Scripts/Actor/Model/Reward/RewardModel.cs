@@ -48,7 +48,7 @@ public class RewardModel : Model<RewardModel, BaseModelEvent>
         if (list != null && list.Count > 0)
         {
             RewardList rewardList = Singleton<PoolManager>.Instance.Impl<RewardList>();
-            rewardList.AddRewards(list);
+            rewardList.AddRewards(list, factor);
             return rewardList;
         }
         return null;
@@ -61,14 +61,14 @@ public class RewardModel : Model<RewardModel, BaseModelEvent>
             RewardList rewardList = Singleton<PoolManager>.Instance.Impl<RewardList>();
             if (lo.BaseRewards != null)
             {
-                rewardList.AddRewards(lo.BaseRewards);
+                rewardList.AddRewards(lo.BaseRewards, factor);
             }
             if (lo.OnceRandomRewards != null && lo.OnceRandomRewards.Count > 0)
             {
                 RewardLo rl = GetOnceHitReward(lo.OnceRandomRewards);
                 if (rl != null)
                 {
-                    rewardList.AddReward(rl);
+                    rewardList.AddReward(rl, factor);
                 }
             }
             return rewardList;
