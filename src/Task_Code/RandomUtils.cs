@@ -71,8 +71,14 @@ public class RandomUtils
     /// <summary>
     /// 随机排序
     /// </summary>
-    public static int RandomSort<T>(T a, T b)
+    public static void RandomSort<T>(List<T> list)
     {
-        return Equals(a, b) ? 0 : GetRandom(-1, 1);
+        for (int i = list.Count - 1; i > 0; i--)
+        {
+            int j = m_Random.Next(i + 1);
+            T temp = list[i];
+            list[i] = list[j];
+            list[j] = temp;
+        }
     }
 }

@@ -466,7 +466,7 @@ public partial class MapModel : Model<MapModel, MapModelEventType>, IMap
     private int GetNextValidTile(List<Vector2Int> list, List<Vector2Int> dirs, Vector2Int now)
     {
         //--先获得方向数据，随机化处理
-        dirs.Sort(RandomUtils.RandomSort);
+        RandomUtils.RandomSort(dirs);
         for (int i = 0, iLen = dirs.Count; i < iLen; i++)
         {
             //--第一个，按随机顺序位置最先找到的位置，则直接使用这个位置点作为标的

@@ -254,7 +254,7 @@ public class WildEnemyModel: Model <WildEnemyModel, WildEnemyModelEvent>
         Singleton<LogMgr>.Instance.LogWarning("在未解锁地块刷新野怪");
         if (parts != null && parts.Count > 0)
         {
-            parts.Sort(RandomUtils.RandomSort);
+            RandomUtils.RandomSort(parts);
             var item = 0;
             while (item < parts.Count)
             {
@@ -277,7 +277,7 @@ public class WildEnemyModel: Model <WildEnemyModel, WildEnemyModelEvent>
         Singleton<LogMgr>.Instance.LogWarning("在已开启地块刷新野怪");
         if (parts != null && parts.Count > 0)
         {
-            parts.Sort(RandomUtils.RandomSort);
+            RandomUtils.RandomSort(parts);
             ANode node;
             var amount = parts.Count;
             for (var i = 0; i < amount; i++)

@@ -63,7 +63,7 @@ public class DebugPanel : Panel
         }
         if (list.Count>0)
         {
-            list.Sort(RandomUtils.RandomSort);
+            RandomUtils.RandomSort(list);
             var vo = list[0];
             vo.Type = MapPartType.Enabled;
             MapManager.Instance.RefreshPart(vo, true);

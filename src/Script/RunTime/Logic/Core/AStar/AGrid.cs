@@ -62,7 +62,7 @@ public class AGrid
                 node.Links[0].Node.Parent = node;
                 return node.Links[0].Node;
             }
-            node.Links.Sort(RandomUtils.RandomSort);
+            RandomUtils.RandomSort(node.Links);
             for (int i = 0; i < len; i++)
             {
                 var link = node.Links[i];
